@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// An empty MonoBehaviour with no members.
+/// </summary>
+public class GameMovie :MonoBehaviour {
+
+}
