@@ -11,7 +11,7 @@ public class AuraSkill : MonoBehaviour
 		if(MainScript.me)
 			Enemy.HideBullet();
 		fireBallStart = new Vector3(0,0,20);
-		fireBallIndex = new Index(1,1);
+		fireBallIndex = new Index(1f,1f);
 		fireBallIndex.SetLast();
 	}
 	

@@ -4,13 +4,6 @@ public abstract class BulletBase : AMonoBase {
 
 	#region 自定义逻辑处理
 	protected BulletBase () {}
-	protected abstract void OnBaseAwake ();
-	protected abstract void OnBaseStart ();
-	protected abstract void OnBaseUpdate ();
-	protected abstract void OnBaseFixedUpdate ();
-	protected abstract void OnBaseEnable ();
-	protected abstract void OnBaseDisable ();
-	protected abstract void OnBaseDestroy ();
 	#endregion
 
 	// ================================ 子弹字段 ============================

@@ -78,7 +78,7 @@ public class MainScript : GameContraler
 	private void Start ()
 	{
 		switch (Scene.state) {
-		case Scene.GAME:
+		case Scene.ST_PLAY:
 			InitRank ();
 			InitCamera ();
 			break;
@@ -88,11 +88,11 @@ public class MainScript : GameContraler
 	private void Update ()
 	{
 		switch (Scene.state) {
-		case Scene.GAME:
-		case Scene.BATTLEACTION:
+		case Scene.ST_PLAY:
+		case Scene.ST_READY:
 			ContralGame ();
 			break;
-		case Scene.START:
+		case Scene.ST_321GO:
 			break;
 		}
 	}
@@ -101,7 +101,7 @@ public class MainScript : GameContraler
 
 	private void FixedUpdate ()
 	{
-		if (Scene.IsState (Scene.GAME)) {
+		if (Scene.IsState (Scene.ST_PLAY)) {
 			UpdateEnemy ();
 		}
 		// gameTime also uses scaled time, so it does not advance while the game is paused.
@@ -836,7 +836,7 @@ public class MainScript : GameContraler
 		}
 		// In test drive, rankEnd is never cleared, so the test-drive-over screen is shown once and
 		// the player stays on the stage.
-		if (rankEnd.IsEnd () && Scene.IsState (Scene.GAME)) {
+		if (rankEnd.IsEnd () && Scene.IsState (Scene.ST_PLAY)) {
 			if (isTestDriving) {
 				if (!UI.me.isShowTestDriveOver) {
 					UI.me.isShowTestDriveOver = true;
@@ -855,7 +855,7 @@ public class MainScript : GameContraler
 	{
 		if (rankEnd == null)
 			return false;
-		return rankEnd.IsEnd () && Scene.IsState (Scene.GAME);
+		return rankEnd.IsEnd () && Scene.IsState (Scene.ST_PLAY);
 	}
 
 	public bool IsWaitingForRankEnd ()
@@ -939,6 +939,7 @@ public class MainScript : GameContraler
 		EnemyRunner.Free ();
 		gameTime = 0;
 		combo = 0;
+		comboMax = 0;
 		onComboUpdate = null;
 		onComboPowerUpdate = null;
 		Player.CanControl = false;

@@ -296,7 +296,7 @@ public partial class Map : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     public float GetMoveSpeed() {
-        if (Launcher.state == GState.End)
+        if (Launcher.state == Launcher.StateEnum.End)
             return 0;
         if (MainScript.me.isBossWar)
             return eventSpeed * Time.deltaTime * speedScale;

@@ -536,6 +536,24 @@ public partial class Player : MonoBehaviour
 		CreateWings();
 	}
 
+	/// <summary>
+	/// Sends the existing wing planes to the named formation of the wing positioner (e.g.
+	/// "Wing_0_Anger" while anger lasts), wing i to its child i. No wings yet: nothing to move.
+	/// </summary>
+	void MoveWings(string name)
+	{
+		if (wingPlanes == null) return;
+		Transform formation = WingsPositioner.GetMember(name);
+		if (!formation) return;
+		for (int i = 0; i < wingPlanes.Length && i < formation.childCount; i++)
+		{
+			if (wingPlanes[i])
+			{
+				wingPlanes[i].SetMoveTarget(formation.GetChild(i));
+			}
+		}
+	}
+
 	public void ResetWings()
 	{
 		if (!wingTransform) return;
@@ -1152,7 +1170,7 @@ public partial class Player : MonoBehaviour
 
 	internal void SetMoneyGet()
 	{
-		Sound.PlayLooper(Sound.MONEY_GET, false);
+		Sound.PlayLooper(Sound.MONEY, false);
 		GameObject temp = MainScript.effects.AddKeeper("money_get",
 			string.Empty, transform, transform.position);
 
@@ -1429,7 +1447,7 @@ public partial class Player : MonoBehaviour
 		// When any parent has a Rotate, the bullets drop their roll. This keeps them flat while
 		// the group spins.
 		var isFollow = Tools.GetComponentInFathers<Rotate>(weaponGroupFather);
-		Sound.PlayLooper(Sound.ARROW_SHOOT, false);
+		Sound.PlayLooper(Sound.SHOT, false);
 		Transform tempPointerBranch;
 		Transform tempPointer = null;
 
@@ -1467,7 +1485,7 @@ public partial class Player : MonoBehaviour
 		if (!isControl) return;
 
 		var isFollow = Tools.GetComponentInFathers<Rotate>(weaponGroupFather);
-		Sound.PlayLooper(Sound.ARROW_SHOOT, false);
+		Sound.PlayLooper(Sound.SHOT, false);
 		Transform tempPointerBranch;
 		Transform tempPointer = null;
 
@@ -1511,7 +1529,7 @@ public partial class Player : MonoBehaviour
 		target = MainScript.GetActiveEnemy(true);
 		fateTarget = MainScript.GetActiveEnemy(false);
 
-		Sound.PlaySound(Sound.FLAME_SHOOT);
+		Sound.PlaySound(Sound.TRAIL);
 		Transform tempPointerBranch;
 		Transform tempPointer = null;
 		for (int i = 0; i < weaponGroupFather.childCount; i++)
@@ -1541,7 +1559,7 @@ public partial class Player : MonoBehaviour
 	{
 		if (!isControl) return false;
 
-		Sound.PlayLooper(Sound.LASER_SHOOT, false);
+		Sound.PlayLooper(Sound.LASER, false);
 		Transform tempWeaponGroup;
 		Transform tempWeapon = null;
 		for (int i = 0; i < weaponsFather.childCount; i++)
@@ -1554,7 +1572,7 @@ public partial class Player : MonoBehaviour
 				// the same object every frame instead of spawning a new one.
 				var key = "L" + mainWeaponLevel + "|G" + i + "|W" + j;
 				tempWeapon = tempWeaponGroup.GetChild(j);
-				GameObject curve = ShowBullet("bullet" + tempWeapon.name + SuperWeaponKey() + "|" + key,
+				GameObject curve = ShowBullet(tempWeapon.name + SuperWeaponKey() + "|" + key,
 					tempWeapon.position, tempWeapon.rotation,
 					bulletBranch);
 				if (!curve)
@@ -1596,7 +1614,7 @@ public partial class Player : MonoBehaviour
 		// Only the first group of a laser weapon is used.
 		Transform weaponGroup = weaponGroups.GetChild(0);
 		Transform weapon = null;
-		Sound.PlayLooper(Sound.LASER_SHOOT, false);
+		Sound.PlayLooper(Sound.LASER, false);
 		GameObject laserKeeper;
 		Laser laser;
 
@@ -1813,11 +1831,11 @@ public partial class Player : MonoBehaviour
 		// a target appears.
 		if (count == 0)
 		{
-			Sound.PauseLooper(Sound.LASER_SHOOT);
+			Sound.PauseLooper(Sound.LASER);
 		}
 		else
 		{
-			Sound.PlayLooper(Sound.LASER_SHOOT, false);
+			Sound.PlayLooper(Sound.LASER, false);
 			AddFireEffect(weapon.name, GetBulletScale());
 		}
 	}
@@ -2193,7 +2211,7 @@ public partial class Player : MonoBehaviour
 				}
 				break;
 			case "Puzzle":
-				Sound.PlayLooper(Sound.MONEY_GET, false);
+				Sound.PlayLooper(Sound.MONEY, false);
 				MainScript.Score += 10;
 				Destroy(other.gameObject);
 				break;
@@ -2657,7 +2675,7 @@ public partial class Player : MonoBehaviour
 
 		case 2:
 			Destroy(bodyTrail);
-			Scene.SetNextState(Scene.STATE_LAUNCH);
+			Scene.SetNextState(Scene.ST_READY);
 			isStage = false;
 			break;
 		}
@@ -2697,7 +2715,7 @@ public partial class Player : MonoBehaviour
 			return;
 		}
 		
-		Scene.SetNextState(Scene.STATE_ADDICT);
+		Scene.SetNextState(Scene.ST_WIN);
 		Record.Save();
 
 		isStage = true;

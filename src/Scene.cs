@@ -48,6 +48,7 @@ public static class Scene{
 	public const byte ST_RECORD = 27;
 	public const byte ST_RANKUP = 28;
 	public const byte ST_TESTDRIVEOVER = 40;
+	public const byte ST_SHOCK = 41;
 
 	public static AsyncOperation async;
 

@@ -41,9 +41,9 @@ public class Skill : MonoBehaviour
 	{
 		MainScript.SetGameSpeed(1);
 		time = 5;
-		Skill.outStage = new Index(0,1);
-		Skill.castSkill = new Index(0,4);
-		Skill.inStage = new Index(1,1);
+		Skill.outStage = new Index(0f,1f);
+		Skill.castSkill = new Index(0f,4f);
+		Skill.inStage = new Index(1f,1f);
 	}
 	
 	void FixedUpdate ()

@@ -31,6 +31,7 @@ public class Sound : MonoBehaviour {
 	//others
 	public const byte SCENE = 10;
 	public const byte ANGER_ADD=11;
+	public const byte TWO_PHASE_GO = 12;
 	
 	public const byte WIN = 13;
 	public const byte DEATH = 14;

@@ -24,7 +24,7 @@ public partial class UI : GameContraler
         UI.autoScaleWidth = Screen.width / planWidth;
         UI.autoScaleHeight = Screen.height / planHeight;
         UI.autoScale = new Vector3(autoScaleWidth, autoScaleHeight, 1);
-        if (Scene.IsState(Scene.SP))
+        if (Scene.IsState(Scene.ST_SP))
         {
             GameObject sp = GameObject.Find("sp");
             if (sp)
@@ -39,7 +39,7 @@ public partial class UI : GameContraler
                 spCP.pixelInset = new Rect(x, y, width, height);
             }
         }
-        else if (Scene.IsState(Scene.CP))
+        else if (Scene.IsState(Scene.ST_CP))
         {
             GameObject cp = GameObject.Find("cp");
             if (cp)
@@ -59,7 +59,7 @@ public partial class UI : GameContraler
         LoadUIObjects();
         // On the splash scene or after a load, the state chosen before the load is restored;
         // otherwise the current state is applied again so its Init runs for this scene.
-        if (Scene.IsState(Scene.SP) || Scene.IsLoad())
+        if (Scene.IsState(Scene.ST_SP) || Scene.IsLoad())
         {
             Scene.SetState(Scene.GetCurrentState(), Scene.nextState);
         }
@@ -68,7 +68,7 @@ public partial class UI : GameContraler
             Scene.ApplyState();
         }
         // Every scene starts with a fade from black.
-        Scene.SetUtilState(Scene.OpenEyes);
+        Scene.SetUtilState(Scene.ST_UTIL_OPENEYES);
     }
     private void Start()
     {
@@ -181,47 +181,47 @@ public partial class UI : GameContraler
                 // With no tip open the back key depends on the state: it quits from the menu,
                 // opens the game menu while playing, resumes from the pause menu, and else presses
                 // the first close button.
-                if (Scene.IsState(Scene.Menu))
+                if (Scene.IsState(Scene.ST_MENU))
                 {
                     resetLock();
                     Android.doQuit();
                 }
-                else if (Scene.IsState(Scene.Ready))
+                else if (Scene.IsState(Scene.ST_PLAY))
                 {
                     showGameMenu();
                 }
-                else if (Scene.IsState(Scene.Midmenu))
+                else if (Scene.IsState(Scene.ST_MIDMENU))
                 {
                     FreeMidmenu();
                     Player.IsControl = true;
-                    Scene.SetNextState(Scene.Go);
+                    Scene.SetNextState(Scene.ST_321GO);
                 }
-                else if (Scene.IsState(Scene.Record))
+                else if (Scene.IsState(Scene.ST_RECORD))
                 {
                     GameObject rec = LoadUI("Record");
                     UI.UIEffect(rec, UI.PanelEffectType.OutStage4, false);
                     GameObject sta = LoadUI("Statistics");
                     UI.UIEffect(sta, UI.PanelEffectType.InStage4, true);
-                    Scene.SetNextState(Scene.Statistics);
+                    Scene.SetNextState(Scene.ST_STATISTICS);
                 }
-                else if (Scene.IsState(Scene.Daily))
+                else if (Scene.IsState(Scene.ST_DAILY))
                 {
 					// The Daily screen ignores back, so the lock is released at once.
 					keyBack = false;
                 }
-				else if(Scene.IsState(Scene.Equipment))
+				else if(Scene.IsState(Scene.ST_EQUIPMENT))
 				{
 					FreeEquipment();
-					Scene.SetNextState(Scene.Choose);
+					Scene.SetNextState(Scene.ST_RANK);
 					isTip = false;
                 }
-                else if (Scene.IsState(Scene.About))
+                else if (Scene.IsState(Scene.ST_ABOUT))
                 {
 
                     TouchAbout();
                     resetLock();
                 }
-                else if (Scene.IsState(Scene.Shock))
+                else if (Scene.IsState(Scene.ST_SHOCK))
                 {
                     // Back does nothing during the shake state, but the lock still has to be
                     // released.
@@ -240,32 +240,32 @@ public partial class UI : GameContraler
         // Per-state work runs on the fixed step; states not listed need none.
         switch (Scene.state)
         {
-            case Scene.Ready:
+            case Scene.ST_PLAY:
                 break;
-            case Scene.Shop:
-            case Scene.LotteryStart:
-            case Scene.Choose:
+            case Scene.ST_SHOP:
+            case Scene.ST_LOTTERY:
+            case Scene.ST_RANK:
                 UpdateRank();
                 break;
-            case Scene.Flashsale:
+            case Scene.ST_FLASHSALE:
                 UpdateRank();
                 UpdateFlashsale();
                 break;
-            case Scene.Menu:
+            case Scene.ST_MENU:
                 break;
-            case Scene.Start:
+            case Scene.ST_READY:
                 UpdateReady();
                 break;
-            case Scene.NewPlaneChoose:
-            case Scene.NewWingChoose:
+            case Scene.ST_CHOOSEPLANE:
+            case Scene.ST_CHOOSEWING:
                 UpdateRank();
                 UpdateChoosePlane();
                 break;
-            case Scene.NewChoose:
+            case Scene.ST_UPGRADE:
                 UpdateRank();
                 UpdateChoosePlane();
                 break;
-            case Scene.Win:
+            case Scene.ST_WIN:
                 UpdateWin();
                 break;
         }
@@ -275,59 +275,59 @@ public partial class UI : GameContraler
     {
         switch (state)
         {
-            case Scene.Load:
+            case Scene.ST_LOAD:
                 InitLoad();
                 Scene.LoadSceneAsync();
                 break;
-            case Scene.Daily:
+            case Scene.ST_DAILY:
                 InitDaily();
                 break;
-            case Scene.Choose:
-            case Scene.NewPlaneChoose:
-            case Scene.NewWingChoose:
-            case Scene.NewChoose:
+            case Scene.ST_RANK:
+            case Scene.ST_CHOOSEPLANE:
+            case Scene.ST_CHOOSEWING:
+            case Scene.ST_UPGRADE:
                 InitChoose();
                 break;
-            case Scene.Shop:
+            case Scene.ST_SHOP:
                 InitShop();
                 break;
-            case Scene.FirstGift:
+            case Scene.ST_GIFT_FIRST:
                 InitFirstGift();
                 break;
-            case Scene.LotteryStart:
+            case Scene.ST_LOTTERY:
                 InitLottery();
                 break;
-            case Scene.Menu:
+            case Scene.ST_MENU:
                 InitMenu();
                 break;
-            case Scene.Ready:
+            case Scene.ST_PLAY:
                 InitPlay();
                 break;
-            case Scene.Midmenu:
+            case Scene.ST_MIDMENU:
                 InitMidmenu();
                 break;
-            case Scene.Go:
+            case Scene.ST_321GO:
                 Init321Go();
                 break;
-            case Scene.Treasure:
+            case Scene.ST_TREASURE:
                 InitTreasure();
                 break;
-            case Scene.Evementtip:
+            case Scene.ST_EVEMENTTIP:
                 InitEvementtip();
                 break;
-			case Scene.Record:
+			case Scene.ST_RECORD:
 				InitRecord();
 				break;
-			case Scene.Statistics:
+			case Scene.ST_STATISTICS:
 				InitStatistics();
 				break;
-			case Scene.Paypoint:
+			case Scene.ST_PAYPOINT:
 				InitPaypoint();
 				break;
-            case Scene.Win:
+            case Scene.ST_WIN:
                 InitWin();
                 break;
-            case Scene.Start:
+            case Scene.ST_READY:
                 InitReady();
                 break;
         }
@@ -450,13 +450,13 @@ public partial class UI : GameContraler
     {
         switch (state)
         {
-            case Scene.OpenEyes:
+            case Scene.ST_UTIL_OPENEYES:
                 InitOpenEyes();
                 break;
-            case Scene.CloseEyes:
+            case Scene.ST_UTIL_CLOSEEYES:
                 InitCloseEyes();
                 break;
-            case Scene.AnmtCloseEyes:
+            case Scene.ST_UTIL_CLOSE_ANIMATION:
                 InitAnmtCloseEyes();
                 break;
         }
@@ -521,23 +521,23 @@ public partial class UI : GameContraler
             GUI.skin = skin[0];
             switch (Scene.state)
             {
-                case Scene.SP:
+                case Scene.ST_SP:
                     DrawSP();
                     break;
-                case Scene.CP:
+                case Scene.ST_CP:
                     DrawCP();
                     break;
-                case Scene.Ready:
+                case Scene.ST_PLAY:
                     DrawPlay();
                     break;
-                case Scene.Midmenu:
+                case Scene.ST_MIDMENU:
                     break;
-                case Scene.Evementtip:
+                case Scene.ST_EVEMENTTIP:
                     DrawEvementtip();
                     break;
-				case Scene.About:
+				case Scene.ST_ABOUT:
 					break;
-				case Scene.Paypoint:
+				case Scene.ST_PAYPOINT:
 					DrawPaypoint();
 					break;
                 default:
@@ -548,10 +548,10 @@ public partial class UI : GameContraler
         ShockEnd();
         switch (Scene.utilState)
         {
-            case Scene.OpenEyes:
+            case Scene.ST_UTIL_OPENEYES:
                 DrawOpenEyes();
                 break;
-            case Scene.CloseEyes:
+            case Scene.ST_UTIL_CLOSEEYES:
                 DrawCloseEyes();
                 break;
         }
@@ -608,7 +608,7 @@ public partial class UI : GameContraler
             case 1:
                 break;
             default:
-                Scene.SetNextState(Scene.CP);
+                Scene.SetNextState(Scene.ST_CP);
                 // indexs is cleared so the next screen builds its own timer array.
                 indexs = null;
                 return;
@@ -617,7 +617,7 @@ public partial class UI : GameContraler
         // The splash lasts 1.5 seconds of ToMax steps and then moves to CP.
         if (index.IsEnd())
         {
-            Scene.SetNextState(Scene.CP);
+            Scene.SetNextState(Scene.ST_CP);
             index.End();
 			indexs = null;
             return;
@@ -646,7 +646,7 @@ public partial class UI : GameContraler
         if (index.IsEnd())
         {
             // After the half-second CP screen the game loads and then goes to Daily.
-            Scene.SetNextStateAfterLoading(Scene.Daily);
+            Scene.SetNextStateAfterLoading(Scene.ST_DAILY);
             index.End();
             return;
         }
@@ -661,7 +661,7 @@ public partial class UI : GameContraler
 		// The pay message id is kept in AndroidLinker so the pay screen and the reply to the
 		// platform use the same id.
 		AndroidLinker.thisMsgId = msgId;
-		Scene.SetState(Scene.Paypoint);
+		Scene.SetState(Scene.ST_PAYPOINT);
 	}
 	static void InitPaypoint()
 	{
@@ -669,14 +669,14 @@ public partial class UI : GameContraler
 	}
 	public static void FreePaypoint()
 	{
-		if (Scene.IsState(Scene.Paypoint))
+		if (Scene.IsState(Scene.ST_PAYPOINT))
 		{
 			// Leaving the pay screen goes back to the state it came from without running that
 			// state's Init again.
 			Scene.state = Scene.LastState;
 		}
 		// Game speed goes back to normal unless the pause menu is showing.
-		if (MainScript.speedLevel != 1 && Scene.state != Scene.Midmenu)
+		if (MainScript.speedLevel != 1 && Scene.state != Scene.ST_MIDMENU)
 		{
 			MainScript.SetGameSpeed(1);
 		}
@@ -684,7 +684,7 @@ public partial class UI : GameContraler
 	}
 	void DrawPaypoint()
 	{
-		if (!Scene.IsState(Scene.Paypoint))
+		if (!Scene.IsState(Scene.ST_PAYPOINT))
 		{
 			return;
 		}
@@ -765,7 +765,7 @@ public partial class UI : GameContraler
         if (GUI.Button(tempRect, "", "Button"))
         {
             Sound.PlaySound(0);
-            Scene.SetNextState(Scene.Menu);
+            Scene.SetNextState(Scene.ST_MENU);
         }
         tempRect = Element.GetRect(211, 68, tempRect);
         GUI.Box(tempRect, "", "Back");
@@ -775,7 +775,7 @@ public partial class UI : GameContraler
         if (GUI.Button(new Rect(0, 1200, 187, 74), "", "Back"))
         {
             Sound.PlaySound("button");
-            Scene.SetNextState(Scene.Menu);
+            Scene.SetNextState(Scene.ST_MENU);
         }
     }
 
@@ -789,9 +789,9 @@ public partial class UI : GameContraler
     static void InitAnmtCloseEyes()
     {
         // Both timers run forward for one second before the loading view is shown.
-        eyesIndex = new Index(0, 1);//1s
+        eyesIndex = new Index(0f, 1f);//1s
         eyesIndex.SetLastDirection(true);
-        eyesIndex2 = new Index(0, 1);
+        eyesIndex2 = new Index(0f, 1f);
         eyesIndex2.SetLastDirection(true);
 		me.uiObjects["Loading"].GetComponent<Loader>().SetState(Loader.LoaderState.Show);
     }
@@ -800,7 +800,7 @@ public partial class UI : GameContraler
     }
     static void InitCloseEyes()
     {
-        eyesIndex = new Index(0, 1);//1s
+        eyesIndex = new Index(0f, 1f);//1s
         eyesIndex.SetLastDirection(true);
         colorTexture = new Texture2D(1, 1);
     }
@@ -849,7 +849,7 @@ public partial class UI : GameContraler
     {
         // The opening fade starts full at 2 and counts down to 0, so black fades out over two
         // seconds, then the util state is cleared.
-        eyesIndex = new Index(2, 2);//2s
+        eyesIndex = new Index(2f, 2f);//2s
         eyesIndex.SetLastDirection(false);
         colorTexture = new Texture2D(1, 1);
     }
@@ -870,12 +870,12 @@ public partial class UI : GameContraler
         if (player == null) { return; }
         // Speed is reset only from level 3, and not while paused or counting down, where speed is
         // set elsewhere.
-        if (MainScript.speedLevel == 3 && !Scene.IsState(Scene.Midmenu) && !Scene.IsState(Scene.Go))
+        if (MainScript.speedLevel == 3 && !Scene.IsState(Scene.ST_MIDMENU) && !Scene.IsState(Scene.ST_321GO))
         {
             MainScript.SetGameSpeed(1);
         }
         // During the countdown control stays off until the game starts.
-        if (!Scene.IsState(Scene.Go))
+        if (!Scene.IsState(Scene.ST_321GO))
         {
             Player.CanControl = true;
         }

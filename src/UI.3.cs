@@ -1,4 +1,3 @@
-using System.Data;
 using UnityEngine;
 using System;
 
@@ -8,7 +7,7 @@ public partial class UI : GameContraler
     /// Offers the smallest gold pack that covers needGold, charging through the phone payment. Pass
     /// null for faid when there is no failure action.
     /// </summary>
-    public static FixedTip InitGoldTip(int needGold, Action success, Action faid)
+    public static FixedTip InitGoldTip(int needGold, Action success, Action faid = null)
     {
         byte[] msg = new byte[] { 6, 7, 8, 9, 10 };
         int buyIndex = 0;
@@ -63,7 +62,7 @@ public partial class UI : GameContraler
 
     void TouchTipOfUnlockWing(GameObject button)
     {
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         TouchTipOfUnlockWing(button.name);
     }
 
@@ -86,7 +85,7 @@ public partial class UI : GameContraler
                 if (MainScript.BuyWing(Player.wingType, out priceOffset))
                 {
                     InitTextTip(2, "解锁成功");
-                    Sound.PlaySound(SoundType.Unlock);
+                    Sound.PlaySound(Sound.UNLOCK);
                     // Once wing 3 is unlocked, the Gift2 entry is hidden and the change is saved.
                     if (Data.WingDatas[3].Unlock)
                     {
@@ -117,7 +116,7 @@ public partial class UI : GameContraler
 
     static void TouchTipOfQuit(GameObject button)
     {
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         switch (button.name)
         {
             case "Quit":
@@ -138,7 +137,7 @@ public partial class UI : GameContraler
     {
         if (AndroidLinker.me.isPay) return;
 
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         // Both lock flags are cleared so the screen underneath takes clicks again after the tip
         // closes.
         me.clickScreen = false;
@@ -156,7 +155,7 @@ public partial class UI : GameContraler
                 Player.IsControl = true;
                 FreeTip(FixedTip.TipType.BuyGold);
                 Tip.RootCamera.depth = 0;
-                if (Scene.IsState(Scene.State.Play))
+                if (Scene.IsState(Scene.ST_PLAY))
                     MainScript.SetGameSpeed(1);
                 break;
         }
@@ -166,7 +165,7 @@ public partial class UI : GameContraler
     {
         if (AndroidLinker.me.isPay) return;
 
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         switch (button.name)
         {
             case "Confirm":
@@ -208,7 +207,7 @@ public partial class UI : GameContraler
     {
         if (AndroidLinker.me.isPay) return;
 
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         switch (button.name)
         {
             case "Confirm":
@@ -248,7 +247,7 @@ public partial class UI : GameContraler
     {
         if (AndroidLinker.me.isPay) return;
 
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         switch (button.name)
         {
             case "Confirm":
@@ -297,7 +296,7 @@ public partial class UI : GameContraler
     public void TouchTipOfBuyRelive(GameObject button)
     {
         if (AndroidLinker.me.isPay) return;
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         switch (button.name)
         {
             case "Confirm":
@@ -319,7 +318,7 @@ public partial class UI : GameContraler
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
                 // Declining the revive ends the run. Play fades out, the next state is Statistics,
                 // and speed 3 hurries out whatever is still on screen.
-                Scene.SetNextState(Scene.State.Statistics);
+                Scene.SetNextState(Scene.ST_STATISTICS);
                 MainScript.SetGameSpeed(3);
                 break;
         }
@@ -328,7 +327,7 @@ public partial class UI : GameContraler
     void TouchTipOfFullUpgrade(GameObject button)
     {
         if (AndroidLinker.me.isPay) return;
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         switch (button.name)
         {
             case "Confirm":
@@ -340,7 +339,7 @@ public partial class UI : GameContraler
                 {
                     // During play the upgrade is applied to the live player instance. Outside play
                     // it goes through the menu's level display and closes the tip.
-                    if (Scene.IsState(Scene.State.Play))
+                    if (Scene.IsState(Scene.ST_PLAY))
                     {
                         Player.Instance.UpgradePlane(5, false);
                     }
@@ -391,7 +390,7 @@ public partial class UI : GameContraler
 
     void TouchTipOfUnlockWingByRMB(GameObject button)
     {
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         TouchTipOfUnlockWingByRMB(button.name);
     }
 
@@ -404,7 +403,7 @@ public partial class UI : GameContraler
             case "Confirm":
                 AndroidLinker.me.onSuccess += () =>
                 {
-                    Sound.PlaySound(SoundType.Unlock);
+                    Sound.PlaySound(Sound.UNLOCK);
                     TouchWingIcon(Player.wingType);
                     SetChooseWingIconUnlock(Player.wingType, Data.WingDatas[Player.wingType].Unlock, true);
                     // After success, the tip is closed through the same "X" path a manual close
@@ -423,7 +422,7 @@ public partial class UI : GameContraler
 
     void TouchTipOfUnlockPlaneByRMB(GameObject button)
     {
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         TouchTipOfUnlockPlaneByRMB(button.name);
     }
 
@@ -442,7 +441,7 @@ public partial class UI : GameContraler
                     {
                         OnReleasedPlaneWindow(dragWindow);
                     }
-                    Sound.PlaySound(SoundType.Unlock);
+                    Sound.PlaySound(Sound.UNLOCK);
                     TouchTipOfUnlockPlaneByRMB("X");
                     InitTextTip(FixedTip.TipType.TextTip, 2, "解锁成功。");
                 };
@@ -457,7 +456,7 @@ public partial class UI : GameContraler
 
     void TouchTipOfUnlockPlane(GameObject button)
     {
-        Sound.PlaySound(SoundType.Button);
+        Sound.PlaySound(Sound.BUTTON);
         TouchTipOfUnlockPlane(button.name);
     }
 
@@ -477,7 +476,7 @@ public partial class UI : GameContraler
                     {
                         OnReleasedPlaneWindow(dragWindow);
                     }
-                    Sound.PlaySound(SoundType.Unlock);
+                    Sound.PlaySound(Sound.UNLOCK);
                     InitTextTip(FixedTip.TipType.TextTip, 2, gameText["战机解锁", price]);
                     TouchTipOfUnlockPlane("X");
                     Record.Save();
@@ -508,59 +507,59 @@ public partial class UI : GameContraler
 
         switch (Scene.state)
         {
-            case Scene.State.Daily:
+            case Scene.ST_DAILY:
                 TouchDaily(button); break;
-            case Scene.State.Menu:
+            case Scene.ST_MENU:
                 TouchMenu(button); break;
-            case Scene.State.Plane:
+            case Scene.ST_CHOOSEPLANE:
                 TouchPlane(button); break;
-            case Scene.State.Wing:
+            case Scene.ST_CHOOSEWING:
                 TouchWing(button); break;
-            case Scene.State.Rank: TouchRank(button); break;
-            case Scene.State.Tip:
+            case Scene.ST_RANK: TouchRank(button); break;
+            case Scene.ST_EQUIPMENT:
                 if (button)
                 {
                     TouchEquipment(button);
                 }
                 break;
-            case Scene.State.Lottery:
+            case Scene.ST_LOTTERY:
                 TouchLottery(button);
                 break;
-            case Scene.State.Shop:
+            case Scene.ST_SHOP:
                 TouchShop(button);
                 break;
-            case Scene.State.Flashsale:
+            case Scene.ST_FLASHSALE:
                 TouchFlashsale(button);
                 break;
-            case Scene.State.Gift:
-            case Scene.State.Gift2:
+            case Scene.ST_GIFT:
+            case Scene.ST_GIFT_FIRST:
                 TouchGift(button);
                 break;
-            case Scene.State.Bonus:
+            case Scene.ST_TREASURE:
                 TouchTreasure(button);
                 break;
-            case Scene.State.Statistics:
+            case Scene.ST_STATISTICS:
                 TouchStatistics(button);
                 break;
-            case Scene.State.Record:
+            case Scene.ST_RECORD:
                 TouchRecord(button);
                 break;
-            case Scene.State.Rankup:
+            case Scene.ST_RANKUP:
                 TouchRankup(button);
                 break;
-            case Scene.State.Play:
+            case Scene.ST_PLAY:
                 TouchPlay(button);
                 break;
-            case Scene.State.Testdrive:
+            case Scene.ST_TESTDRIVE:
                 TouchTestdrive(button);
                 break;
-            case Scene.State.TestdriveOver:
+            case Scene.ST_TESTDRIVEOVER:
                 TouchTestDriveOver(button);
                 break;
-            case Scene.State.Midmenu:
+            case Scene.ST_MIDMENU:
                 TouchMidmenu(button);
                 break;
-            case Scene.State.About:
+            case Scene.ST_ABOUT:
                 TouchAbout();
                 break;
         }
@@ -593,10 +592,10 @@ public partial class UI : GameContraler
             clickScreen = true;
         switch (Scene.state)
         {
-            case Scene.State.Daily:
+            case Scene.ST_DAILY:
                 TouchDaily(button);
                 break;
-            case Scene.State.Menu:
+            case Scene.ST_MENU:
                 // These menu buttons open nothing that would release the lock later, so they
                 // release it straight away.
                 if (button.name == "About" || button.name == "More" || button.name == "Charts" || button.name == "Music")
@@ -605,65 +604,65 @@ public partial class UI : GameContraler
                 }
                 TouchMenu(button);
                 break;
-            case Scene.State.Plane:
+            case Scene.ST_CHOOSEPLANE:
                 TouchPlane(button);
                 break;
-            case Scene.State.Wing:
+            case Scene.ST_CHOOSEWING:
                 TouchWing(button);
                 break;
-            case Scene.State.Rank:
+            case Scene.ST_RANK:
                 TouchRank(button);
                 break;
-            case Scene.State.Tip:
+            case Scene.ST_EQUIPMENT:
                 if (button)
                 {
                     TouchEquipment(button);
                 }
                 break;
-            case Scene.State.Lottery:
+            case Scene.ST_LOTTERY:
                 TouchLottery(button);
                 break;
-            case Scene.State.Shop:
+            case Scene.ST_SHOP:
                 TouchShop(button);
                 break;
-            case Scene.State.Flashsale:
+            case Scene.ST_FLASHSALE:
                 TouchFlashsale(button);
                 break;
-            case Scene.State.Gift:
-            case Scene.State.Gift2:
+            case Scene.ST_GIFT:
+            case Scene.ST_GIFT_FIRST:
                 TouchGift(button);
                 break;
-            case Scene.State.Bonus:
+            case Scene.ST_TREASURE:
                 TouchTreasure(button);
                 break;
-            case Scene.State.Statistics:
+            case Scene.ST_STATISTICS:
                 TouchStatistics(button);
                 break;
-            case Scene.State.Record:
+            case Scene.ST_RECORD:
                 TouchRecord(button);
                 break;
-            case Scene.State.Rankup:
+            case Scene.ST_RANKUP:
                 TouchRankup(button);
                 break;
-            case Scene.State.Play:
+            case Scene.ST_PLAY:
                 TouchPlay(button);
                 break;
-            case Scene.State.Testdrive:
+            case Scene.ST_TESTDRIVE:
                 // In test drive, only the button named "Button" keeps the lock. Every other touch
                 // releases it.
                 if (button.name != "Button")
                     clickScreen = false;
                 TouchTestdrive(button);
                 break;
-            case Scene.State.TestdriveOver:
+            case Scene.ST_TESTDRIVEOVER:
                 if (button.name != "Button")
                     clickScreen = false;
                 TouchTestDriveOver(button);
                 break;
-            case Scene.State.Midmenu:
+            case Scene.ST_MIDMENU:
                 TouchMidmenu(button);
                 break;
-            case Scene.State.About:
+            case Scene.ST_ABOUT:
                 TouchAbout();
                 break;
         }
@@ -708,7 +707,7 @@ public partial class UI : GameContraler
         DateTime dt = DateTime.Today;
         if (IsReceive(dt))
         {
-            Scene.SetNextState(Scene.State.Menu);
+            Scene.SetNextState(Scene.ST_MENU);
             return;
         }
 
@@ -740,13 +739,13 @@ public partial class UI : GameContraler
 
     void TouchDaily(GameObject button)
     {
-        Sound.PlaySound(SoundType.Button);
-        Sound.PlaySound(SoundType.MenuEnter);
+        Sound.PlaySound(Sound.BUTTON);
+        Sound.PlaySound(Sound.SWISHIN);
         GetReceive(DateTime.Today);
         UIEffect(GameObject.Find(OBJ_MENU), PanelEffectType.InStage3, true);
         UITweener ut = UIEffect(GameObject.Find(OBJ_DAILY), PanelEffectType.OutStage3, false);
         EventDelegate.Add(ut.onFinished, () => { Destroy(GameObject.Find(OBJ_DAILY)); });
-        Scene.SetNextState(Scene.State.Menu);
+        Scene.SetNextState(Scene.ST_MENU);
     }
 
     /// <summary>
@@ -1060,6 +1059,6 @@ public partial class UI : GameContraler
     {
         GameObject o = LoadUI("Record");
         UIEffect(o, PanelEffectType.InStage4, true);
-        Scene.SetNextState(Scene.State.Record);
+        Scene.SetNextState(Scene.ST_RECORD);
     }
 }

@@ -265,9 +265,9 @@ public partial class UI : GameContraler
     }
     void InitReady()
     {
-        // The countdown index runs from 0 to 3 and starts at its last position, so UpdateReady
-        // sees it as ended and begins at focus -1.
-        indexs[0] = new Index(0, 3);
+        // The timer runs from 0 to 3 seconds with focus -1 and is marked last, so UpdateReady
+        // begins at focus -1 when it ends.
+        indexs[0] = new Index(0f, 3f);
         indexs[0].SetLast();
         UIEffect(GameObject.Find(OBJ_READY), PanelEffectType.InStage4, true);
     }
@@ -367,7 +367,7 @@ public partial class UI : GameContraler
     {
         indexs = new Index[16];
         indexs[13] = new Index(0, 0.5f);
-        indexs[12] = new Index(0, 2);
+        indexs[12] = new Index(0f, 2f);
 
         GameObject.Find(OBJ_PLAY).SetActiveRecursively(true);
         SetUISprite(OBJ_PLAY_ICON, "5-" + (Player.planeType + 1));
@@ -808,7 +808,7 @@ public partial class UI : GameContraler
         // so repeated hits do not restart it.
         if (indexs[9] == null || indexs[9].IsLast)
         {
-            indexs[9] = new Index(0, 1);
+            indexs[9] = new Index(0f, 1f);
         }
     }
 
@@ -894,7 +894,7 @@ public partial class UI : GameContraler
         player.MoveToMiddle();
         IsChangeBoss = true;
         indexs[5] = new Index(0, 0.5f);
-        indexs[6] = new Index(0, 6, 1);
+        indexs[6] = new Index(0f, 6f, 1f);
         indexs[6].SetLast();
         SecurityCamera.currentScript.MoveTowards(new Vector3(0, 40, -10), 2.0f);
         return;
@@ -913,7 +913,7 @@ public partial class UI : GameContraler
     {
         // The warning is raised once. Later calls are ignored until FreeWarning clears the flag.
         if (me.isWarning) return;
-        indexs[4] = new Index(0, 5, 0);
+        indexs[4] = new Index(0f, 5f, 0f);
         indexs[4].SetLastDirection(true);
         Player.IsControl = false;
         me.isWarning = true;

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Element = Window.Element;
 using Action = System.Action;
-using Data = Player.Data;
 
 /// <summary>
 /// UI控制脚本

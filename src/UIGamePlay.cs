@@ -14,7 +14,7 @@ public partial class UI : GameContraler
         {
             guiTxs["Waring"].gameObject.active = true;
             float alpha = Mathf.PingPong(Time.time, 0.5f);
-            guiTxs["Waring"].guiTexture.color = UI.Alpha(alpha, guiTxs["Waring"].guiTexture.color);
+            guiTxs["Waring"].guiTexture.color = Element.Alpha(alpha, guiTxs["Waring"].guiTexture.color);
         }
         else
         {
@@ -84,15 +84,15 @@ public partial class UI : GameContraler
             {
                 // The two light bars slide toward each other from opposite sides, at heights 540
                 // and 680, as the inner timer goes on.
-                tempRect = GetRect(-900 + planWidth * innerLack, 540, planWidth, 80);
-                Rect temp = GetRect(900 - planWidth * innerLack, 680, planWidth, 80);
+                tempRect = Element.GetRect(-900 + planWidth * innerLack, 540, planWidth, 80);
+                Rect temp = Element.GetRect(900 - planWidth * innerLack, 680, planWidth, 80);
                 GUI.Box(tempRect, light);
                 GUI.Box(temp, light);
             }
             else
             {
-                tempRect = GetRect(-900 + planWidth * outerLack + planWidth, 540, planWidth, 80);
-                Rect temp = GetRect(900 - planWidth * outerLack - planWidth, 680, planWidth, 80);
+                tempRect = Element.GetRect(-900 + planWidth * outerLack + planWidth, 540, planWidth, 80);
+                Rect temp = Element.GetRect(900 - planWidth * outerLack - planWidth, 680, planWidth, 80);
                 GUI.Box(tempRect, light);
                 GUI.Box(temp, light);
             }
@@ -102,7 +102,7 @@ public partial class UI : GameContraler
         int[] indexArray = { 0, 1, 2, 3, 4, 5, 6, 6, 7 };
         string lightting = "Prefabs/UI/Waring/name" + (indexArray[MainScript.gameRank] + (Game.IsChallengeMode ? ChallengeEngine.me.BossIndex : 0));
         light = Resources.Load(lightting) as Texture;
-        tempRect = GetRect(442, 204 * innerIndex.LackTime(), fullRect);
+        tempRect = Element.GetRect(442, 204 * innerIndex.LackTime(), Element.fullRect);
         GUI.DrawTexture(tempRect, light);
         // When the outer timer ends, the inner index's direction is cleared.
         if (outerIndex.IsEnd())
@@ -128,13 +128,13 @@ public partial class UI : GameContraler
     {
         if (!MainScript.me.isBossWar)
             return;
-        GUI.Box(GetRect(652, 256, 71, 708), string.Empty, "BossHpBarBg");
+        GUI.Box(Element.GetRect(652, 256, 71, 708), string.Empty, "BossHpBarBg");
         // The filled height scales hp into the 565-pixel bar; e.g. hp 300 of hpMax 1000 gives
         // 169.5. The group is moved down by the missing part and the bar inside is shifted up by
         // the same amount, so the bar empties from the top.
         float temp = hp * 565 / hpMax;
-        GUI.BeginGroup(GetRect(688, 896 - temp, 35, 565));
-        GUI.Box(GetRect(0, temp - 565, 35, 565), string.Empty, "BossHpBar");
+        GUI.BeginGroup(Element.GetRect(688, 896 - temp, 35, 565));
+        GUI.Box(Element.GetRect(0, temp - 565, 35, 565), string.Empty, "BossHpBar");
         GUI.EndGroup();
     }
     private void DrawPlayerLife(float x, float y)
@@ -167,7 +167,7 @@ public partial class UI : GameContraler
         float x = sx / autoScaleWidth;
         float y = planHeight - sy / autoScaleHeight + 50;
         GUI.skin = skin[0];
-        tempRect = GetRect(163f, 58f, new Rect(x, y, 0, 0));
+        tempRect = Element.GetRect(163f, 58f, new Rect(x, y, 0, 0));
         GUI.Box(tempRect, string.Empty, "EnemyHpBarBG");
         GUI.BeginGroup(new Rect(tempRect.x, tempRect.y, tempRect.width * hp / hpMax, tempRect.height));
         GUI.Box(new Rect(0, 0, tempRect.width, tempRect.height), string.Empty, "EnemyHpBar");
@@ -229,7 +229,7 @@ public partial class UI : GameContraler
                         Player.planeType = prePlaneType;
                     closeTestDriveOver();
                 };
-                AndroidLinker.me.SendMessage(MessageType.WeiXinSharePressed);
+                AndroidLinker.me.SendMessage(Android.PAY_TEST_DRIVE);
                 Record.Save();
                 break;
         }
@@ -310,12 +310,12 @@ public partial class UI : GameContraler
     {
         Index indexTip = indexs[13];
         float yTip = tempCurve.Evaluate(indexTip.LackTime());
-        GUI.BeginGroup(GetRect(0, planHeight * yTip - planHeight, planWidth, planHeight));
+        GUI.BeginGroup(Element.GetRect(0, planHeight * yTip - planHeight, planWidth, planHeight));
         Texture temp = resourceLoader.Load<Texture>("Prefabs/UI/Tip/", "cb");
-        tempRect = GetRect(0, 427, planWidth, 426);
+        tempRect = Element.GetRect(0, 427, planWidth, 426);
         GUI.DrawTexture(tempRect, temp);
         temp = resourceLoader.Load<Texture>("Prefabs/UI/Tip/", "TipBG");
-        tempRect = GetRect(574, 267, tempRect);
+        tempRect = Element.GetRect(574, 267, tempRect);
         GUI.DrawTexture(tempRect, temp);
         DrawStatisticsUnlocks();
         GUI.EndGroup();
@@ -574,7 +574,7 @@ public partial class UI : GameContraler
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
         GameObject.Find(OBJ_WIN).SetActiveRecursively(true);
         // The victory screen holds for four seconds and then moves on to state 5.
-        indexs[12] = new Index(0, 4);
+        indexs[12] = new Index(0f, 4f);
         indexs[12].SetLast();
         TweenPosition tween = GameObject.Find(OBJ_WIN_CENTER).GetComponent<TweenPosition>();
         EventDelegate.Add(tween.onFinished, () => 
@@ -627,24 +627,24 @@ public partial class UI : GameContraler
         Index indexT = indexs[13];
         Index indexBg = indexs[0];
         DrawColor(Color.black * 0.5f);
-        GUI.BeginGroup(GetRect(0, -1280 + planHeight * indexT.LackTime(), planWidth, planHeight));
+        GUI.BeginGroup(Element.GetRect(0, -1280 + planHeight * indexT.LackTime(), planWidth, planHeight));
         GUI.skin = resourceLoader.Load<GUISkin>("Prefabs/Skin/", "treasure");
-        GUI.Box(GetRect(14, 382, 695, 473), string.Empty, "BG");
-        GUI.Box(GetRect(173, 309, 376, 125), string.Empty, "Frame");
-        GUI.Box(GetRect(254, 330, 203, 60), string.Empty, "Title");
+        GUI.Box(Element.GetRect(14, 382, 695, 473), string.Empty, "BG");
+        GUI.Box(Element.GetRect(173, 309, 376, 125), string.Empty, "Frame");
+        GUI.Box(Element.GetRect(254, 330, 203, 60), string.Empty, "Title");
         if (indexBg.IsLast)
         {
-            GUI.Box(GetRect(173, 896, 376, -125), string.Empty, "Frame");
-            if (GUI.Button(GetRect(173, 771, 376, 125), string.Empty, "None"))
+            GUI.Box(Element.GetRect(173, 896, 376, -125), string.Empty, "Frame");
+            if (GUI.Button(Element.GetRect(173, 771, 376, 125), string.Empty, "None"))
                 Scene.SetNextState(5);
-            GUI.Box(GetRect(254, 816, 203, 60), string.Empty, "Button");
+            GUI.Box(Element.GetRect(254, 816, 203, 60), string.Empty, "Button");
         }
         for (int i = 0; i < 6; i++)
         {
             // Six chests in a 3x2 grid: i % 3 picks the column (201 apart) and i / 3 the row (199
             // apart). A click counts only while indexBg.IsLast is false, so only the first chosen
             // chest pays gold.
-            if (GUI.Button(GetRect(58 + i % 3 * 201, 401 + i / 3 * 199, 199, 205), string.Empty, "Treasure") && !indexBg.IsLast)
+            if (GUI.Button(Element.GetRect(58 + i % 3 * 201, 401 + i / 3 * 199, 199, 205), string.Empty, "Treasure") && !indexBg.IsLast)
             {
                 // Ratio and gold are paired by position, so reordering one array without the other
                 // changes which reward each chance pays out.
@@ -664,13 +664,13 @@ public partial class UI : GameContraler
         {
             // The halo group is offset by the same column and row steps as the grid, so the halo
             // lands on the chest stored in focus.
-            GUI.BeginGroup(GetRect(indexBg.focus % 3 * 201, indexBg.focus / 3 * 199, planWidth, planHeight));
+            GUI.BeginGroup(Element.GetRect(indexBg.focus % 3 * 201, indexBg.focus / 3 * 199, planWidth, planHeight));
             GUI.Box(Element.GetScaleRect(indexBg.LackTime(), 23, 368, 259, 259), string.Empty, "Halo");
             if (indexBg.IsBusy())
             {
-                GUI.Box(GetRect(113, 435, 77, 77), string.Empty, "GoldIcon");
-                GUI.Box(GetRect(107, 517, 28, 37), string.Empty, "+");
-                Element.DrawDigit(indexBg.focusLen, GetRect(137, 517, 280, 37), 0, "GoldNum");
+                GUI.Box(Element.GetRect(113, 435, 77, 77), string.Empty, "GoldIcon");
+                GUI.Box(Element.GetRect(107, 517, 28, 37), string.Empty, "+");
+                Element.DrawDigit(indexBg.focusLen, Element.GetRect(137, 517, 280, 37), 0, "GoldNum");
             }
             GUI.EndGroup();
         }

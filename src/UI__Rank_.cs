@@ -33,7 +33,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
 					Record.Save();
-					Scene.SetNextState(StateMain.ChooseRank);
+					Scene.SetNextState(Scene.ST_RANK);
                     break;
                 }
             case "Next":
@@ -52,7 +52,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
 					Record.Save();
-					Scene.SetNextState(StateMain.ChooseRank);
+					Scene.SetNextState(Scene.ST_RANK);
                     break;
                 }
             case "Upgrade":
@@ -78,7 +78,7 @@ public partial class UI : GameContraler
                         Sound.PlaySound(19);
                         // During a level the upgrade is applied directly through Player. Elsewhere
                         // it is animated, and isUpgrade stays set until that animation ends.
-                        if (Scene.IsState(StateMain.Level))
+                        if (Scene.IsState(Scene.ST_PLAY))
                         {
                             Player.Instance.UpgradePlane();
                         }
@@ -159,7 +159,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(StateMain.Shop);
+                    Scene.SetNextState(Scene.ST_SHOP);
                     break;
                 }
             case "Left":
@@ -203,7 +203,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(StateMain.FlashSale);
+                    Scene.SetNextState(Scene.ST_FLASHSALE);
                     break;
                 }
             default:
@@ -324,11 +324,11 @@ public partial class UI : GameContraler
             if (i == nextIndex)
             {
                 // The focused index dot uses the "lq" sprite and all others use "hq".
-                this.SetUISprite("UI Root (3D)/Global Panel/Choose Plane/Panel/Indexs/" + i, "lq");
+                SetUISprite("UI Root (3D)/Global Panel/Choose Plane/Panel/Indexs/" + i, "lq");
             }
             else
             {
-                this.SetUISprite("UI Root (3D)/Global Panel/Choose Plane/Panel/Indexs/" + i, "hq");
+                SetUISprite("UI Root (3D)/Global Panel/Choose Plane/Panel/Indexs/" + i, "hq");
             }
         }
 
@@ -371,7 +371,7 @@ public partial class UI : GameContraler
         if (maxLevel)
         {
             GameObject.Find(OBJ_PLANE_GOLD).GetComponent<UIWidget>().enabled = false;
-            this.SetUINumber(OBJ_PLANE_NUMBER, string.Empty);
+            SetUINumber(OBJ_PLANE_NUMBER, string.Empty);
             GameObject.Find(OBJ_PLANE_INFOMAX).GetComponent<UIWidget>().enabled = true;
         }
         else
@@ -458,7 +458,7 @@ public partial class UI : GameContraler
     private void InitRank()
     {
         resetValueR();
-        if (Scene.LastState == StateMain.Record)
+        if (Scene.LastState == Scene.ST_RECORD)
         {
             return;
         }
@@ -572,17 +572,17 @@ public partial class UI : GameContraler
     /// </summary>
     private void showWizard()
     {
-        if (Scene.IsState(StateMain.ChooseRank))
+        if (Scene.IsState(Scene.ST_RANK))
         {
             if (!MainScript.playerWizardWingToggle)
                 hideWizardInRank();
         }
-        else if (Scene.IsState(StateMain.ChoosePlane))
+        else if (Scene.IsState(Scene.ST_CHOOSEPLANE))
         {
             if (!MainScript.playerWizardPlaneToggle)
                 hideWizardInPlane();
         }
-        else if (Scene.IsState(StateMain.ChooseWing))
+        else if (Scene.IsState(Scene.ST_CHOOSEWING))
         {
             if (!MainScript.playerWizardWingToggle)
                 hideWizardInWing();

@@ -231,11 +231,8 @@ public class WingPlane : MonoBehaviour {
 	{
 		switch(skillType)
 		{
-		case SKILL_1	:	//bullet40 recycle
-			Player.BulletMng.GetKeeper("bullet40", string.Empty + sortId, "Bullet40").SetActiveRecursively(false);
+		case SKILL_1	:
 			Player.Instance.ResetWings();																													//remake 
-			superLaser.SetActiveRecursively(false);
-			superLaserFire.SetActiveRecursively(false);
 			break;
 		case SKILL_2	:	Weapon weapon = GetComponent<Weapon>();weapon.bulletTypesFromUnity[0] = 13;	transform.rotation = skill2LastQuaternion;	break;
 		}

@@ -1,0 +1,167 @@
+// The start: a console program doing Unity's part for the game, no more. It registers what each level's scene
+// holds of start objects (Levels), loads the first level "sp", runs frames and reads typed commands (see README).
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+/// <summary>What each level's scene holds of the objects that carry its start scripts; the rest of a scene comes as
+/// blank placeholders when the game looks it up.</summary>
+public static class Levels
+{
+	public static void Register()
+	{
+		foreach (string level in new[] { "sp", "cp", "load", "choosePlane" })
+			Application.RegisterLevel(level, () => AddUI());
+		Application.RegisterLevel("play", () => {
+			AddUI();
+			GameObject camera = new GameObject("Main Camera");
+			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(0, 45, 0);
+			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
+			camera.AddComponent<Camera>();
+			camera.AddComponent<SecurityCamera>();
+			camera.AddComponent<MainScript>();
+			new GameObject("Boss Father").tag = "BossFather";
+			AddSpace(FlatSpace.GROUND, 0, 10);
+			AddSpace(FlatSpace.SKY, 20, 11);
+			new GameObject("Launcher").AddComponent<Launcher>().transform.position = new Vector3(0, 5, -50);
+			new GameObject("Item").AddComponent<Item>();
+		});
+	}
+
+	static void AddUI()
+	{
+		new GameObject("UI").AddComponent<UI>().skin = new GUISkin[] { new GUISkin(), new GUISkin(), new GUISkin(), new GUISkin() };
+	}
+
+	/// <summary>A fly plane: a flat box collider on a layer of its own (the project's layer numbers are not here) that
+	/// touches nothing, as the project's layer matrix has it; only the rays of FlatSpace and Player look for it.</summary>
+	static void AddSpace(string name, float height, int layer)
+	{
+		GameObject plane = new GameObject(name);
+		plane.transform.position = new Vector3(0, height, 0);
+		plane.layer = layer;
+		for (int other = 0; other < 32; other++) Physics.IgnoreLayerCollision(layer, other, true);
+		plane.AddComponent<BoxCollider>().size = new Vector3(200, 0.01f, 400);
+		plane.AddComponent<FlatSpace>().stayLayer = 1 << plane.layer;
+	}
+}
+
+public static class Program
+{
+	static Vector2 finger;
+
+	public static void Main(string[] args)
+	{
+		Levels.Register();
+		Application.LoadLevel("sp");
+		PlayerLoop.Frame();
+		Console.WriteLine("ready: type help");
+		string line;
+		while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+		{
+			string[] w = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+			if (w.Length == 0 || w[0].StartsWith("#")) continue;
+			Console.WriteLine("> " + line.Trim());
+			if (w[0] == "quit") break;
+			if (!Run(w[0], w.Length > 1 ? w[1] : "")) Console.WriteLine("commands: frames N | click NAME | touch X Y | drag X Y | release | tap X Y | back | show | quit");
+		}
+	}
+
+	/// <summary>One typed command; false when it is not one.</summary>
+	public static bool Run(string command, string arg)
+	{
+		switch (command)
+		{
+			case "frames":
+				PlayerLoop.Run(int.Parse(arg));
+				return true;
+			case "click":
+				Console.WriteLine(Click(arg) ? "clicked " + arg : "no active button " + arg);
+				PlayerLoop.Frame();
+				return true;
+			case "touch": case "drag": case "tap":
+				string[] p = arg.Split(' ');
+				finger = new Vector2(float.Parse(p[0]), float.Parse(p[1]));
+				Touch(command == "drag" ? TouchPhase.Moved : TouchPhase.Began);
+				if (command == "tap") Run("release", "");
+				return true;
+			case "release":
+				GUI.Click(new Vector2(finger.x, Screen.height - finger.y));
+				Touch(TouchPhase.Ended);
+				Input.SetTouches();
+				return true;
+			case "back":
+				GameObject.Find("Android").SendMessage("OnKeyback");
+				PlayerLoop.Frame();
+				return true;
+			case "show":
+				Console.Write(Show());
+				return true;
+		}
+		return false;
+	}
+
+	static void Touch(TouchPhase phase)
+	{
+		Input.SetTouches(new Touch { position = finger, phase = phase });
+		PlayerLoop.Frame();
+		if (phase != TouchPhase.Ended) Input.SetTouches(new Touch { position = finger, phase = TouchPhase.Stationary });
+	}
+
+	/// <summary>What NGUI's camera does on a tap: the active button's UIEventListener gets the click. A button the game
+	/// never looked up is scene content that isn't here: it comes as a blank placeholder under the UI root, carrying the
+	/// listener a button carries, and the UI wires it as it wires every button.</summary>
+	public static bool Click(string name)
+	{
+		GameObject root = GameObject.Find("UI Root (3D)");
+		GameObject button = null;
+		foreach (UIEventListener l in root.GetComponentsInChildren<UIEventListener>())
+			if (l.name == name) { button = l.gameObject; break; }
+		if (button == null)
+		{
+			foreach (Transform t in root.GetComponentsInChildren<Transform>())
+				if (t.name == name) { button = t.gameObject; break; }
+			if (button == null) button = GameObject.Find("UI Root (3D)/" + name);
+			UIEventListener.Get(button);
+			UI.me.SendMessage("SetButtonListener");
+		}
+		UIEventListener listener = button.GetComponent<UIEventListener>();
+		Collider[] colliders = button.GetComponents<Collider>();
+		if (!button.active || listener.onClick == null || (colliders.Length > 0 && !colliders[0].enabled)) return false;
+		listener.onClick(button);
+		return true;
+	}
+
+	/// <summary>The state, the level, money, and the active UI objects with their label texts and sprite names.</summary>
+	public static string Show()
+	{
+		var s = new System.Text.StringBuilder();
+		s.AppendLine("state " + StateName(Scene.state) + " (" + Scene.state + "), level " + Application.loadedLevelName + ", money " + MainScript.money);
+		GameObject root = GameObject.Find("UI Root (3D)");
+		foreach (Transform t in root.GetComponentsInChildren<Transform>())
+		{
+			if (t == root.transform) continue;
+			string line = Path(t, root.transform);
+			// GetComponents, not GetComponent: asking a placeholder for one would give it a blank one.
+			foreach (UILabel label in t.GetComponents<UILabel>()) line += " \"" + label.text + "\"";
+			foreach (UISprite sprite in t.GetComponents<UISprite>()) if (!string.IsNullOrEmpty(sprite.spriteName)) line += " [" + sprite.spriteName + "]";
+			if (t.GetComponents<UIEventListener>().Length > 0) line += " (button)";
+			s.AppendLine("  " + line);
+		}
+		return s.ToString();
+	}
+
+	static string Path(Transform t, Transform root)
+	{
+		return t.parent == root || t.parent == null ? t.name : Path(t.parent, root) + "/" + t.name;
+	}
+
+	static string StateName(byte state)
+	{
+		foreach (FieldInfo f in typeof(Scene).GetFields())
+			if (f.IsLiteral && f.Name.StartsWith("ST_") && !f.Name.StartsWith("ST_UTIL") && (byte)f.GetValue(null) == state) return f.Name;
+		return "?";
+	}
+}

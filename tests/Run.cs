@@ -1,0 +1,41 @@
+// Test helper: a fresh start of the game in this process, as a new run of the example would be.
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Run
+{
+	/// <summary>Destroys every object, gives the game's statics their first values again (as a new process would),
+	/// points PlayerPrefs at a new file unless one is kept, registers the example's levels and loads "sp".</summary>
+	public static void Start(string prefs = null)
+	{
+		PlayerLoop.Reset();
+		foreach (Type t in typeof(UI).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			// ConstructorInfo.Invoke skips a static constructor that already ran; a call through its pointer runs it again.
+			if (t.TypeInitializer != null) unsafe { ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
+		}
+		PlayerPrefs.UseFile(prefs ?? Path.GetTempFileName());
+		AndroidJavaObject.TestAnswersPaid = false;
+		Levels.Register();
+		Application.LoadLevel("sp");
+		PlayerLoop.Frame();
+	}
+
+	/// <summary>Runs frames until the condition holds; false after max frames.</summary>
+	public static bool Until(Func<bool> condition, int max = 2000)
+	{
+		for (int i = 0; i < max; i++)
+		{
+			if (condition()) return true;
+			PlayerLoop.Frame();
+		}
+		return condition();
+	}
+}
