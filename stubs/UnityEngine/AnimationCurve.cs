@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.AnimationCurve and Keyframe: cubic Hermite between keys, clamped outside the key range.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -41,22 +40,6 @@ namespace UnityEngine
 			return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * dt * a.outTangent
 				+ (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * dt * b.inTangent;
 		}
-		public int AddKey(float time, float value) => AddKey(new Keyframe(time, value));
-		public int AddKey(Keyframe key)
-		{
-			var l = new List<Keyframe>(k);
-			if (l.Exists(x => x.time == key.time)) return -1;
-			l.Add(key); keys = l.ToArray();
-			return Array.FindIndex(k, x => x.time == key.time);
-		}
-		public int MoveKey(int index, Keyframe key)
-		{
-			var l = new List<Keyframe>(k); l.RemoveAt(index); k = l.ToArray();
-			int i = AddKey(key);
-			if (i < 0) { l.Insert(index, key); keys = l.ToArray(); i = index; }
-			return i;
-		}
-		public void RemoveKey(int index) { var l = new List<Keyframe>(k); l.RemoveAt(index); k = l.ToArray(); }
 		// Decision: both tangents of the key become the mean of the slopes to its neighbours; the weight is not used.
 		public void SmoothTangents(int index, float weight)
 		{

@@ -7,9 +7,9 @@ namespace UnityEngine
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
 		public Vector3 size { get => extents * 2f; set => extents = value * 0.5f; }
-		public Vector3 min { get => center - extents; set => SetMinMax(value, max); }
-		public Vector3 max { get => center + extents; set => SetMinMax(min, value); }
-		public void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
+		public Vector3 min => center - extents;
+		public Vector3 max => center + extents;
+		void SetMinMax(Vector3 min, Vector3 max) { extents = (max - min) * 0.5f; center = min + extents; }
 		public bool Contains(Vector3 p)
 		{
 			Vector3 lo = min, hi = max;
@@ -22,21 +22,6 @@ namespace UnityEngine
 		}
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
-		// Slab test; distance 0 when the ray starts inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float t0 = 0f, t1 = float.MaxValue; Vector3 lo = min, hi = max;
-			for (int i = 0; i < 3; i++)
-			{
-				float o = ray.origin[i], d = ray.direction[i];
-				if (System.Math.Abs(d) < 1e-12f) { if (o < lo[i] || o > hi[i]) { distance = 0; return false; } continue; }
-				float a = (lo[i] - o) / d, c = (hi[i] - o) / d;
-				if (a > c) { float t = a; a = c; c = t; }
-				t0 = System.Math.Max(t0, a); t1 = System.Math.Min(t1, c);
-				if (t0 > t1) { distance = 0; return false; }
-			}
-			distance = t0; return true;
-		}
 		public override string ToString() => "Center: " + center + ", Extents: " + extents;
 	}
 }

@@ -5,11 +5,7 @@ namespace UnityEngine
 	{
 		static string Text(object m) => m == null ? "Null" : m.ToString();
 		public static void Log(object message) => System.Console.WriteLine(Text(message));
-		public static void Log(object message, Object context) => Log(message);
 		public static void LogWarning(object message) => System.Console.WriteLine("Warning: " + Text(message));
-		public static void LogWarning(object message, Object context) => LogWarning(message);
 		public static void LogError(object message) => System.Console.WriteLine("Error: " + Text(message));
-		public static void LogError(object message, Object context) => LogError(message);
-		public static void LogException(System.Exception e) => System.Console.WriteLine("Exception: " + e);
 	}
 }

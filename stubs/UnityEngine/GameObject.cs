@@ -31,12 +31,8 @@ namespace UnityEngine
 		public GameObject gameObject => this;
 		public int layer { get; set; }
 		public string tag { get; set; } = "Untagged";
-		public bool CompareTag(string t) => tag == t;
 
 		public bool active { get => activeFlag; set => PlayerLoop.SetActive(this, value); }
-		public bool activeSelf => activeFlag;
-		public bool activeInHierarchy => activeFlag; // flat 3.x activation
-		public void SetActive(bool value) => active = value;
 		public void SetActiveRecursively(bool state) => PlayerLoop.SetActiveRecursively(this, state);
 
 		public Renderer renderer => GetComponent<Renderer>();
@@ -62,12 +58,13 @@ namespace UnityEngine
 			return c;
 		}
 
-		/// <summary>On a placeholder a missing (concrete) component is added blank, as the prefab would have carried it.</summary>
+		/// <summary>On a placeholder a missing (concrete) component is added blank, as the prefab would have carried it;
+		/// not an iTween, which only a running tween puts on an object.</summary>
 		public T GetComponent<T>() where T : Component => (T)GetComponent(typeof(T));
 		public Component GetComponent(Type type)
 		{
 			foreach (var c in comps) if (type.IsInstanceOfType(c)) return c;
-			return isPlaceholder && !type.IsAbstract && !type.IsInterface && type != typeof(Transform) && typeof(Component).IsAssignableFrom(type)
+			return isPlaceholder && !type.IsAbstract && !type.IsInterface && type != typeof(Transform) && type != typeof(iTween) && typeof(Component).IsAssignableFrom(type)
 				? AddComponent(type) : null;
 		}
 		public T[] GetComponents<T>() where T : Component
@@ -150,6 +147,5 @@ namespace UnityEngine
 			p.tag = tag;
 			return p;
 		}
-		public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
 	}
 }

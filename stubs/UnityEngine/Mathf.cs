@@ -5,9 +5,7 @@ namespace UnityEngine
 	{
 		public const float PI = 3.14159274f;
 		public const float Deg2Rad = PI / 180f;
-		public const float Rad2Deg = 180f / PI;
 		public const float Infinity = float.PositiveInfinity;
-		public const float Epsilon = float.Epsilon;
 
 		public static float Abs(float f) => System.Math.Abs(f);
 		public static int Abs(int i) => System.Math.Abs(i);
@@ -20,15 +18,8 @@ namespace UnityEngine
 		public static float Clamp01(float v) => Clamp(v, 0f, 1f);
 		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static float Sqrt(float f) => (float)System.Math.Sqrt(f);
-		public static float Sin(float f) => (float)System.Math.Sin(f);
-		public static float Cos(float f) => (float)System.Math.Cos(f);
-		public static float Atan2(float y, float x) => (float)System.Math.Atan2(y, x);
-		public static float Pow(float f, float p) => (float)System.Math.Pow(f, p);
 		public static float Floor(float f) => (float)System.Math.Floor(f);
 		public static int RoundToInt(float f) => (int)System.Math.Round(f, System.MidpointRounding.ToEven);
-		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
-		public static float InverseLerp(float a, float b, float v) => a != b ? Clamp01((v - a) / (b - a)) : 0f;
-		public static bool Approximately(float a, float b) => Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), 1.1E-44f);
 		public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
 		public static float PingPong(float t, float length) { t = Repeat(t, length * 2f); return length - Abs(t - length); }
 		public static float MoveTowards(float current, float target, float maxDelta) =>

@@ -1,6 +1,6 @@
 // Stand-in for UnityEngine.PlayerPrefs: kept in a text file (env GAME_PREFS, else PlayerPrefs.txt in the current
 // directory), written through on every change, so records survive a restart without Save().
-// File format: one "key<TAB>i|f|s<TAB>value" line per entry, with \\, \t, \n, \r escaped.
+// File format: one "key<TAB>i|s<TAB>value" line per entry, with \\, \t, \n, \r escaped.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -18,17 +18,11 @@ namespace UnityEngine
 
 		public static int GetInt(string key) => GetInt(key, 0);
 		public static int GetInt(string key, int defaultValue) => D.TryGetValue(key, out var v) && v is int i ? i : defaultValue;
-		public static float GetFloat(string key) => GetFloat(key, 0f);
-		public static float GetFloat(string key, float defaultValue) => D.TryGetValue(key, out var v) && v is float f ? f : defaultValue;
 		public static string GetString(string key) => GetString(key, "");
 		public static string GetString(string key, string defaultValue) => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
 		public static void SetInt(string key, int value) => Set(key, value);
-		public static void SetFloat(string key, float value) => Set(key, value);
 		public static void SetString(string key, string value) => Set(key, value ?? "");
-		public static bool HasKey(string key) => D.ContainsKey(key);
-		public static void DeleteKey(string key) { if (D.Remove(key)) Write(); }
 		public static void DeleteAll() { D.Clear(); Write(); }
-		public static void Save() => Write();
 
 		static void Set(string key, object value)
 		{
@@ -50,8 +44,7 @@ namespace UnityEngine
 					var p = line.Split('\t');
 					if (p.Length != 3) continue;
 					string v = Unescape(p[2]);
-					data[Unescape(p[0])] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture)
-						: p[1] == "f" ? float.Parse(v, CultureInfo.InvariantCulture) : (object)v;
+					data[Unescape(p[0])] = p[1] == "i" ? int.Parse(v, CultureInfo.InvariantCulture) : (object)v;
 				}
 				return data;
 			}
@@ -61,9 +54,8 @@ namespace UnityEngine
 			var sb = new StringBuilder();
 			foreach (var kv in D)
 			{
-				string t = kv.Value is int ? "i" : kv.Value is float ? "f" : "s";
-				string v = kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : System.Convert.ToString(kv.Value, CultureInfo.InvariantCulture);
-				sb.Append(Escape(kv.Key)).Append('\t').Append(t).Append('\t').Append(Escape(v)).Append('\n');
+				string v = kv.Value is int i ? i.ToString(CultureInfo.InvariantCulture) : (string)kv.Value;
+				sb.Append(Escape(kv.Key)).Append(kv.Value is int ? "\ti\t" : "\ts\t").Append(Escape(v)).Append('\n');
 			}
 			string dir = Path.GetDirectoryName(Path.GetFullPath(file));
 			if (!Directory.Exists(dir)) Directory.CreateDirectory(dir);

@@ -10,7 +10,6 @@ namespace UnityEngine
 		/// <summary>fixedDeltaTime inside FixedUpdate, else FrameTime * timeScale.</summary>
 		public static float deltaTime => inFixed ? fixedDeltaTime : frameDelta;
 		public static float time => (float)(inFixed ? fixedT : t);
-		public static float fixedTime => (float)fixedT;
 		public static float timeScale { get => scale; set => scale = value < 0f ? 0f : value; }
 		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float realtimeSinceStartup => (float)real;

@@ -45,8 +45,8 @@ namespace UnityEngine
 		/// <summary>Moves along the object's own axes (Space.Self).</summary>
 		public void Translate(Vector3 translation) => position += TransformDirection(translation);
 		public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z));
+		/// <summary>Turns about the object's own axes (Space.Self).</summary>
 		public void Rotate(Vector3 eulerAngles) => lr = lr * Quaternion.Euler(eulerAngles);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 		public void LookAt(Transform target) => LookAt(target.position);
 		public void LookAt(Vector3 worldPosition) => rotation = Quaternion.LookRotation(worldPosition - position, Vector3.up);
 
@@ -68,7 +68,6 @@ namespace UnityEngine
 		public Transform root { get { var t = this; while (t.p is not null) t = t.p; return t; } }
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.parent = null; }
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
 		/// <summary>"a/b" below this transform, inactive children included. A missing path is made as placeholders.</summary>
