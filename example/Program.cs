@@ -110,7 +110,8 @@ public static class Program
 		if (phase != TouchPhase.Ended) Input.SetTouches(new Touch { position = finger, phase = TouchPhase.Stationary });
 	}
 
-	/// <summary>What NGUI's camera does on a tap: the active button's UIEventListener gets the click. A button the game
+	/// <summary>What NGUI's camera does on a tap: the active button gets the message OnClick, which its UIEventListener
+	/// hands to the game's handler (an exception there is logged, as in Unity). A button the game
 	/// never looked up is scene content that isn't here: it comes as a blank placeholder under the UI root, carrying the
 	/// listener a button carries, and the UI wires it as it wires every button.</summary>
 	public static bool Click(string name)
@@ -130,7 +131,7 @@ public static class Program
 		UIEventListener listener = button.GetComponent<UIEventListener>();
 		Collider[] colliders = button.GetComponents<Collider>();
 		if (!button.active || listener.onClick == null || (colliders.Length > 0 && !colliders[0].enabled)) return false;
-		listener.onClick(button);
+		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		return true;
 	}
 
