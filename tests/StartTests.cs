@@ -7,11 +7,11 @@ public class StartTests
 	public void StartGoesFromSplashThroughLoadToTheDailyScreen()
 	{
 		Run.Start();
-		Assert.Empty(PlayerLoop.Exceptions);
 		Assert.Equal(Scene.ST_SP, Scene.state);
 		Assert.True(Run.Until(() => Application.loadedLevelName == "load"));
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));
 		Assert.Equal("choosePlane", Application.loadedLevelName);
+		Assert.StartsWith("state ST_DAILY (14), level choosePlane", Program.Show());
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }
