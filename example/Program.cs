@@ -11,8 +11,20 @@ public static class Levels
 {
 	public static void Register()
 	{
-		foreach (string level in new[] { "sp", "cp", "load", "choosePlane" })
+		// The press clip every tip button loads untyped ("NGUI/Tip/Button"): an asset a placeholder cannot stand for.
+		Resources.Load<AnimationClip>("NGUI/Tip/Button");
+		foreach (string level in new[] { "sp", "cp", "load" })
 			Application.RegisterLevel(level, () => AddUI());
+		Application.RegisterLevel("choosePlane", () => {
+			AddUI();
+			// The plane preview: a Player the wing screen enables, with its wing formations.
+			GameObject player = new GameObject("Player");
+			GameObject wings = new GameObject("WingPositioner");
+			wings.transform.parent = player.transform;
+			for (int i = 0; i < WingPlane.TYPES; i++) new GameObject("Wing_" + i).transform.parent = wings.transform;
+			wings.AddComponent<MemberPositioner>();
+			player.AddComponent<Player>().enabled = false;
+		});
 		Application.RegisterLevel("play", () => {
 			AddUI();
 			GameObject camera = new GameObject("Main Camera");
@@ -125,8 +137,12 @@ public static class Program
 			foreach (Transform t in root.GetComponentsInChildren<Transform>())
 				if (t.name == name) { button = t.gameObject; break; }
 			if (button == null) button = GameObject.Find("UI Root (3D)/" + name);
+			// The UI wires it as it wired every button at the last state change; the others keep their handlers.
+			var handlers = new Dictionary<UIEventListener, UIEventListener.VoidDelegate>();
+			foreach (UIEventListener l in root.GetComponentsInChildren<UIEventListener>()) handlers[l] = l.onClick;
 			UIEventListener.Get(button);
 			UI.me.SendMessage("SetButtonListener");
+			foreach (var h in handlers) h.Key.onClick = h.Value;
 		}
 		UIEventListener listener = button.GetComponent<UIEventListener>();
 		Collider[] colliders = button.GetComponents<Collider>();

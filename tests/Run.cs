@@ -13,14 +13,18 @@ public static class Run
 	public static void Start(string prefs = null)
 	{
 		PlayerLoop.Reset();
-		foreach (Type t in typeof(UI).Assembly.GetTypes())
-		{
-			if (t.IsGenericTypeDefinition) continue;
-			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			// ConstructorInfo.Invoke skips a static constructor that already ran; a call through its pointer runs it again.
-			if (t.TypeInitializer != null) unsafe { ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
-		}
+		Type[] types = typeof(UI).Assembly.GetTypes();
+		foreach (Type t in types)
+			if (!t.IsGenericTypeDefinition)
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+		// Data's initializer fills other classes' tables (PlaneData.pws), so it runs after their own initializers, as
+		// on its first use in a new process. ConstructorInfo.Invoke skips a static constructor that already ran; a call
+		// through its pointer runs it again.
+		foreach (Type t in types)
+			if (!t.IsGenericTypeDefinition && t.TypeInitializer != null && t != typeof(Data))
+				unsafe { ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
+		unsafe { ((delegate*<void>)typeof(Data).TypeInitializer.MethodHandle.GetFunctionPointer())(); }
 		PlayerPrefs.UseFile(prefs ?? Path.GetTempFileName());
 		AndroidJavaObject.TestAnswersPaid = false;
 		Levels.Register();

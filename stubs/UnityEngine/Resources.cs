@@ -29,6 +29,8 @@ namespace UnityEngine
 		public static Object Load(string path, Type type)
 		{
 			string file = FindFile(path);
+			// Untyped, a path gives the asset kept there whatever its type (e.g. a clip a test placed with Load<T>).
+			if (type == typeof(Object) && file == null) foreach (var kv in cache) if (kv.Key.EndsWith(":" + path) && kv.Value) return kv.Value;
 			if (type == typeof(Object)) type = file != null ? typeof(TextAsset) : typeof(GameObject);
 			string key = type.FullName + ":" + path;
 			if (cache.TryGetValue(key, out var o) && o) return o;
@@ -40,10 +42,9 @@ namespace UnityEngine
 			if (o) o.name = name;
 			return cache[key] = o;
 		}
-		public static void UnloadAsset(Object assetToUnload)
-		{
-			foreach (var k in new List<string>(cache.Keys)) if (ReferenceEquals(cache[k], assetToUnload)) cache.Remove(k);
-		}
+		/// <summary>Unity reloads an unloaded asset on the next Load; here it simply stays kept (a tip frees its press
+		/// clip and textures each time it closes, and the next tip loads them again).</summary>
+		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 		internal static void Reset() => cache.Clear();
 

@@ -1,0 +1,275 @@
+// Menu jobs from the start, through the game's code as the example joins it: daily reward, main menu, choose plane,
+// choose wing and records kept across a restart; then the rules they rest on.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests
+{
+	/// <summary>A prefs file holding the given int records, as an earlier run would have left it.</summary>
+	static string Prefs(params (string key, int value)[] records)
+	{
+		string file = Path.GetTempFileName();
+		PlayerPrefs.UseFile(file);
+		foreach (var r in records) PlayerPrefs.SetInt(r.key, r.value);
+		return file;
+	}
+
+	/// <summary>Clicks the button as the example's "click" does, then lets its tweens finish (2.5 s).</summary>
+	static void Click(string name)
+	{
+		Assert.True(Program.Click(name), name);
+		PlayerLoop.Run(60);
+	}
+
+	/// <summary>A fresh start up to the main menu, claiming today's reward when the Daily screen comes.</summary>
+	static void ToMenu(string prefs = null)
+	{
+		Run.Start(prefs);
+		// The press clip every tip button loads (untyped, as "NGUI/Tip/Button"): an asset, not here.
+		Resources.Load<AnimationClip>("NGUI/Tip/Button");
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY || Scene.state == Scene.ST_MENU));
+		if (Scene.state == Scene.ST_DAILY) Click("Receive");
+		Assert.Equal(Scene.ST_MENU, Scene.state);
+	}
+
+	/// <summary>Menu "Start" leads to the rank screen; its "Plane Up" or "Wing Unlock" to the choose screens.
+	/// <paramref name="prefabs"/> builds prefab content after the start (which drops every loaded asset).</summary>
+	static void ToChoose(string button, string prefs = null, Action prefabs = null)
+	{
+		ToMenu(prefs);
+		if (prefabs != null) prefabs();
+		Markers();
+		Click("Start");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+		Click(button);
+	}
+
+	/// <summary>The rank map's focus and start markers, which the scene holds under holders naming them (UIParam).</summary>
+	static void Markers()
+	{
+		foreach (string holder in new[] { "Focus", "Start" })
+		{
+			GameObject h = GameObject.Find("UI Root (3D)/Global Panel/Choose Rank/Private/Panel/" + holder);
+			h.GetComponent<UIParam>().gameObjectParam = new GameObject(holder + " Marker");
+		}
+	}
+
+	/// <summary>What the "Plane Groups" prefab holds for browsing: the axis the planes turn on and the three plane
+	/// previews, each found through SceneObject and spinning with Rotate when in front.</summary>
+	static void PlaneGroups()
+	{
+		Transform groups = ((GameObject)Resources.Load("Prefabs/UI/Choose/Plane Groups")).transform;
+		groups.Find("Axis").gameObject.AddComponent<SceneObject>().keyName = "PlaneAxis";
+		for (int i = 0; i < PlaneData.MAX; i++)
+		{
+			GameObject plane = groups.Find("Axis/Groups/Plane Groups|" + i + "/Pointer/Plane").gameObject;
+			plane.AddComponent<SceneObject>().keyName = "Plane" + i;
+			plane.AddComponent<Rotate>();
+		}
+	}
+
+	/// <summary>The weapon prefabs the wing screen's plane preview starts with: a MemberPositioner with the main
+	/// weapon's level groups (no muzzles: the preview does not fire here).</summary>
+	static void Weapons()
+	{
+		// Run.Start gives PlaneData's statics their first values after Data's initializer has filled PlaneData.pws.
+		if (PlaneData.pws == null) { Data.Ranks = null; Data.LoadAll(); }
+		for (int p = 0; p < PlaneData.MAX; p++)
+		{
+			GameObject weapons = (GameObject)Resources.Load("Prefabs/Player/Weapon/" + p);
+			weapons.AddComponent<MemberPositioner>();
+			for (int l = 0; l < 4; l++) weapons.transform.Find("Id_0|Lev_" + l);
+		}
+	}
+
+	static string Logged(Action action)
+	{
+		TextWriter stdout = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try { action(); } finally { Console.SetOut(stdout); }
+		return log.ToString();
+	}
+
+	[Fact]
+	public void DailyClaimAddsTodaysGoldAndKeepsTheStreak()
+	{
+		string prefs = Prefs();
+		ToMenu(prefs);
+		Assert.Equal(1000 + 500, MainScript.money);
+		Assert.Equal(1500, PlayerPrefs.GetInt("1000"));
+		Assert.Equal(1, PlayerPrefs.GetInt("Daily|ComboDay"));
+		Assert.Equal("Received", PlayerPrefs.GetString("Daily|" + DateTime.Today));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void MainMenuButtonsToggleMusicShowAboutAndQuitThroughTheAndroidLink()
+	{
+		ToMenu();
+		string log = Logged(() => { Click("Charts"); Click("More"); });
+		Assert.Contains("activity.showRank()", log);
+		Assert.Contains("activity.moreGame()", log);
+		Click("Music");
+		Assert.False(Sound.openMusic);
+		Assert.False(Sound.openSound);
+		Click("Music");
+		Assert.True(Sound.openMusic && Sound.openSound);
+		Click("About");
+		Assert.Equal(Scene.ST_ABOUT, Scene.state);
+		Assert.True(Program.Run("back", ""));
+		Assert.Equal(Scene.ST_MENU, Scene.state);
+		Assert.Contains("activity.appQuit()", Logged(() => Program.Run("back", "")));
+		Markers();
+		Click("Start");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ChoosePlaneUnlocksWithGoldAndUpgradesOneLevelThenToTheTop()
+	{
+		ToChoose("Plane Up", Prefs(("1000", 110000)), PlaneGroups);
+		Assert.Equal(Scene.ST_CHOOSEPLANE, Scene.state);
+		Click("Right");
+		Assert.Equal(1, Player.planeType);
+		Click("Unlock");
+		Click("Confirm");
+		Assert.Equal(1, PlayerPrefs.GetInt("121"));
+		Assert.Equal(110500 - 40656, MainScript.money);
+		Click("Upgrade");
+		Assert.Equal(1, PlaneData.GetInstance(1).Upgrade);
+		Assert.Equal(110500 - 40656 - 2000, MainScript.money);
+		Click("Full");
+		Click("Confirm");
+		Assert.Equal(5, PlayerPrefs.GetInt("Plane|1|Upgrade"));
+		Assert.Equal(110500 - 40656 - 2000 - (4000 + 8000 + 16000 + 32000), PlayerPrefs.GetInt("1000"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ChooseWingUnlocksWithGoldAndEquipsOnLeaving()
+	{
+		ToChoose("Wing Unlock", Prefs(("1000", 20000)), Weapons);
+		Assert.Equal(Scene.ST_CHOOSEWING, Scene.state);
+		Click("Frame 2");
+		Assert.Equal(2, Player.wingType);
+		Click("Unlock");
+		Click("Confirm");
+		Assert.True(Data.WingDatas[2].Unlock);
+		Assert.Equal(20500 - 12000, MainScript.money);
+		Click("X");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+		Assert.Equal(2, PlayerPrefs.GetInt("Son"));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RecordsSurviveARestart()
+	{
+		string prefs = Prefs();
+		ToChoose("Plane Up", prefs);
+		Click("Upgrade");
+		int skills = Player.skillNum;
+		MainScript.PassRank();
+		Data.WingDatas[1].Unlock = true;
+		Run.Start(prefs);
+		bool daily = false;
+		Assert.True(Run.Until(() => (daily |= Scene.state == Scene.ST_DAILY) || Scene.state == Scene.ST_MENU));
+		Assert.False(daily);
+		Assert.Equal(1500 - 1000, MainScript.money);
+		Assert.Equal(1, PlaneData.GetInstance(0).Upgrade);
+		Assert.Equal(skills, Player.skillNum);
+		Assert.True(MainScript.ranks[1].Unlock);
+		Assert.False(MainScript.ranks[2].Unlock);
+		Assert.True(Data.WingDatas[1].Unlock);
+		Assert.False(Data.WingDatas[2].Unlock);
+		Assert.Equal(1, PlayerPrefs.GetInt("Daily|ComboDay"));
+	}
+
+	[Fact]
+	public void DailyStreakCarriesOnFromYesterdayWrapsAfterDaySevenAndRestartsAfterAMissedDay()
+	{
+		string prefs = Prefs(("Daily|ComboDay", 6));
+		PlayerPrefs.SetString("Daily|" + DateTime.Today.AddDays(-1), "Received");
+		ToMenu(prefs);
+		// Day seven: gold, skills and shields, then the streak wraps to the first day.
+		Assert.Equal(1000 + 2000, MainScript.money);
+		Assert.Equal(2 + 2, PlayerPrefs.GetInt("SkillNum"));
+		Assert.Equal(2 + 2, PlayerPrefs.GetInt("ShieldNum"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Daily|ComboDay"));
+
+		prefs = Prefs(("Daily|ComboDay", 3));
+		PlayerPrefs.SetString("Daily|" + DateTime.Today.AddDays(-2), "Received");
+		ToMenu(prefs);
+		Assert.Equal(1000 + 500, MainScript.money);
+		Assert.Equal(1, PlayerPrefs.GetInt("Daily|ComboDay"));
+	}
+
+	[Fact]
+	public void UpgradeStopsAtLevelFive()
+	{
+		ToChoose("Plane Up", Prefs(("Plane|0|Upgrade", 5), ("1000", 100000)));
+		Click("Upgrade");
+		Click("Full");
+		Assert.Equal(100500, MainScript.money);
+		Assert.Equal(5, PlaneData.GetInstance(0).Upgrade);
+		Assert.False(FixedTip.HasActiveTip);
+	}
+
+	[Fact]
+	public void ShortGoldOpensTheGoldTipForTheShortfallAndAnUnpaidPackGrantsNothing()
+	{
+		ToChoose("Plane Up", null, PlaneGroups);
+		Click("Right");
+		Click("Unlock");
+		Click("Confirm");
+		// 40656 - 1500 gold short: the smallest pack that covers it.
+		Assert.Equal("44000", FixedTip.GetTip(FixedTip.TipType.BuyGold).Number);
+		Click("Confirm");
+		Assert.False(AndroidLinker.me.isPay);
+		Assert.False(UI.me.clickScreen);
+		Assert.Equal(1500, MainScript.money);
+		Assert.False(MainScript.IsUnlockPlane(1));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LeavingWithALockedPlaneOrWingInFrontKeepsTheLastChosenOne()
+	{
+		ToChoose("Plane Up", null, PlaneGroups);
+		Click("Right");
+		Click("Next");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+		Assert.Equal(0, PlayerPrefs.GetInt("Parent", -1));
+
+		ToChoose("Wing Unlock", null, Weapons);
+		Click("Frame 3");
+		Click("X");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+		Assert.Equal(0, PlayerPrefs.GetInt("Son", -1));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ClickLockHoldsUntilTheUpgradeAnimationEnds()
+	{
+		ToChoose("Plane Up", Prefs(("1000", 10000)));
+		Assert.True(Program.Click("Upgrade"));
+		PlayerLoop.Frame();
+		Assert.True(UI.me.clickScreen);
+		// The upgrade button's collider is off and any other tap is swallowed until the level bar has moved.
+		Assert.False(Program.Click("Upgrade"));
+		Assert.True(Program.Click("Next"));
+		PlayerLoop.Frame();
+		Assert.Equal(Scene.ST_CHOOSEPLANE, Scene.state);
+		PlayerLoop.Run(60);
+		Assert.False(UI.me.clickScreen);
+		Assert.Equal(10500 - 1000, MainScript.money);
+		Assert.Equal(1, PlaneData.GetInstance(0).Upgrade);
+		Click("Next");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+	}
+}
