@@ -24,6 +24,12 @@ public static class Levels
 			for (int i = 0; i < WingPlane.TYPES; i++) new GameObject("Wing_" + i).transform.parent = wings.transform;
 			wings.AddComponent<MemberPositioner>();
 			player.AddComponent<Player>().enabled = false;
+			// The rank map's focus and start holders, each naming the marker it holds (set in the scene).
+			foreach (string holder in new[] { "Focus", "Start" })
+			{
+				GameObject h = GameObject.Find("UI Root (3D)/Global Panel/Choose Rank/Private/Panel/" + holder);
+				h.AddComponent<UIParam>().gameObjectParam = h.transform.Find(holder + " Marker").gameObject;
+			}
 		});
 		Application.RegisterLevel("play", () => {
 			AddUI();
@@ -35,8 +41,11 @@ public static class Levels
 			camera.AddComponent<SecurityCamera>();
 			camera.AddComponent<MainScript>();
 			new GameObject("Boss Father").tag = "BossFather";
-			AddSpace(FlatSpace.GROUND, 0, 10);
+			AddSpace(FlatSpace.GROUND, 0, 10).Find("Map").gameObject.AddComponent<Map>().width = 40;
 			AddSpace(FlatSpace.SKY, 20, 11);
+			// The play screen's objects the UI finds by SceneObject key.
+			foreach (string key in new[] { "Play/Panel/Score", "Play/Panel/Sprite Hp", "Play/Panel/Boss Hp", "Play/Panel/Boss Hp Title", "Screen Lock" })
+				GameObject.Find("UI Root (3D)/Global/" + key).AddComponent<SceneObject>();
 			new GameObject("Launcher").AddComponent<Launcher>().transform.position = new Vector3(0, 5, -50);
 			new GameObject("Item").AddComponent<Item>();
 		});
@@ -49,7 +58,7 @@ public static class Levels
 
 	/// <summary>A fly plane: a flat box collider on a layer of its own (the project's layer numbers are not here) that
 	/// touches nothing, as the project's layer matrix has it; only the rays of FlatSpace and Player look for it.</summary>
-	static void AddSpace(string name, float height, int layer)
+	static Transform AddSpace(string name, float height, int layer)
 	{
 		GameObject plane = new GameObject(name);
 		plane.transform.position = new Vector3(0, height, 0);
@@ -57,6 +66,7 @@ public static class Levels
 		for (int other = 0; other < 32; other++) Physics.IgnoreLayerCollision(layer, other, true);
 		plane.AddComponent<BoxCollider>().size = new Vector3(200, 0.01f, 400);
 		plane.AddComponent<FlatSpace>().stayLayer = 1 << plane.layer;
+		return plane.transform;
 	}
 }
 

@@ -40,20 +40,9 @@ public class MenuTests
 	{
 		ToMenu(prefs);
 		if (prefabs != null) prefabs();
-		Markers();
 		Click("Start");
 		Assert.Equal(Scene.ST_RANK, Scene.state);
 		Click(button);
-	}
-
-	/// <summary>The rank map's focus and start markers, which the scene holds under holders naming them (UIParam).</summary>
-	static void Markers()
-	{
-		foreach (string holder in new[] { "Focus", "Start" })
-		{
-			GameObject h = GameObject.Find("UI Root (3D)/Global Panel/Choose Rank/Private/Panel/" + holder);
-			h.GetComponent<UIParam>().gameObjectParam = new GameObject(holder + " Marker");
-		}
 	}
 
 	/// <summary>What the "Plane Groups" prefab holds for browsing: the axis the planes turn on and the three plane
@@ -122,7 +111,6 @@ public class MenuTests
 		Assert.True(Program.Run("back", ""));
 		Assert.Equal(Scene.ST_MENU, Scene.state);
 		Assert.Contains("activity.appQuit()", Logged(() => Program.Run("back", "")));
-		Markers();
 		Click("Start");
 		Assert.Equal(Scene.ST_RANK, Scene.state);
 		Assert.Empty(PlayerLoop.Exceptions);

@@ -14,8 +14,6 @@ public static class Play
 	public static void Start(int rank = 0, Action prefabs = null, string prefs = null)
 	{
 		Run.Start(prefs);
-		// Run.Start gives PlaneData's statics their first values after Data's initializer has filled PlaneData.pws.
-		if (PlaneData.pws == null) { Data.Ranks = null; Data.LoadAll(); }
 		Run.Until(() => Scene.state == Scene.ST_DAILY);
 		BuildPlayer();
 		foreach (Team team in Data.GetEnemyTeam(rank))
@@ -24,12 +22,6 @@ public static class Play
 		MainScript.gameRank = rank;
 		if (!MainScript.IsUnlockPlane(Player.planeType)) Player.planeType = MainScript.GetUnlockPlane();
 		Scene.SetNextStateAfterLoading(Scene.ST_PLAY);
-		Run.Until(() => Application.loadedLevelName == "play");
-		// Scene content with start scripts, before MainScript starts: the map under the ground plane (MainScript
-		// reuses it) and the play screen's objects the UI finds by SceneObject key.
-		GameObject.Find("GroundLayer").transform.Find("Map").gameObject.AddComponent<Map>().width = 40;
-		foreach (string key in new[] { "Score", "Sprite Hp", "Boss Hp", "Boss Hp Title", "Screen Lock" })
-			if (!SceneObject.GameObjects.ContainsKey(key)) GameObject.Find("UI Root (3D)/Global/Play/Panel/" + key).AddComponent<SceneObject>();
 		Run.Until(() => Player.Instance && Player.Instance.life != null);
 	}
 

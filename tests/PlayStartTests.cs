@@ -50,6 +50,7 @@ public class PlayStartTests
 		Assert.False(Player.CanControl);
 
 		Assert.True(Run.Until(() => Launcher.state == Launcher.StateEnum.Emit));
+		Assert.Equal(new Vector3(0, 5, -24), GameObject.Find("Launcher").transform.position);
 		Assert.Null(player.parent);
 		Assert.True(Player.Instance.IsStage());
 		Assert.True(Run.Until(() => Launcher.state == Launcher.StateEnum.End));

@@ -9,20 +9,12 @@ public class ShopTests
 	const string Turntable = "UI Root (3D)/Global Panel/Lottery/Panel/Circle/Turntable";
 
 	/// <summary>A fresh start through Daily and the menu's "Start" to the rank screen. Scene content built here: the
-	/// rank map's focus and start holders, whose UIParam names the marker moved onto the chosen rank, and the tips'
-	/// button clip "NGUI/Tip/Button" (an asset).</summary>
+	/// rank map's focus and start holders, whose UIParam names the marker moved onto the chosen rank.</summary>
 	static void ToRank(System.Action beforeStart = null)
 	{
 		Run.Start();
-		Resources.Load<AnimationClip>("NGUI/Tip/Button");
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));
 		Tap("Receive");
-		foreach (string holder in new[] { "Focus", "Start" })
-		{
-			GameObject h = GameObject.Find(RankPanel + holder), marker = new GameObject(holder + " Marker");
-			marker.transform.parent = h.transform;
-			h.GetComponent<UIParam>().gameObjectParam = marker;
-		}
 		if (beforeStart != null) beforeStart();
 		Tap("Start");
 		Assert.Equal(Scene.ST_RANK, Scene.state);

@@ -1,0 +1,216 @@
+// Rules the menu and play jobs rest on (issues 4, 5 and 10), each through the game's own code.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class RuleTests
+{
+	[Fact]
+	public void GameTextFromTheShippedFileFillsPlaceholders()
+	{
+		Run.Start();
+		Assert.Equal("获得护盾×3", UI.gameText["获得", "护盾", 3]);
+		Assert.Equal("支付6元购买?金币", UI.gameText["购买金币", 6]);		// a missing arg leaves '?'
+		Assert.Equal("积分加成10%20", UI.gameText["积分加成", 10, 20]);	// an extra arg is appended
+	}
+
+	[Fact]
+	public void EveryRankGetsAFreshListOfWavesSortedByTimeWithTheirCategory()
+	{
+		Run.Start();
+		for (int rank = 0; rank < Rank.RANKMAX; rank++)
+		{
+			List<Team> teams = Data.GetEnemyTeam(rank);
+			Assert.NotEmpty(teams);
+			for (int i = 0; i < teams.Count; i++)
+			{
+				Assert.Equal(Team.GetCategoryType(teams[i]), teams[i].category);
+				if (i > 0) Assert.True(teams[i - 1].time <= teams[i].time);
+			}
+			Assert.NotSame(teams[0], Data.GetEnemyTeam(rank)[0]);
+		}
+	}
+
+	[Fact]
+	public void RotateSpinsByItsSpeedPerSecondOnlyWhileEnabled()
+	{
+		PlayerLoop.Reset();
+		Rotate rotate = new GameObject("wing").AddComponent<Rotate>();
+		rotate.rotateSpeed = Vector3.forward * 90;
+		PlayerLoop.Run(12);
+		Assert.Equal(45f, rotate.transform.eulerAngles.z, 1);
+		rotate.enabled = false;
+		PlayerLoop.Run(12);
+		Assert.Equal(45f, rotate.transform.eulerAngles.z, 1);
+	}
+
+	[Fact]
+	public void SlideRaisesWaitFinishAfterItsWaitAndFrameEndAfterItsFramesThenHides()
+	{
+		PlayerLoop.Reset();
+		GameObject effect = new GameObject("0");
+		effect.active = false;
+		Slide slide = effect.AddComponent<Slide>();
+		slide.waitTime = 0.5f;
+		slide.frameCount = 4;
+		slide.delays = new float[] { 0.25f };
+		float waited = -1, ended = -1;
+		slide.onWaitFinish = () => waited = Time.time;
+		slide.onFrameEnd = () => ended = Time.time;
+		effect.active = true;
+		PlayerLoop.Run(48);
+		Assert.InRange(waited, 0.5f, 0.55f);
+		Assert.InRange(ended, 1.5f, 1.55f);		// four frames of 0.25 s after the wait
+		Assert.False(effect.active);
+	}
+
+	[Fact]
+	public void ShieldAbsorbsEnemyBulletsUntilShieldDelayEndsIt()
+	{
+		Run.Start();
+		Sound.audioObj.AddComponent<Sound>();		// what the Audio prefab carries: the sound names
+		GameObject shield = new GameObject("shield");
+		Object.DontDestroyOnLoad(shield);
+		shield.tag = "Shield";
+		shield.AddComponent<SphereCollider>().isTrigger = true;
+		shield.AddComponent<SkillShield>();
+		Assert.True(SkillShield.IsEnable);
+
+		GameObject bullet = new GameObject("bullet");
+		Object.DontDestroyOnLoad(bullet);
+		bullet.tag = "EnemyBullet";
+		bullet.AddComponent<SphereCollider>();
+		bullet.AddComponent<Bullet>();
+		PlayerLoop.Frame();
+		Assert.False(bullet.active);
+		Assert.True(Sound.audioClips.ContainsKey("shield"));	// SkillShield.me.OnHit played its sound
+		Assert.Empty(PlayerLoop.Exceptions);
+
+		float start = Time.time;
+		Assert.True(Run.Until(() => !SkillShield.IsEnable, 300));
+		Assert.InRange(Time.time - start, Player.shieldDelay - 0.1f, Player.shieldDelay + 0.1f);
+		Assert.False(shield.active);
+	}
+
+	[Fact]
+	public void GameAnimationPlaysFromTheStartAndRewindsFromTheEnd()
+	{
+		PlayerLoop.Reset();
+		Animation animation = new GameObject("body").AddComponent<Animation>();
+		animation.AddClip(new AnimationClip { length = 2 }, "phase1");
+		AnimationState state = animation["phase1"];
+		GameAnimation.Play(animation, "phase", 1, 2f);
+		Assert.Equal(0f, state.normalizedTime);
+		Assert.Equal(2f, state.speed);
+		Assert.True(animation.IsPlaying("phase1"));
+		GameAnimation.Rewind(animation, "phase1", 2f);
+		Assert.Equal(1f, state.normalizedTime);
+		Assert.Equal(-2f, state.speed);
+		Assert.True(animation.IsPlaying("phase1"));
+		// No Animation or no such clip (prefabs without them): nothing happens.
+		GameAnimation.Play(null, "anger");
+		GameAnimation.Rewind(animation, "anger");
+		Assert.True(animation.IsPlaying("phase1"));
+	}
+
+	[Fact]
+	public void AIHomesOnItsTargetAndHoldsWhilePaused()
+	{
+		PlayerLoop.Reset();
+		AI ai = new GameObject("bullet").AddComponent<AI>();
+		ai.target = new GameObject("enemy");
+		ai.target.transform.position = new Vector3(100, 0, 0);
+		Assert.Equal(0f, Vector3.Dot(ai.transform.forward, Vector3.right), 3);
+		PlayerLoop.Run(6);		// cosine of the angle to the target grows as it turns
+		Assert.True(Vector3.Dot(ai.transform.forward, (ai.target.transform.position - ai.transform.position).normalized) > 0.3f);
+
+		ai.Pause();
+		Vector3 held = ai.transform.position;
+		PlayerLoop.Run(6);
+		Assert.Equal(held, ai.transform.position);
+		ai.Continue();
+		PlayerLoop.Run(6);
+		Assert.True(Vector3.Distance(held, ai.transform.position) > 5);
+	}
+
+	[Fact]
+	public void ReusedEnemyBulletStartsFromTheDifficultyNotTheLastAiRate()
+	{
+		PlayerLoop.Reset();
+		MainScript.gameDifficulty = 0.8f;
+		GameObject bullet = new GameObject("bullet");
+		bullet.tag = "EnemyBullet";
+		AI ai = bullet.AddComponent<AI>();
+		bullet.AddComponent<Bullet>();		// BulletBase.Awake gives its AI the difficulty
+		for (int use = 0; use < 2; use++)
+		{
+			bullet.SetActiveRecursively(true);
+			ai.TimeScale *= 0.5f;		// as Weapon.CreateBullet with aiRate 0.5
+			Assert.Equal(0.4f, ai.TimeScale, 4);
+			bullet.SetActiveRecursively(false);		// back to the pool
+		}
+		MainScript.gameDifficulty = 1;
+	}
+
+	[Fact]
+	public void AuraFireballsFlyInForOneSecondBeforeTheAreaDamage()
+	{
+		PlayerLoop.Reset();
+		MainScript.enemys = new MemberManager("Enemys", "Prefabs/Enemy/");
+		MainScript.bossFather = new GameObject("Boss Father");
+		GameObject aura = new GameObject("aura");
+		aura.active = false;
+		Transform ball = new GameObject("fireball").transform;
+		ball.parent = aura.transform;
+		aura.AddComponent<AuraSkill>().fireBalls = new Transform[] { ball };
+		aura.active = true;
+		PlayerLoop.Run(12);
+		Assert.InRange(ball.localPosition.z, 8f, 12f);		// half way in, not NaN
+		Assert.True(AuraSkill.isSkill);
+		Assert.True(Run.Until(() => !AuraSkill.isSkill, 14));	// the damage ends the skill at 1 s
+		Assert.Equal(0f, ball.localPosition.z, 3);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void LeavingARoundFromThePauseMenuClearsTheBestCombo()
+	{
+		Play.Start(0);
+		Assert.True(Play.UntilControl());
+		MainScript.Combo = 7;		// as seven kills in a row (Enemy.SetDead)
+		MainScript.Combo = 0;
+		Assert.Equal(7, MainScript.ComboMax);
+		Program.Run("back", "");
+		Assert.Equal(Scene.ST_MIDMENU, Scene.state);
+		PlayerLoop.Run(24);		// the play panel fades out, then the UI takes clicks again
+		Assert.True(Program.Click("3"));		// back to the rank screen: MainScript.Free
+		Assert.True(Run.Until(() => MainScript.ComboMax == 0, 48));
+		Assert.Equal(Scene.ST_RANK, Scene.nextState);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void FirstWingsSkillOneEndsAfterFiveSecondsAndItsGunFiresAgain()
+	{
+		Play.Start(0, () =>
+		{
+			GameObject prefab = (GameObject)Resources.Load("Prefabs/WingPlane/4");
+			Weapon gun = prefab.AddComponent<Weapon>();
+			gun.isFriend = true;
+			gun.bulletTypesFromUnity = new int[0];
+			prefab.AddComponent<WingPlane>().skillDelay = 3;		// after its 1.5 s flight to its slot
+			Play.Built(prefab);
+			Player.wingType = 4;
+		});
+		Assert.True(Run.Until(() => Player.Instance.wingPlanes != null, 300));
+		WingPlane wing = Player.Instance.wingPlanes[0];
+		Weapon weapon = wing.GetComponent<Weapon>();
+		Assert.True(Run.Until(() => wing.IsSkill(WingPlane.SKILL_1), 24 * 4));
+		Assert.False(weapon.enabled);
+		float start = Time.time;
+		Assert.True(Run.Until(() => !wing.IsSkill(), 24 * 6));
+		Assert.InRange(Time.time - start, 4.9f, 5.1f);
+		Assert.True(weapon.enabled);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+}
