@@ -190,14 +190,12 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void FirstWingsSkillOneEndsAfterFiveSecondsAndItsGunFiresAgain()
+	public void FirstWingsSkillOneEndsAfterFiveSecondsAndTurnsItsGunBackOn()
 	{
 		Play.Start(0, () =>
 		{
 			GameObject prefab = (GameObject)Resources.Load("Prefabs/WingPlane/4");
-			Weapon gun = prefab.AddComponent<Weapon>();
-			gun.isFriend = true;
-			gun.bulletTypesFromUnity = new int[0];
+			prefab.AddComponent<Weapon>().isFriend = true;
 			prefab.AddComponent<WingPlane>().skillDelay = 3;		// after its 1.5 s flight to its slot
 			Play.Built(prefab);
 			Player.wingType = 4;
@@ -212,5 +210,32 @@ public class RuleTests
 		Assert.InRange(Time.time - start, 4.9f, 5.1f);
 		Assert.True(weapon.enabled);
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void CurveBeamIsMadeOnceAndReusedSoItsHitsShow()
+	{
+		Play.Start(0, () =>
+		{
+			PlaneData.pws[0].Type = 3;		// plane 0's main weapon as a curve beam (weapon type 3)
+			GameObject beam = (GameObject)Resources.Load("Prefabs/Bullet/Player/0");
+			beam.GetComponent<AI>().enabled = false;		// a beam hits by rays: no mover, no trigger
+			beam.GetComponent<BoxCollider>().enabled = false;
+			beam.AddComponent<CurveRenderer>().targetLayer = 1 << 14;
+			Play.Built(beam);
+		});
+		Assert.True(Play.UntilControl());
+		GameObject target = new GameObject("target");
+		target.layer = 14;
+		target.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+		target.transform.position = Player.Instance.transform.position + new Vector3(0, 0, 15);
+		Vector3 at = Camera.main.WorldToScreenPoint(Player.Instance.transform.position);
+		Program.Run("touch", at.x + " " + at.y);
+		Program.Run("drag", at.x + " " + (at.y + 1));
+		Assert.True(Player.IsAttack);
+		PlayerLoop.Run(24);
+		CurveRenderer[] beams = Player.Instance.GetComponentsInChildren<CurveRenderer>();
+		Assert.Single(beams);
+		Assert.True(beams[0].transform.childCount > 0);		// CurveHit's hit effect at the target
 	}
 }
