@@ -85,7 +85,7 @@ public static class Program
 		{
 			string[] w = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
 			if (w.Length == 0 || w[0].StartsWith("#")) continue;
-			Console.WriteLine("> " + line.Trim());
+			if (Console.IsInputRedirected) Console.WriteLine("> " + line.Trim());
 			if (w[0] == "quit") break;
 			if (!Run(w[0], w.Length > 1 ? w[1] : "")) Console.WriteLine("commands: frames N | click NAME | touch X Y | drag X Y | release | tap X Y | back | show | quit");
 		}
