@@ -145,7 +145,7 @@ public abstract class AndroidLinker : MonoBehaviour
     }
     public void FailCallBack()//失败回调
     {
-        if (Scene.IsState(3) || (Scene.LastState == 4 && Scene.IsState(22)) || Scene.IsState(4))
+        if (Scene.IsState(3) || (Scene.LastState == 4 && Scene.IsState(22)) || Scene.IsState(4) || Scene.IsState(40))
         {
             OnPayResume();
             SendFaild(thisMsgId);

@@ -39,6 +39,7 @@ public class ChallengeEngine : MonoBehaviour {
 	}
 
 	internal void SetChallengeTime(float challengeTime) {
+		this.challengeTime = challengeTime;
 	}
 
 	public int BossIndex{
@@ -165,7 +166,7 @@ public class ChallengeEngine : MonoBehaviour {
 		return Mathf.Min (score, 40) * Mathf.Min (score, 40);
     }
 
-	void OnDestory () {
+	void OnDestroy () {
 		me = null;
 	}
 }

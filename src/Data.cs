@@ -238,12 +238,18 @@ public static class Data
 			// Types 30..34 are bosses and 60..63 elites; 35 is left out, it pauses Map, which
 			// boss ranks replace with a tunnel.
 			int type = (rankType == Rank.RankTypeEnum.Boss ? 30 : 60) + rank / 5 % 4;
-			Team boss = NewTeam(time, type, 1, 0, new int[] { 1 },
-				NewPath(0, 6, 0, false, 4.5f, -4, 4.5f, 1.5f),
-				NewPath(1, 5, 2, true, 4.5f, 1.5f, 2, 2, 7, 2, 4.5f, 1.5f));
-			boss.isLoop = true;
-			boss.isLookPath = false;
-			teams.Add(boss);
+			// Challenge ranks (MainScript.InitRank) fight a chain of three bosses one after
+			// another, prefabs 64..69 (tagged BossChain).
+			bool chain = rank == 2 || rank == 8 || rank == 14;
+			for (int k = 0; k < (chain ? 3 : 1); k++)
+			{
+				Team boss = NewTeam(time + k, chain ? 64 + (rank / 6 + k) % 6 : type, 1, 0, new int[] { 1 },
+					NewPath(0, 6, 0, false, 4.5f, -4, 4.5f, 1.5f),
+					NewPath(1, 5, 2, true, 4.5f, 1.5f, 2, 2, 7, 2, 4.5f, 1.5f));
+				boss.isLoop = true;
+				boss.isLookPath = false;
+				teams.Add(boss);
+			}
 			break;
 		}
 

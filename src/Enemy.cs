@@ -750,6 +750,7 @@ public class Enemy : MonoBehaviour {
                 EnabledWeapons();
                 changeTime = -1;
                 if (IsBossChain(tag)) {
+                    ChallengeEngine.me.ChallengePhase++;
                     ChallengeEngine.Continue();
                 }
             }

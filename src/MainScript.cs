@@ -390,6 +390,11 @@ public class MainScript : GameContraler
 				Map.me.Pause ();
 			}
 			me.SetBossWar (true);
+			// The next boss of a chain ends the change (UI.InitChangeBoss) and gives the player control back.
+			if (UI.me.IsChangeBoss) {
+				UI.me.IsChangeBoss = false;
+				Player.CanControl = true;
+			}
 			me.boss.Add (t);
 			// Boss enemies are moved under bossFather. The enemy scans look there as a second
 			// group, and CheckBossWar also reads it.

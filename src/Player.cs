@@ -2253,15 +2253,16 @@ public partial class Player : MonoBehaviour
 		if (atk > 0)
 		{
 			// Each real hit gives 0.5 s of invulnerability and a brief hit-stop of 0.3 s scaled by
-			// the current time scale. Speed level 0 is not restored afterwards.
+			// the current time scale, then the speed from before the hit comes back (not level 0).
 			hurtTime = 0.5f;
 
 			MainScript.SetGameSpeed(0);
+			byte speedLevel = MainScript.lastSpeedLevel;
 			Clocker.Begin(0.3f * Time.timeScale, null, () =>
 			{
-				if (MainScript.lastSpeedLevel != 0)
+				if (speedLevel != 0)
 				{
-					MainScript.SetGameSpeed(MainScript.lastSpeedLevel);
+					MainScript.SetGameSpeed(speedLevel);
 				}
 			});
 		}

@@ -292,9 +292,9 @@ public partial class UI : GameContraler
         int score = GetStatisticsScore(rank.Score);
         int gold = GetGoldFromScore(score);
         Debug.Log("(MainScript.Score:" + MainScript.Score + "  >>>>>>>>>>>>>>>>>>>>>>>>><<<<<<<<<<<<<<<<<<<<<<<<<  rank.Score:" + rank.Score);
-        // moneyShow is set when the new-record panel opens, and it is cleared again on any
-        // statistics button. While it is set, re-entering this screen after the Record panel does
-        // not add the same coins twice.
+        // moneyShow is set when the new-record panel or the gift opens, and it is cleared again on
+        // any other statistics button. While it is set, re-entering this screen after the Record
+        // panel or the gift does not add the same coins twice.
         if (!moneyShow)
         {
             MainScript.money = MainScript.money + gold;
@@ -504,6 +504,8 @@ public partial class UI : GameContraler
                     TouchStatistics(2);
                     break;
                 case "Super Gift":
+                    isTip = true;
+                    moneyShow = true;
                     GameObject ui = LoadUI("Gift");
                     UIEffect(ui, PanelEffectType.FadeIn, true);
                     UIEffect(GameObject.Find(OBJ_MASK), PanelEffectType.FadeIn, true);

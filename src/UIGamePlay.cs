@@ -50,8 +50,8 @@ public partial class UI : GameContraler
         GameObject bosslabel = GameObject.Find(OBJ_BOSSNAME_LABEL);
         bosslabel.GetComponent<UITexture>().mainTexture = Resources.Load("Prefabs/UI/Waring/" + bossName[num]) as Texture;
         bosslabel.GetComponent<TweenPosition>().ResetToBeginning();
-        // The release runs when the banner tween finishes; FreeBossName checks isWarning, so only
-        // the first finish hands control back.
+        bosslabel.GetComponent<TweenPosition>().PlayForward();
+        // The release runs when the banner tween finishes, after a warning or a challenge limb.
         EventDelegate.Add(GameObject.Find(OBJ_BOSSNAME_LABEL).GetComponent<TweenPosition>().onFinished, () => { FreeBossName(); });
         // Enemies and the player stay frozen until FreeBossName runs.
         EnemyRunner.IsRun = false;
@@ -60,8 +60,6 @@ public partial class UI : GameContraler
 
     private void FreeBossName()
     {
-        if (!me.isWarning)
-            return;
         me.isWarning = false;
         EnemyRunner.IsRun = true;
         Player.IsControl = true;

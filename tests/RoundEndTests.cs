@@ -1,17 +1,28 @@
+// Round end jobs from the start (issue 9): the pause menu (J19); hurt, death and the relive and test-drive offers
+// (J20); the win with statistics, the next rank and the record screen (J21); then the rules they rest on.
 using System;
+using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 public class RoundEndTests
 {
-	static T F<T>(object o, string f)
+	/// <summary>A field the tests cannot see (internal or private); a Type for a static one.</summary>
+	static T Get<T>(object o, string field)
 	{
-		var fi = o.GetType().GetField(f, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public);
-		return (T)fi.GetValue(o);
+		Type t = o as Type ?? o.GetType();
+		return (T)t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o is Type ? null : o);
 	}
-	static float Hp() { return F<float>(F<object>(Player.Instance, "life"), "hp"); }
-	void Log(string s) { System.IO.File.AppendAllText("/tmp/p4/explore.txt", s + "\n"); }
 
+	static float Hp()
+	{
+		return Get<float>(Get<object>(Player.Instance, "life"), "hp");
+	}
+
+	/// <summary>The player's death effect "Prefabs/Effect/Death" as the prefab holds it: numbered frame animations
+	/// (Slide on a renderer); the last one's end hands the death on (Player.AddDeathEffect). A blank placeholder has no
+	/// children, so nothing would hand it on.</summary>
 	static void DeathEffect()
 	{
 		GameObject death = (GameObject)Resources.Load("Prefabs/Effect/Death");
@@ -25,22 +36,209 @@ public class RoundEndTests
 		Play.Built(death);
 	}
 
-	[Fact]
-	public void Explore()
+	/// <summary>A wave of small enemies diving one a second onto the player's spot and staying there (a last path of
+	/// one point starts no flight): each rams the player (100 damage) and dies on it.</summary>
+	static void Ram(int num)
 	{
-		System.IO.File.WriteAllText("/tmp/p4/explore.txt", "");
-		Play.Start(0, DeathEffect);
+		Vector3 spot = new Vector3(0, 20, -5);
+		EnemyRunner.SetRunners(new List<Team> { new Team { type = 2, num = num, space = 1, paths = new[] {
+			new MovePath { speed = 10, point = new[] { spot + Vector3.forward * 20, spot } }, new MovePath { point = new[] { spot } } } } });
+	}
+
+	static void Click(string button, Func<bool> until)
+	{
+		Assert.True(Program.Click(button), button);
+		Assert.True(Run.Until(until, 3000), button);
+	}
+
+	[Fact]
+	public void BackKeyPausesMusicAndSoundGoOffResumeCountsDownRestartReplaysAndMenuLeavesForTheRanks()
+	{
+		Play.Start(1);
 		Assert.True(Play.UntilControl());
-		Player p = Player.Instance;
-		Log("hp " + Hp() + " max " + 0 + " phase " + 0);
-		for (int i = 0; i < 3000; i++) {
-			float hp = Hp();
-			PlayerLoop.Frame();
-			if (Hp() != hp) Log(i + " hp " + Hp() + " state " + Scene.state + " ts " + Time.timeScale);
-			if (Hp() <= 0) break;
-		}
-		for (int i = 0; i < 200; i++) { PlayerLoop.Frame(); if (i % 10 == 0) Log(i + " state " + Scene.state + " ts " + Time.timeScale + " tip " + Tip.HasActiveTip + " body " + F<GameObject>(p, "body").active); }
-		Log(Program.Show());
-		foreach (var e in PlayerLoop.Exceptions) Log(e.ToString());
+		Assert.True(Run.Until(() => Hp() < 300));
+
+		// Paused within the hit's slow-down.
+		Program.Run("back", "");
+		Assert.Equal(Scene.ST_MIDMENU, Scene.state);
+		Assert.Equal(0, Time.timeScale);
+		float runtime = EnemyRunner.Runtime;
+		PlayerLoop.Run(24);
+		Assert.Equal(runtime, EnemyRunner.Runtime);
+		Program.Click("0");
+		Program.Click("1");
+		Assert.False(Sound.openMusic || Sound.openSound);
+		Assert.Contains("Midmenu/Panel/BG/Left/0 [2]", Program.Show());
+		Click("4", () => Scene.state == Scene.ST_321GO);
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_PLAY && Player.CanControl, 24 * 4));
+		Assert.Equal(1, Time.timeScale);
+		Assert.True(Run.Until(() => EnemyRunner.Runtime > runtime, 2));
+
+		Program.Run("back", "");
+		PlayerLoop.Run(24);
+		Click("2", () => Scene.state == Scene.ST_READY);
+		Assert.True(Play.UntilControl());
+		Assert.Equal(300, Hp());
+		Assert.True(EnemyRunner.Runtime < runtime);
+
+		Program.Run("back", "");
+		PlayerLoop.Run(24);
+		Click("3", () => Scene.state == Scene.ST_RANK);
+		Assert.Equal("choosePlane", Application.loadedLevelName);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void RamsHurtAndKillTheDeathEffectOffersReliveUnpaidItStaysAndDecliningEndsTheRoundUnfinished()
+	{
+		Play.Start(1, DeathEffect);
+		Assert.True(Play.UntilControl());
+		Ram(3);
+		UISprite hpBar = SceneObject.GameObjects["Sprite Hp"].GetComponent<UISprite>();
+		Assert.True(Run.Until(() => Hp() < 300));
+		Assert.Equal(200, Hp());
+		Assert.NotNull(Get<Index[]>(typeof(UI), "indexs")[9]);
+		Assert.True(Run.Until(() => Math.Abs(hpBar.fillAmount - 2 / 3f) < 1e-4f, 24 * 2));
+		Assert.True(Run.Until(() => Player.Instance.IsDead()));
+		Assert.False(Player.CanControl);
+		Assert.False(Tip.HasActiveTip);
+
+		Assert.True(Run.Until(() => Tip.HasActiveTip, 24 * 5));
+		Assert.Equal(0, Time.timeScale);
+		Assert.Contains("Tip/BuyRelive/Panel/Info \"支付2元立即复活\"", Program.Show());
+		Click("Confirm", () => AndroidLinker.me.isPay);
+		Assert.Equal(Android.PAY_RELIVE, AndroidLinker.thisMsgId);
+		Assert.True(Run.Until(() => !AndroidLinker.me.isPay, 2));
+		PlayerLoop.Run(24);
+		Assert.True(Tip.HasActiveTip && Player.Instance.IsDead());
+
+		int money = MainScript.money, collected = MainScript.Score;
+		Click("X", () => Scene.state == Scene.ST_STATISTICS);
+		Assert.False(MainScript.ThisRank.IsFinished);
+		Assert.Contains("Statistics/Panel/Title [1]", Program.Show());
+		Assert.False(MainScript.ranks[2].Unlock);
+		Assert.Equal(money + Score(MainScript.ThisRank, collected) / 12, MainScript.money);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void DyingAgainOnARankPastFiveOffersTheTestDriveWhoseUnpaidEndGivesThePlaneBackAndWins()
+	{
+		Play.Start(6, () => { DeathEffect(); Play.Enemy(2, 0); });
+		Assert.True(Play.UntilControl());
+		Ram(3);
+		Assert.True(Run.Until(() => Tip.HasActiveTip));
+		Click("X", () => Scene.state == Scene.ST_STATISTICS);
+		Assert.Equal(6, MainScript.lastDead);
+		Click("Restart", () => Scene.state == Scene.ST_READY);
+		Assert.True(Play.UntilControl());
+		Ram(3);
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_TESTDRIVE));
+		Assert.False(Tip.HasActiveTip);
+		Assert.Equal(0, MainScript.lastDead);
+
+		Click("Button", () => Scene.state == Scene.ST_PLAY);
+		Assert.True(MainScript.isTestDriving);
+		Assert.Equal(2, Player.planeType);
+		Assert.Equal(5, Data.PlaneDatas[2].Upgrade);
+		Assert.Contains("Play/Panel/Icon [5-3]", Program.Show());
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_TESTDRIVEOVER));
+		Click("Button", () => Scene.state == Scene.ST_PLAY);
+		Assert.Equal(0, Player.planeType);
+		Assert.False(MainScript.IsUnlockPlane(2));
+		Assert.Equal(0, Data.PlaneDatas[2].Upgrade);
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_STATISTICS));
+		Assert.True(MainScript.ThisRank.IsFinished);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	/// <summary>The statistics panel as the scene holds it before its first showing (a placeholder would carry a
+	/// blank TweenTime on request, and the screen would take itself as shown before: no score kept, no record check),
+	/// with its info label's template.</summary>
+	static void StatisticsPanel()
+	{
+		Play.Built(GameObject.Find("UI Root (3D)/Global/Statistics"));
+		GameObject.Find("UI Root (3D)/Global/Statistics/Panel/Info").AddComponent<UILabel>().text = "kills ? combo ? score ? best ? all ? gold ?";
+	}
+
+	/// <summary>The statistics score: base (if finished) plus collected score, times the rank, plane and wing
+	/// ratios, then times (60 + best combo) %.</summary>
+	static int Score(Rank rank, int collected)
+	{
+		int sb = (int)(((rank.IsFinished ? rank.BaseScore : 0) + collected) * (rank.ScoreRatio / 100f * Player.PlaneDat.Score / 100f * Player.WingDat.Score / 100f));
+		return (int)((60 + MainScript.ComboMax) / 100f * sb);
+	}
+
+	static void DragTo(Vector3 sky)
+	{
+		Vector3 from = Camera.main.WorldToScreenPoint(Player.Instance.transform.position), to = Camera.main.WorldToScreenPoint(sky);
+		Program.Run("touch", from.x + " " + from.y);
+		Program.Run("drag", to.x + " " + to.y);
+	}
+
+	/// <summary>Plays the rank firing from x until the win screen; the collected score.</summary>
+	static int Win(float x = 0)
+	{
+		Assert.True(Play.UntilControl());
+		StatisticsPanel();
+		DragTo(new Vector3(x, 20, -10));
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_WIN, 24 * 120));
+		Assert.True(MainScript.ThisRank.IsFinished);
+		return MainScript.Score;
+	}
+
+	[Fact]
+	public void WinCountsScoreAndGoldUnlocksTheNextRankShowsTheRecordAndAllIsKeptOverARestart()
+	{
+		string prefs = System.IO.Path.GetTempFileName();
+		Play.Start(1, null, prefs);
+		int money = MainScript.money;
+		Rank rank = MainScript.ThisRank;
+		int score = Score(rank, Win()), gold = score / 12;
+		UILabel info = GameObject.Find("UI Root (3D)/Global/Statistics/Panel/Info").GetComponent<UILabel>();
+		Assert.True(MainScript.ComboMax > 1);
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_STATISTICS, 24 * 5));
+		Assert.Equal(money + gold, MainScript.money);
+		Assert.True(MainScript.ranks[2].Unlock);
+
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_RECORD, 24 * 3));
+		Assert.Equal("kills " + rank.KillCount + " combo " + MainScript.ComboMax + " score " + score + " best " + score + " all " + score + " gold " + gold, info.text);
+		Assert.Equal(score, rank.ScoreMax);
+		Click("Cancel", () => Scene.state == Scene.ST_STATISTICS);
+		PlayerLoop.Run(24);
+		Assert.Equal(money + gold, MainScript.money);
+		Click("Button Forward", () => Scene.state == Scene.ST_RANK);
+		Assert.Empty(PlayerLoop.Exceptions);
+
+		Run.Start(prefs);
+		Assert.True(MainScript.ranks[2].Unlock);
+		Assert.False(MainScript.ranks[3].Unlock);
+		Assert.Equal(score, MainScript.ranks[1].ScoreMax);
+		Assert.Equal(money + gold, MainScript.money);
+	}
+
+	[Fact]
+	public void StatisticsGiftDoesNotPayAgainAndARestartedRoundScoresWithItsOwnBestCombo()
+	{
+		Play.Start(1);
+		Win();
+		int combo = MainScript.ComboMax;
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_RECORD, 24 * 10));
+		Click("Cancel", () => Scene.state == Scene.ST_STATISTICS);
+		PlayerLoop.Run(24);
+		int money = MainScript.money;
+		Click("Super Gift", () => Scene.state == Scene.ST_GIFT);
+		PlayerLoop.Run(24);
+		Click("X", () => Scene.state == Scene.ST_STATISTICS);
+		PlayerLoop.Run(24);
+		Assert.Equal(money, MainScript.money);
+
+		// The restarted round is played from the side, with a smaller best combo of its own.
+		Click("Restart", () => Scene.state == Scene.ST_READY);
+		int collected = Win(-15);
+		Assert.True(MainScript.ComboMax < combo);
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_STATISTICS, 24 * 5));
+		Assert.Equal(Score(MainScript.ThisRank, collected), MainScript.Score);
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 }

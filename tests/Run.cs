@@ -13,6 +13,8 @@ public static class Run
 	public static void Start(string prefs = null)
 	{
 		PlayerLoop.Reset();
+		// The prefs come first: the game's initializers read them (Data's ranks, planes and wings).
+		PlayerPrefs.UseFile(prefs ?? Path.GetTempFileName());
 		Type[] types = typeof(UI).Assembly.GetTypes();
 		foreach (Type t in types)
 			if (!t.IsGenericTypeDefinition)
@@ -25,7 +27,6 @@ public static class Run
 			if (!t.IsGenericTypeDefinition && t.TypeInitializer != null && t != typeof(Data))
 				unsafe { ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
 		unsafe { ((delegate*<void>)typeof(Data).TypeInitializer.MethodHandle.GetFunctionPointer())(); }
-		PlayerPrefs.UseFile(prefs ?? Path.GetTempFileName());
 		AndroidJavaObject.TestAnswersPaid = false;
 		Levels.Register();
 		Application.LoadLevel("sp");

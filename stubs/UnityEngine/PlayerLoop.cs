@@ -265,6 +265,7 @@ namespace UnityEngine
 		static void DestroyTree(GameObject g, bool detach)
 		{
 			if (g.destroyed) return;
+			g.activeFlag = false; // Unity deactivates a destroyed object before its OnDisable/OnDestroy
 			var comps = g.comps.ToArray();
 			foreach (var c in comps) if (c is Behaviour b) Sleep(b);
 			foreach (var c in comps) if (c is Behaviour b && b.awoken) Call(b, Msg.OnDestroy);

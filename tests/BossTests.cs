@@ -1,0 +1,385 @@
+// Play jobs from the start (issue 9): bosses (J14), puzzles and stones (J17), challenge mode (J22); then the rules they
+// rest on: limb damage and phases, the challenge clock, stones during a puzzle.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class BossTests
+{
+	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+
+	/// <summary>An internal field of the game's (the tests see only its public surface).</summary>
+	static T F<T>(object o, string field)
+	{
+		return (T)o.GetType().GetField(field, Any).GetValue(o);
+	}
+
+	static List<Enemy> Bosses() { return F<List<Enemy>>(MainScript.me, "boss"); }
+	static List<Limb> Limbs(Enemy boss) { return F<List<Limb>>(boss, "limbs"); }
+	static float Hp(object owner) { return F<float>(F<object>(owner, "life"), "hp"); }
+	static int Phase(Enemy boss) { return F<int>(F<object>(boss, "life"), "phase"); }
+	static Vector3 PlayerBox() { return Player.Instance.GetComponent<BoxCollider>().size; }
+	static bool TipShown(FixedTip.TipType type) { Tip tip; return Tip.GetTip(type.ToString(), out tip); }
+	static void Hurt(Limb limb, float atk) { typeof(Limb).GetMethod("Hurt", Any).Invoke(limb, new object[] { atk }); }
+
+	/// <summary>A boss limb's HP on a rank: the limb life's base grown by the rank.</summary>
+	static float LimbHp(int rank)
+	{
+		Life life = Data.GetLife(4);
+		return F<float[]>(life, "hpMax")[0] + F<int>(life, "hpGrow") * rank;
+	}
+
+	/// <summary>A boss prefab "Prefabs/Enemy/&lt;type&gt;": Enemy (boss body life) without a collider of its own, one
+	/// limb a phase (Limb with the boss limb life and the phase's time limit, trigger box, enemy layer; boss 30's second
+	/// limb turns with a Rotate) and the given guns (Weapon children named "Gun|show|hide").</summary>
+	static GameObject Boss(int type, string tag, int phases, float limitTime = 20, params string[] guns)
+	{
+		GameObject go = (GameObject)Resources.Load("Prefabs/Enemy/" + type);
+		go.tag = tag;
+		go.layer = 14;
+		Enemy enemy = go.AddComponent<Enemy>();
+		enemy.lifeId = 3;
+		enemy.enemyType = Enemy.EnemyType.Boss;
+		for (int p = 0; p < phases; p++)
+		{
+			GameObject limb = go.transform.Find("Limb " + p).gameObject;
+			limb.tag = tag;
+			limb.layer = 14;
+			Limb l = limb.AddComponent<Limb>();
+			l.lifeId = 4;
+			l.activePhase = p;
+			l.limitTime = limitTime;
+			BoxCollider box = limb.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = Vector3.one * 4;
+			if (type == 30 && p == 1) limb.AddComponent<Rotate>();
+		}
+		foreach (string gun in guns) go.transform.Find(gun).gameObject.AddComponent<Weapon>();
+		return Play.Built(go);
+	}
+
+	/// <summary>A puzzle prefab "Prefabs/Puzzle/&lt;type&gt;" at sky height: PuzzleEngine (its start delay) carrying under
+	/// "Puzzles" one board (Puzzle) of col x row tiles, each a quad under "Coord" showing the one picture. The board's
+	/// layer stands for the project's "Puzzle" layer, meeting only the player; the player meets the tiles' "Item" layer.</summary>
+	static void PuzzlePrefab(int type, float delay, int col, int row)
+	{
+		GameObject go = (GameObject)Resources.Load("Prefabs/Puzzle/" + type);
+		go.transform.position = new Vector3(0, 20, 0);
+		PuzzleEngine engine = go.AddComponent<PuzzleEngine>();
+		engine.time = delay;
+		Puzzle board = go.transform.Find("Puzzles/Board").gameObject.AddComponent<Puzzle>();
+		board.gameObject.layer = 17;
+		board.UpdateIndexs(col, row);
+		board.textures = new Texture[] { Resources.Load<Texture>("Prefabs/Puzzle/Picture") };
+		GameObject[] tiles = new GameObject[col * row];
+		for (int i = 0; i < tiles.Length; i++)
+		{
+			board.indexs[i] = 0;
+			tiles[i] = board.transform.Find("Coord/" + i).gameObject;
+		}
+		board.transform.Find("Coord").localEulerAngles = Vector3.right * 90;
+		typeof(Puzzle).GetField("puzzles", Any).SetValue(board, tiles);
+		engine.puzzles = new Puzzle[] { board };
+		Play.Built(go);
+		for (int l = 0; l < 32; l++) Physics.IgnoreLayerCollision(17, l, l != 12);
+		Physics.IgnoreLayerCollision(12, LayerMask.NameToLayer("Item"), false);
+	}
+
+	/// <summary>The stone prefab "Prefabs/Enemy/40": Enemy (normal life), trigger box, tag "Stone", enemy layer.</summary>
+	static void Stone()
+	{
+		GameObject go = (GameObject)Resources.Load("Prefabs/Enemy/40");
+		go.tag = "Stone";
+		go.layer = 14;
+		go.AddComponent<Enemy>().lifeId = 1;
+		BoxCollider box = go.AddComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = Vector3.one * 2;
+		go.AddComponent<MeshRenderer>();
+		Play.Built(go);
+	}
+
+	/// <summary>The play scene's flashing warning, the GUITexture "GUI Textures/Waring" the UI collects on Awake.</summary>
+	static GameObject Warning()
+	{
+		GUITexture waring = new GameObject("Waring").AddComponent<GUITexture>();
+		F<Dictionary<string, GUITexture>>(UI.me, "guiTxs")["Waring"] = waring;
+		return waring.gameObject;
+	}
+
+	/// <summary>The strongest plane, fully upgraded, so a limb falls in seconds.</summary>
+	static void Strong()
+	{
+		MainScript.planeUnlock[2] = 1;
+		Player.planeType = 2;
+		Data.PlaneDatas[2].Upgrade = 5;
+	}
+
+	/// <summary>Steers the player under the boss's enabled limb (else the middle), one drag a frame, until the
+	/// condition holds; the first drag under control starts the firing.</summary>
+	static bool Chase(Enemy boss, Func<bool> until, int max = 24 * 90)
+	{
+		for (int i = 0; i < max && !until(); i++)
+		{
+			Limb limb = boss ? Limbs(boss).Find(l => l && l.enabled) : null;
+			Vector3 to = Camera.main.WorldToScreenPoint(new Vector3(limb ? limb.transform.position.x : 0, 20, -10));
+			Program.Run("drag", to.x + " " + to.y);
+		}
+		return until();
+	}
+
+	static void Touch()
+	{
+		Vector3 at = Camera.main.WorldToScreenPoint(Player.Instance.transform.position);
+		Program.Run("touch", at.x + " " + at.y);
+	}
+
+	[Fact]
+	public void BossRankWarnsThenFightsLimbByLimbAndDiesAfterTheBombSequence()
+	{
+		Play.Start(4, () => { Boss(30, "Boss", 2); Strong(); });
+		GameObject waring = Warning();
+		Assert.True(Play.UntilControl());
+		Touch();
+		// The boss wave waits for the waves before it and raises the warning, which holds it 5 s.
+		Team team = Data.GetEnemyTeam(4).Find(t => t.type == 30);
+		Assert.True(Chase(null, UI.IsWarning));
+		Assert.InRange(EnemyRunner.Runtime, team.time, team.time + 0.05f);
+		float warned = Time.time;
+		Assert.True(Run.Until(() => waring.active, 2));
+		Assert.True(Run.Until(() => Bosses().Count == 1, 24 * 8));
+		Assert.InRange(Time.time - warned, 5, 7);
+		Assert.False(waring.active);
+		Enemy boss = Bosses()[0];
+		Assert.Same(MainScript.bossFather.transform, boss.transform.parent);
+		Assert.True(MainScript.me.isBossWar);
+
+		// Its HP is its limbs' (one a phase, the limb life grown by the rank); they are untouchable for its first 5 s.
+		Limb first = Limbs(boss).Find(l => l.activePhase == 0), second = Limbs(boss).Find(l => l.activePhase == 1);
+		Assert.Equal(2 * LimbHp(4), F<float[]>(F<object>(boss, "life"), "hpMax")[0]);
+		Assert.Equal(LimbHp(4), Hp(first));
+		float came = Time.time;
+		Assert.True(Run.Until(() => first.enabled, 24 * 6));
+		Assert.InRange(Time.time - came, 4.9f, 5.1f);
+		Assert.False(second.enabled);
+		// The boss bar shows the enabled limb's share of its HP.
+		UISprite bar = SceneObject.GameObjects["Boss Hp"].GetComponent<UISprite>();
+		Assert.True(Chase(boss, () => Hp(first) < LimbHp(4) && Math.Abs(bar.fillAmount - Hp(first) / LimbHp(4)) < 1e-3f));
+
+		// The first limb's death moves the boss to phase 1: 5 s with no limb up, then the second, turning (boss 30).
+		Assert.True(Chase(boss, () => Phase(boss) == 1));
+		Assert.True(first == null);
+		Assert.False(second.GetComponent<Rotate>().enabled);
+		came = Time.time;
+		Assert.True(Run.Until(() => second.enabled, 24 * 6));
+		Assert.InRange(Time.time - came, 4.9f, 5.1f);
+		Assert.True(second.GetComponent<Rotate>().enabled);
+
+		// The last limb emptied starts the bomb sequence: no more firing, the boss sinks 15 over 5 s, the flash
+		// (0.7 s, 0.5 s, 3 s), then it dies, counted as a kill, and the rank ends.
+		int kills = MainScript.ThisRank.KillCount;
+		Assert.True(Chase(boss, () => Hp(second) == 0));
+		Assert.False(Player.CanAttack);
+		float bombed = Time.time, y = boss.transform.position.y;
+		Assert.True(Run.Until(() => Time.time - bombed >= 5));
+		Assert.Equal(y - 15, boss.transform.position.y, 1);
+		Assert.True(Run.Until(() => boss == null, 24 * 6));
+		Assert.InRange(Time.time - bombed, 9.1f, 9.4f);
+		Assert.Equal(kills + 1, MainScript.ThisRank.KillCount);
+		Assert.Empty(Bosses());
+		Assert.False(MainScript.me.isBossWar);
+		Assert.True(Run.Until(() => MainScript.ThisRank.IsFinished, 2));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Theory]
+	[InlineData("Boss", 5f, 5f)]
+	[InlineData("Elite", 0f, 0.5f)]
+	public void ALimbTakesDamageOnlyWhileUpAndItsDeathMovesTheBossToTheNextPhaseAndItsGuns(string tag, float arrive, float change)
+	{
+		int type = tag == "Boss" ? 31 : 62;
+		Play.Start(4, () => Boss(type, tag, 3, 20, "Gun|0|1", "Gun|1|0"));
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		Team team = Data.GetEnemyTeam(4).Find(t => t.type == 30);
+		team.type = type;
+		float created = Time.time;
+		MainScript.CreateTeam(team);
+		PlayerLoop.Frame();
+		// An elite flies in the enemy pool, a boss under the boss father.
+		Enemy boss = new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>()).Find(e => e.tag == tag) ?? Bosses()[0];
+		List<Limb> limbs = new List<Limb>(Limbs(boss));
+		limbs.Sort((a, b) => a.activePhase.CompareTo(b.activePhase));
+		Weapon gun01 = boss.transform.Find("Gun|0|1").GetComponent<Weapon>(), gun1 = boss.transform.Find("Gun|1|0").GetComponent<Weapon>();
+		Assert.Equal(3 * LimbHp(4), F<float[]>(F<object>(boss, "life"), "hpMax")[0]);
+
+		if (arrive > 0)
+		{
+			Hurt(limbs[0], 100);
+			Assert.Equal(LimbHp(4), Hp(limbs[0]));
+		}
+		Assert.True(Run.Until(() => limbs[0].enabled, 24 * 6));
+		Assert.InRange(Time.time - created, arrive - 0.1f, arrive + 0.1f);
+		PlayerLoop.Frame();
+		Assert.True(gun01.enabled);
+		Assert.False(gun1.enabled);
+		Hurt(limbs[1], 100);
+		Hurt(limbs[0], 100);
+		Assert.Equal(LimbHp(4), Hp(limbs[1]));
+		Assert.Equal(LimbHp(4) - 100, Hp(limbs[0]));
+		Assert.Equal(3 * LimbHp(4) - 100, (float)typeof(Enemy).GetMethod("GetBossHpWithLimbs", Any).Invoke(boss, null));
+
+		// More than its HP empties the limb: phase 1, every limb down for the change, then the next limb and the
+		// guns of phase 1 ("Gun|0|1" stops before it, "Gun|1|0" never stops).
+		Hurt(limbs[0], 1e6f);
+		PlayerLoop.Frame();
+		Assert.Equal(1, Phase(boss));
+		Assert.True(limbs[0] == null);
+		Assert.False(limbs[1].enabled);
+		float changed = Time.time;
+		Assert.True(Run.Until(() => limbs[1].enabled, 24 * 6));
+		Assert.InRange(Time.time - changed, change - 0.1f, change + 0.1f);
+		Assert.False(limbs[2].enabled);
+		Assert.False(gun01.enabled);
+		Assert.True(gun1.enabled);
+		PlayerLoop.Frame();
+		Hurt(limbs[1], 1e6f);
+		Assert.True(Run.Until(() => limbs[2].enabled, 24 * 6));
+		Assert.Equal(2, Phase(boss));
+		Assert.True(gun1.enabled);
+	}
+
+	[Fact]
+	public void GoldRankPuzzleSprintsAndCollectsItsTilesThenTheStonesComeToBeShot()
+	{
+		Play.Start(3, () => { PuzzlePrefab(1 + 3 % 3, 0.5f, 2, 2); Stone(); });
+		Assert.True(Play.UntilControl());
+		// The puzzle team comes on time: the map speeds up toward 8, the player stops firing and catches with a box of 6.
+		Team puzzle = Data.GetEnemyTeam(3).Find(t => t.id == 2003);
+		Func<PuzzleEngine[]> engines = () => MainScript.puzzles == null ? new PuzzleEngine[0] : MainScript.Puzzles.kind.GetComponentsInChildren<PuzzleEngine>();
+		Assert.True(Run.Until(() => engines().Length == 1, 24 * 60));
+		Assert.InRange(EnemyRunner.Runtime, puzzle.time, puzzle.time + 0.05f);
+		Assert.True(PuzzleEngine.isPuzzle);
+		Assert.False(Player.CanAttack);
+		Assert.Equal(Vector3.one * 6, PlayerBox());
+		Assert.Equal(8, F<float>(Map.me, "fastScale"));
+
+		// The board slides in; touching the player it lays its tiles, which the player picks up for 10 each. A second
+		// after the board has passed the engine goes and the player's box is back.
+		int score = MainScript.Score;
+		Puzzle board = engines()[0].puzzles[0];
+		Assert.True(Run.Until(() => board == null, 24 * 4));
+		Assert.Equal(score + 4 * 10, MainScript.Score);
+		Assert.True(Run.Until(() => engines().Length == 0, 24 * 2));
+		Assert.Equal(Vector3.one * 2, PlayerBox());
+
+		// The stones end the sprint: the map at normal speed, firing on, the small box; the player shoots them.
+		Func<List<Enemy>> stones = () => new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>()).FindAll(e => e.tag == "Stone");
+		var seen = new List<Enemy>();
+		Assert.True(Run.Until(() => stones().Count > 0, 24 * 60));
+		Assert.True(Player.CanAttack);
+		Assert.Equal(Vector3.one * 0.2f, PlayerBox());
+		Assert.Equal(1, F<float>(Map.me, "fastScale"));
+		Assert.True(Run.Until(() => { foreach (Enemy e in stones()) if (!seen.Contains(e)) seen.Add(e); return seen.Count == 3 && seen.TrueForAll(e => e == null); }, 24 * 20));
+		Assert.All(seen, e => Assert.Equal(0, Hp(e)));
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void StonesDuringAPuzzleHoldItsSprintAndTheLastOneGoneResumesIt()
+	{
+		Play.Start(3, () => { PuzzlePrefab(1, 60, 2, 2); Stone(); });
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		List<Team> teams = Data.GetEnemyTeam(3);
+		MainScript.CreateTeam(teams.Find(t => t.id == 2003));
+		Assert.Equal(Vector3.one * 6, PlayerBox());
+		MainScript.CreateTeam(teams.Find(t => t.type == 40));
+		Assert.Equal(Vector3.one * 0.2f, PlayerBox());
+		Assert.True(Player.CanAttack);
+		Assert.Equal(1, F<float>(Map.me, "fastScale"));
+		Enemy stone = MainScript.enemys.kind.GetComponentInChildren<Enemy>();
+		Assert.True(Run.Until(() => stone == null, 24 * 10));
+		Assert.Equal(Vector3.one * 6, PlayerBox());
+		Assert.False(Player.CanAttack);
+		Assert.Equal(5, F<float>(Map.me, "fastScale"));
+	}
+
+	[Fact]
+	public void ChallengeRankTimesEachLimbAndChainsItsThreeBossesToTheEnd()
+	{
+		Play.Start(2, () => { foreach (int type in new[] { 64, 65, 66 }) Boss(type, "BossChain", 1, 15); Strong(); });
+		Warning();
+		Assert.True(Game.IsChallengeMode);
+		ChallengeEngine clock = ChallengeEngine.me;
+		Assert.NotNull(clock);
+		Assert.True(Play.UntilControl());
+		Touch();
+		Assert.Equal(new[] { 64, 65, 66 }, Data.GetEnemyTeam(2).FindAll(t => t.type > 60).ConvertAll(t => t.type));
+		for (int k = 0; k < 3; k++)
+		{
+			// Each boss comes after its warning; its limb's clock starts at the limb's limit once the limb is up.
+			Assert.True(Chase(null, () => Bosses().Count == 1 && Bosses()[0] && Bosses()[0].name == "" + (64 + k)));
+			Enemy boss = Bosses()[0];
+			Limb limb = Limbs(boss)[0];
+			Assert.True(Run.Until(() => limb.enabled, 24 * 6));
+			Assert.Equal(15, clock.ChallengeTime);
+			Assert.Equal(k + 1, clock.ChallengePhase);
+			PlayerLoop.Run(24);
+			Assert.Equal(14, clock.ChallengeClock, 1);
+			int gold = MainScript.ThisRank.GoldCount;
+			Assert.True(Chase(boss, () => Hp(limb) == 0));
+			Assert.True(MainScript.ThisRank.GoldCount > gold);
+			if (k == 2) break;
+			// It flies to the middle and goes; the player is taken to the middle without control until the next boss's
+			// banner.
+			Assert.True(Run.Until(() => boss == null, 24 * 3));
+			Assert.Equal(k + 1, clock.BossIndex);
+			Assert.False(Player.CanControl);
+			Assert.True(Run.Until(() => UI.IsWarning(), 24));
+			PlayerLoop.Run(24 * 3);
+			Assert.Equal(new Vector3(0, 20, -10), Player.Instance.transform.position);
+			Assert.False(Player.CanControl);
+			Assert.True(Run.Until(() => Player.CanControl, 24 * 4));
+			Assert.Equal("" + (65 + k), Bosses()[0].name);
+		}
+		Assert.True(Run.Until(() => MainScript.ThisRank.IsFinished, 24 * 5));
+	}
+
+	[Fact]
+	public void ChallengeClockStopsForAPhaseChangeRewardsTheTimeLeftAndRunsOutIntoTheRelivePackageTip()
+	{
+		Play.Start(2, () => Boss(64, "BossChain", 2, 3));
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		MainScript.CreateTeam(Data.GetEnemyTeam(2).Find(t => t.type == 64));
+		ChallengeEngine clock = ChallengeEngine.me;
+		Enemy boss = Bosses()[0];
+		Limb first = Limbs(boss).Find(l => l.activePhase == 0), second = Limbs(boss).Find(l => l.activePhase == 1);
+		Assert.True(Run.Until(() => first.enabled, 24 * 6));
+		Assert.InRange(clock.ChallengeClock, 2.9f, 3);
+		PlayerLoop.Run(24);
+		Assert.Equal(2, clock.ChallengeClock, 1);
+
+		// Emptying a limb pays (base + whole seconds left squared) x phase / 2 + base - 500 (base 500 in phase 1),
+		// counts the time used, and stops the clock for the change.
+		int gold = MainScript.ThisRank.GoldCount;
+		Hurt(first, 1e6f);
+		float left = clock.ChallengeClock;
+		int s = (int)Math.Round(left, MidpointRounding.ToEven);
+		Assert.Equal(gold + (500 + s * s) / 2, MainScript.ThisRank.GoldCount);
+		Assert.Equal(3 - left, clock.ConsumeTime, 4);
+		PlayerLoop.Run(24 * 4);
+		Assert.Equal(left, clock.ChallengeClock);
+
+		// The next limb up restarts it at its limit; nobody shoots, so it runs out with the boss still there.
+		Assert.True(Run.Until(() => second.enabled, 24 * 2));
+		Assert.InRange(clock.ChallengeClock, 2.9f, 3);
+		Assert.Equal(2, clock.ChallengePhase);
+		Assert.False(TipShown(FixedTip.TipType.BuyRelivePackage));
+		Assert.True(Run.Until(() => float.IsNaN(clock.ChallengeClock), 24 * 4));
+		Assert.True(TipShown(FixedTip.TipType.BuyRelivePackage));
+	}
+}

@@ -1,0 +1,236 @@
+// Play power-ups from the start (issue 9): the skill, shield and anger buttons and their gold purchase (J15), wing
+// planes and assist weapons (J16), coin and health pick-up (J18); then the rules they rest on. What the prefabs would
+// hold is built from the game's own classes on the placeholder assets, in Play.Start's callback.
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class PowerTests
+{
+	static GameObject Asset(string path)
+	{
+		return (GameObject)Resources.Load(path);
+	}
+
+	static T Internal<T>(object o, string field)
+	{
+		return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
+	}
+
+	/// <summary>Touches the player where it is on screen and drags to the screen point of a sky point (the first move
+	/// under control takes control and starts firing).</summary>
+	static void DragTo(Vector3 sky)
+	{
+		Vector3 from = Camera.main.WorldToScreenPoint(Player.Instance.transform.position), to = Camera.main.WorldToScreenPoint(sky);
+		Program.Run("touch", from.x + " " + from.y);
+		Program.Run("drag", to.x + " " + to.y);
+	}
+
+	static void TakeControl()
+	{
+		DragTo(Player.Instance.transform.position + Vector3.right * 0.01f);
+	}
+
+	static List<Bullet> Shots(string name)
+	{
+		return new List<Bullet>(Player.BulletMng.kind.GetComponentsInChildren<Bullet>()).FindAll(b => b.name == name);
+	}
+
+	/// <summary>A wave of <paramref name="num"/> enemies down the middle column at once, and one at 100 s that keeps
+	/// the rank from ending.</summary>
+	static void Waves(int type, int num, int dropItem)
+	{
+		var column = new[] { new MovePath { speed = 5, point = new[] { MovePath.GetPointer(4.5f, -2), MovePath.GetPointer(4.5f, 4) } } };
+		EnemyRunner.SetRunners(new List<Team> {
+			new Team { type = type, num = num, space = 0.4f, dropItem = dropItem, isLookPath = true, paths = column },
+			new Team { time = 100, type = 1, num = 1, dropItem = -1, paths = column } });
+	}
+
+	/// <summary>An asset with a trigger box on a layer Play uses (13 player bullets, 16 items).</summary>
+	static GameObject Trigger(string path, int layer, float size)
+	{
+		GameObject go = Asset(path);
+		go.layer = layer;
+		BoxCollider box = go.GetComponent<BoxCollider>();
+		box.isTrigger = true;
+		box.size = Vector3.one * size;
+		return go;
+	}
+
+	/// <summary>The skill and shield buttons' cooldown halos as the play screen holds them: a sprite, and no tween
+	/// until the button adds its own on first use (a blank placeholder would hand it a running one, which reads as a
+	/// cooldown under way).</summary>
+	static void Halos()
+	{
+		foreach (string button in new[] { "必杀", "盾" })
+			Play.Built(GameObject.Find("UI Root (3D)/Global/Play/Panel/Button " + button + "/Halo")).AddComponent<UISprite>();
+	}
+
+	static Vector3 Slot(string formation, int i)
+	{
+		return Player.WingsPositioner.GetMember(formation).GetChild(i).position;
+	}
+
+	[Fact]
+	public void SkillIsBoughtAtItsPriceWhenNoneIsLeftAndAShieldWithTooLittleGoldGoesToAGoldPackThatIsRefused()
+	{
+		Play.Start(0, () => { Player.skillNum = 0; Player.shieldNum = 0; MainScript.money = Player.PRICE_SKILL; });
+		Halos();
+		Assert.True(Play.UntilControl());
+		TakeControl();
+
+		Assert.True(Program.Click("Button 必杀"));
+		Assert.Equal(0, MainScript.money);
+		Assert.Equal(0, Player.skillNum);		// bought, then used at once
+		Assert.True(Player.Instance.IsSkill);
+		Assert.Contains("Button 必杀/Number/0 [0]", Program.Show());
+
+		Assert.True(Run.Until(() => !Tip.HasActiveTip));	// the purchase's text tip
+		Assert.True(Program.Click("Button 盾"));
+		Assert.Contains("\"支付2元购买22000金币\"", Program.Show());
+		Assert.True(Program.Click("Confirm"));
+		PlayerLoop.Run(24);
+		Assert.Equal(0, MainScript.money);
+		Assert.Equal(0, Player.shieldNum);
+		Assert.False(SkillShield.IsEnable);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void WingsTakeTheirSlotsAndFireAndTheAngerButtonOnAFullMeterMovesThemAndAddsAimingTurretsUntilAngerEnds()
+	{
+		Play.Start(0, () =>
+		{
+			GameObject bullet = Trigger("Prefabs/Bullet/Player/13", 13, 0.5f);
+			bullet.tag = "PlayerBullet";
+			bullet.AddComponent<Bullet>().trailName = "";
+			bullet.AddComponent<AI>();
+			Play.Built(bullet);
+			GameObject wing = Play.Built(Asset("Prefabs/WingPlane/0"));
+			wing.AddComponent<WingPlane>();
+			Weapon gun = wing.AddComponent<Weapon>();
+			gun.isFriend = true;
+			gun.weaponId = 4;
+			gun.bulletTypesFromUnity[0] = 13;
+			gun.enabled = false;				// WingPlane turns it on when the wing is in place
+			GameObject assist = Asset("Prefabs/Player/AssistWeapon/Plane0Level" + Player.WS_LEVEL_ANGER);
+			for (int side = -1; side <= 1; side += 2)
+			{
+				Transform turret = assist.transform.Find("+");
+				turret.name = "Turret " + side;
+				turret.gameObject.AddComponent<AI>().speed = 0;
+			}
+			Play.Built(assist);
+			foreach (Transform slot in Asset("Prefabs/Player/Player").transform.Find("WingPositioner/Wing_0_Anger"))
+				slot.localPosition = new Vector3(2 * slot.localPosition.x, 0, 2);
+		});
+		Assert.True(Play.UntilControl());
+		WingPlane[] wings = Player.Instance.wingPlanes;
+		Assert.Equal(2, wings.Length);
+		for (int i = 0; i < 2; i++) Assert.Equal(Slot("Wing_0", i), wings[i].transform.position);
+
+		Waves(1, 40, -1);
+		TakeControl();
+		Assert.True(Run.Until(() => Shots("13").Count > 0, 48));
+		Assert.Equal(Player.PlaneDat.Atk * Player.WingDat.AtkRatio / 2, Internal<float>(Shots("13")[0], "atk"), 3);
+
+		// Each kill charges 5 (rank 0) x plane score x wing score x 0.011 = 550 of the 10000 the button needs.
+		Assert.True(Run.Until(() => UI.isBoom, 24 * 20));
+		Assert.InRange(MainScript.ThisRank.KillCount, 19, 20);
+		Assert.True(Program.Click("Button 狂暴"));
+		Assert.True(Run.Until(() => Player.Instance.IsAnger, 48));
+		Assert.Equal(Player.WP_INDEX_ANGER, Player.Instance.weaponIndex);
+		PlayerLoop.Run(48);
+		for (int i = 0; i < 2; i++) Assert.True(Vector3.Distance(Slot("Wing_0_Anger", i), wings[i].transform.position) < 0.1f);
+		AI[] turrets = Player.Instance.transform.Find("Flyer").GetComponentsInChildren<AI>();
+		Assert.Equal(2, turrets.Length);
+		Assert.All(turrets, t => Assert.True(t.target && t.target.active && t.target.GetComponent<Enemy>()));
+		Assert.NotEqual(turrets[0].target, turrets[1].target);
+
+		float start = Time.time;
+		Assert.True(Run.Until(() => !Player.Instance.IsAnger, 24 * 12));
+		Assert.InRange(Time.time - start + 2, Player.angerDuration[0] - 0.1f, Player.angerDuration[0] + 0.1f);
+		Assert.Equal(0, Player.Instance.weaponIndex);
+		Assert.Empty(Player.Instance.transform.Find("Flyer").GetComponentsInChildren<AI>());
+		PlayerLoop.Run(48);
+		for (int i = 0; i < 2; i++) Assert.True(Vector3.Distance(Slot("Wing_0", i), wings[i].transform.position) < 0.1f);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AKilledDropperLeavesCoinsThatFlyToThePlayerAndAHealthCapsuleThatHealsHalfTheMaximum()
+	{
+		Play.Start(0, () =>
+		{
+			Capsule capsule = Trigger("Prefabs/Item/Health", 16, 1).AddComponent<Capsule>();
+			capsule.spdx = capsule.spdz = 3;
+			Play.Built(capsule.gameObject);
+			Play.Enemy(10, 1);
+		});
+		Assert.True(Play.UntilControl());
+		Waves(10, 1, 0);
+		TakeControl();
+		Player.Instance.Hurt(200);
+		float hurt = Internal<float>(Player.Instance.life, "hp");
+
+		Transform health = null;
+		Assert.True(Run.Until(() => Item.fathers.TryGetValue("Health", out health) && health.childCount > 0, 24 * 8));
+		int coins = Item.fathers["money"].childCount;
+		Assert.Equal(Internal<int>(Data.GetLife(1), "gold"), coins);
+		DragTo(health.GetChild(0).position);
+		Assert.True(Run.Until(() => health.childCount == 0, 24));
+		Assert.Equal(hurt + Player.Instance.life.HpMax / 2, Internal<float>(Player.Instance.life, "hp"));
+
+		Assert.True(Run.Until(() => MainScript.Score == 10 * coins, 24 * 4));
+		Assert.Empty(Item.fathers["money"].GetComponentsInChildren<Money>());
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void APaidGoldPackForAPlayPurchaseAddsItsGoldThenBuysTheItemAtItsPriceAndGivesPlayBack()
+	{
+		Play.Start(0, () =>
+		{
+			Player.shieldNum = 0;
+			MainScript.money = Player.PRICE_SHIELD - 1;
+			Play.Built(Asset("Prefabs/Effect/shield")).AddComponent<SkillShield>();
+		});
+		Halos();
+		Assert.True(Play.UntilControl());
+		TakeControl();
+		Assert.True(Program.Click("Button 盾"));
+		Assert.Equal(0, Time.timeScale);
+		Assert.False(Player.CanControl);
+
+		AndroidJavaObject.TestAnswersPaid = true;
+		Assert.True(Program.Click("Confirm"));
+		Assert.True(Run.Until(() => SkillShield.IsEnable, 24));
+		Assert.Equal(Player.PRICE_SHIELD - 1 + Android.GOLDS[0] - Player.PRICE_SHIELD, MainScript.money);
+		Assert.Equal(0, Player.shieldNum);
+		Assert.True(Player.CanControl && Player.IsControl);
+		Assert.Equal(1, Time.timeScale);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AWiderItemColliderReachesCoinsFartherOffAndGoesBackToTheSizeBeforeItAndACollectedCoinIsReused()
+	{
+		Play.Start(0);
+		Assert.True(Play.UntilControl());
+		Vector3 beside = Player.Instance.transform.position + new Vector3(2.5f, 0, 3);
+		GameObject passing = Item.AddItem(Item.MONEY, beside);
+		Assert.True(Run.Until(() => passing.transform.position.z < beside.z - 8, 24 * 4));
+		Assert.True(passing.active);
+
+		Player.Instance.SetItemColliderSize(Vector3.one * 6);
+		Player.Instance.SetItemColliderSize(Vector3.one * 6);
+		GameObject taken = Item.AddItem(Item.MONEY, beside);
+		Assert.True(Run.Until(() => !taken.active, 24 * 4));
+		Assert.Equal(10, MainScript.Score);
+		Assert.Same(taken, Item.AddItem(Item.MONEY, beside));
+
+		Player.Instance.SetItemColliderSize(Player.Instance.LastItemColliderSize);
+		Assert.Equal(Vector3.one * 2, Player.Instance.GetComponent<BoxCollider>().size);
+	}
+}
