@@ -124,6 +124,7 @@ public abstract class AndroidLinker : MonoBehaviour
                 onSuccess();
                 onSuccess = null;
             }
+            onFail = onCancel = null;
         }
         else
         {
@@ -140,6 +141,7 @@ public abstract class AndroidLinker : MonoBehaviour
                     onSuccess();
                     onSuccess = null;
                 }
+                onFail = onCancel = null;
             }));
         }
     }
@@ -155,6 +157,7 @@ public abstract class AndroidLinker : MonoBehaviour
                 onFail();
                 onFail = null;
             }
+            onSuccess = onCancel = null;
         }
         else
         {
@@ -168,6 +171,7 @@ public abstract class AndroidLinker : MonoBehaviour
                     onFail();
                     onFail = null;
                 }
+                onSuccess = onCancel = null;
             }));
         }
 
@@ -185,6 +189,7 @@ public abstract class AndroidLinker : MonoBehaviour
                 onCancel();
                 onCancel = null;
             }
+            onSuccess = onFail = null;
         }
         else
         {
@@ -198,6 +203,7 @@ public abstract class AndroidLinker : MonoBehaviour
                     onCancel();
                     onCancel = null;
                 }
+                onSuccess = onFail = null;
             }));
         }
     }

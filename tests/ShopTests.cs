@@ -137,6 +137,8 @@ public class ShopTests
 		Assert.Equal(0, PlaneData.GetInstance(0).Upgrade);
 		Assert.False(MainScript.IsUnlockPlane(2) || Data.WingDatas[3].Unlock || Data.WingDatas[4].Unlock || Record.GiftChance);
 		foreach (int id in new[] { 5, 6, 8, 11, 16 }) Assert.Equal(0, PlayerPrefs.GetInt("paypoint" + id));
+		// No failed request leaves a handler behind for the next paid one (a full upgrade's success, say).
+		Assert.True(AndroidLinker.me.onSuccess == null && AndroidLinker.me.onFail == null && AndroidLinker.me.onCancel == null);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
