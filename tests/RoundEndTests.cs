@@ -108,7 +108,7 @@ public class RoundEndTests
 		Assert.Contains("Tip/BuyRelive/Panel/Info \"支付2元立即复活\"", Program.Show());
 		Click("Confirm", () => AndroidLinker.me.isPay);
 		Assert.Equal(Android.PAY_RELIVE, AndroidLinker.thisMsgId);
-		Assert.True(Run.Until(() => !AndroidLinker.me.isPay, 2));
+		Assert.True(Run.Until(() => !AndroidLinker.me.isPay, 30));
 		PlayerLoop.Run(24);
 		Assert.True(Tip.HasActiveTip && Player.Instance.IsDead());
 

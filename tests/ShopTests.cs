@@ -173,8 +173,8 @@ public class ShopTests
 		Assert.False(AndroidLinker.CanSendMessage(5));
 		AndroidLinker.me.SendMessage(15);
 		Assert.Equal(16, AndroidLinker.thisMsgId);
-		// The answer comes on the next frame; off the play screens the game takes it 0.5 s later.
-		PlayerLoop.Run(2);
+		// The answer comes a second later; off the play screens the game takes it 0.5 s after that.
+		PlayerLoop.Run(26);
 		Assert.True(AndroidLinker.IsSend());
 		Assert.True(Run.Until(() => !AndroidLinker.IsSend(), 15));
 		Assert.Equal(1, fails);
@@ -182,7 +182,7 @@ public class ShopTests
 		Assert.True(AndroidLinker.CanSendMessage(16));
 		AndroidJavaObject.TestAnswersPaid = true;
 		AndroidLinker.me.SendMessage(16);
-		Assert.True(Run.Until(() => !AndroidLinker.IsSend(), 15));
+		Assert.True(Run.Until(() => !AndroidLinker.IsSend(), 40));
 		Assert.True(Data.WingDatas[4].Unlock && Record.GiftChance);
 		Assert.Equal(1, PlayerPrefs.GetInt("paypoint16"));
 		Assert.False(AndroidLinker.CanSendMessage(16));

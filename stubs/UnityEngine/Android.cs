@@ -1,8 +1,8 @@
 // Stand-ins for UnityEngine.AndroidJavaObject and AndroidJavaClass, and behind them the device: the game's Java
 // activity (UnityPlayer.currentActivity) and its billing/rank SDK, which is not here. The fake activity answers as
-// a device without that service: every pay request (sendSDKMessage) is answered on the next frame with
-// "FailCallBack" sent to the object named by setLinker, as the Java side would send it (only a test may set
-// TestAnswersPaid to get "SuccessCallBack"); nothing may be bought again (isRepeatMessage false); a rank upload
+// a device without that service: every pay request (sendSDKMessage) is answered a second (real time) later, as a
+// user closes the SDK's pay dialog, with "FailCallBack" sent to the object named by setLinker, as the Java side
+// would send it (only a test may set TestAnswersPaid to get "SuccessCallBack"); nothing may be bought again (isRepeatMessage false); a rank upload
 // (checkRankPos) fails: false now, "CRBack" with "" on the next frame; toasts and the other calls only log.
 namespace UnityEngine
 {
@@ -34,7 +34,7 @@ namespace UnityEngine
 				case "activity.sendSDKMessage":
 					Debug.Log("[activity] " + call);
 					string answer = TestAnswersPaid ? "SuccessCallBack" : "FailCallBack";
-					PlayerLoop.Post(() => Reply(answer, ""));
+					After(24, () => Reply(answer, ""));
 					return null;
 				case "activity.checkRankPos":
 					Debug.Log("[activity] " + call);
@@ -43,6 +43,10 @@ namespace UnityEngine
 				case "activity.showRank": Debug.Log("[activity] " + call); return true;
 				default: Debug.Log("[activity] " + call); return null;
 			}
+		}
+		static void After(int frames, System.Action a)
+		{
+			if (frames > 0) PlayerLoop.Post(() => After(frames - 1, a)); else a();
 		}
 		static void Reply(string method, string arg)
 		{
