@@ -43,9 +43,11 @@ public static class Levels
 			new GameObject("Boss Father").tag = "BossFather";
 			AddSpace(FlatSpace.GROUND, 0, 10).Find("Map").gameObject.AddComponent<Map>().width = 40;
 			AddSpace(FlatSpace.SKY, 20, 11);
-			// The play screen's objects the UI finds by SceneObject key.
+			// The boss warning the UI collects from "GUI Textures" on Awake, and the play screen's objects it finds by
+			// SceneObject key.
 			foreach (string key in new[] { "Play/Panel/Score", "Play/Panel/Sprite Hp", "Play/Panel/Boss Hp", "Play/Panel/Boss Hp Title", "Screen Lock" })
 				GameObject.Find("UI Root (3D)/Global/" + key).AddComponent<SceneObject>();
+			GameObject.Find("GUI Textures/Waring").AddComponent<GUITexture>();
 			new GameObject("Launcher").AddComponent<Launcher>().transform.position = new Vector3(0, 5, -50);
 			new GameObject("Item").AddComponent<Item>();
 		});

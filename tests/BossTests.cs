@@ -101,14 +101,6 @@ public class BossTests
 		Play.Built(go);
 	}
 
-	/// <summary>The play scene's flashing warning, the GUITexture "GUI Textures/Waring" the UI collects on Awake.</summary>
-	static GameObject Warning()
-	{
-		GUITexture waring = new GameObject("Waring").AddComponent<GUITexture>();
-		F<Dictionary<string, GUITexture>>(UI.me, "guiTxs")["Waring"] = waring;
-		return waring.gameObject;
-	}
-
 	/// <summary>The strongest plane, fully upgraded, so a limb falls in seconds.</summary>
 	static void Strong()
 	{
@@ -140,7 +132,7 @@ public class BossTests
 	public void BossRankWarnsThenFightsLimbByLimbAndDiesAfterTheBombSequence()
 	{
 		Play.Start(4, () => { Boss(30, "Boss", 2); Strong(); });
-		GameObject waring = Warning();
+		GameObject waring = GameObject.Find("GUI Textures/Waring");
 		Assert.True(Play.UntilControl());
 		Touch();
 		// The boss wave waits for the waves before it and raises the warning, which holds it 5 s.
@@ -311,7 +303,6 @@ public class BossTests
 	public void ChallengeRankTimesEachLimbAndChainsItsThreeBossesToTheEnd()
 	{
 		Play.Start(2, () => { foreach (int type in new[] { 64, 65, 66 }) Boss(type, "BossChain", 1, 15); Strong(); });
-		Warning();
 		Assert.True(Game.IsChallengeMode);
 		ChallengeEngine clock = ChallengeEngine.me;
 		Assert.NotNull(clock);
