@@ -10,16 +10,10 @@ public class BossTests
 {
 	const BindingFlags Any = BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
 
-	/// <summary>An internal field of the game's (the tests see only its public surface).</summary>
-	static T F<T>(object o, string field)
-	{
-		return (T)o.GetType().GetField(field, Any).GetValue(o);
-	}
-
-	static List<Enemy> Bosses() { return F<List<Enemy>>(MainScript.me, "boss"); }
-	static List<Limb> Limbs(Enemy boss) { return F<List<Limb>>(boss, "limbs"); }
-	static float Hp(object owner) { return F<float>(F<object>(owner, "life"), "hp"); }
-	static int Phase(Enemy boss) { return F<int>(F<object>(boss, "life"), "phase"); }
+	static List<Enemy> Bosses() { return Run.Field<List<Enemy>>(MainScript.me, "boss"); }
+	static List<Limb> Limbs(Enemy boss) { return Run.Field<List<Limb>>(boss, "limbs"); }
+	static float Hp(object owner) { return Run.Field<float>(Run.Field<object>(owner, "life"), "hp"); }
+	static int Phase(Enemy boss) { return Run.Field<int>(Run.Field<object>(boss, "life"), "phase"); }
 	static Vector3 PlayerBox() { return Player.Instance.GetComponent<BoxCollider>().size; }
 	static bool TipShown(FixedTip.TipType type) { Tip tip; return Tip.GetTip(type.ToString(), out tip); }
 	static void Hurt(Limb limb, float atk) { typeof(Limb).GetMethod("Hurt", Any).Invoke(limb, new object[] { atk }); }
@@ -28,7 +22,7 @@ public class BossTests
 	static float LimbHp(int rank)
 	{
 		Life life = Data.GetLife(4);
-		return F<float[]>(life, "hpMax")[0] + F<int>(life, "hpGrow") * rank;
+		return Run.Field<float[]>(life, "hpMax")[0] + Run.Field<int>(life, "hpGrow") * rank;
 	}
 
 	/// <summary>A boss prefab "Prefabs/Enemy/&lt;type&gt;": Enemy (boss body life) without a collider of its own, one
@@ -150,7 +144,7 @@ public class BossTests
 
 		// Its HP is its limbs' (one a phase, the limb life grown by the rank); they are untouchable for its first 5 s.
 		Limb first = Limbs(boss).Find(l => l.activePhase == 0), second = Limbs(boss).Find(l => l.activePhase == 1);
-		Assert.Equal(2 * LimbHp(4), F<float[]>(F<object>(boss, "life"), "hpMax")[0]);
+		Assert.Equal(2 * LimbHp(4), Run.Field<float[]>(Run.Field<object>(boss, "life"), "hpMax")[0]);
 		Assert.Equal(LimbHp(4), Hp(first));
 		float came = Time.time;
 		Assert.True(Run.Until(() => first.enabled, 24 * 6));
@@ -205,7 +199,7 @@ public class BossTests
 		List<Limb> limbs = new List<Limb>(Limbs(boss));
 		limbs.Sort((a, b) => a.activePhase.CompareTo(b.activePhase));
 		Weapon gun01 = boss.transform.Find("Gun|0|1").GetComponent<Weapon>(), gun1 = boss.transform.Find("Gun|1|0").GetComponent<Weapon>();
-		Assert.Equal(3 * LimbHp(4), F<float[]>(F<object>(boss, "life"), "hpMax")[0]);
+		Assert.Equal(3 * LimbHp(4), Run.Field<float[]>(Run.Field<object>(boss, "life"), "hpMax")[0]);
 
 		if (arrive > 0)
 		{
@@ -256,7 +250,7 @@ public class BossTests
 		Assert.True(PuzzleEngine.isPuzzle);
 		Assert.False(Player.CanAttack);
 		Assert.Equal(Vector3.one * 6, PlayerBox());
-		Assert.Equal(8, F<float>(Map.me, "fastScale"));
+		Assert.Equal(8, Run.Field<float>(Map.me, "fastScale"));
 
 		// The board slides in; touching the player it lays its tiles, which the player picks up for 10 each. A second
 		// after the board has passed the engine goes and the player's box is back.
@@ -273,7 +267,7 @@ public class BossTests
 		Assert.True(Run.Until(() => stones().Count > 0, 24 * 60));
 		Assert.True(Player.CanAttack);
 		Assert.Equal(Vector3.one * 0.2f, PlayerBox());
-		Assert.Equal(1, F<float>(Map.me, "fastScale"));
+		Assert.Equal(1, Run.Field<float>(Map.me, "fastScale"));
 		Assert.True(Run.Until(() => { foreach (Enemy e in stones()) if (!seen.Contains(e)) seen.Add(e); return seen.Count == 3 && seen.TrueForAll(e => e == null); }, 24 * 20));
 		Assert.All(seen, e => Assert.Equal(0, Hp(e)));
 		Assert.Empty(PlayerLoop.Exceptions);
@@ -291,12 +285,12 @@ public class BossTests
 		MainScript.CreateTeam(teams.Find(t => t.type == 40));
 		Assert.Equal(Vector3.one * 0.2f, PlayerBox());
 		Assert.True(Player.CanAttack);
-		Assert.Equal(1, F<float>(Map.me, "fastScale"));
+		Assert.Equal(1, Run.Field<float>(Map.me, "fastScale"));
 		Enemy stone = MainScript.enemys.kind.GetComponentInChildren<Enemy>();
 		Assert.True(Run.Until(() => stone == null, 24 * 10));
 		Assert.Equal(Vector3.one * 6, PlayerBox());
 		Assert.False(Player.CanAttack);
-		Assert.Equal(5, F<float>(Map.me, "fastScale"));
+		Assert.Equal(5, Run.Field<float>(Map.me, "fastScale"));
 	}
 
 	[Fact]

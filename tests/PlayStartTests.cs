@@ -14,15 +14,9 @@ public class PlayStartTests
 		Program.Run("drag", to.x + " " + to.y);
 	}
 
-	/// <summary>An internal field of the game's (the tests see only its public surface).</summary>
-	static T Internal<T>(object o, string field)
-	{
-		return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	}
-
 	static float Hp(Enemy enemy)
 	{
-		return Internal<float>(Internal<object>(enemy, "life"), "hp");
+		return Run.Field<float>(Run.Field<object>(enemy, "life"), "hp");
 	}
 
 	/// <summary>A shot's damage: the weapon's attack ratio times the plane's attack, shared by the muzzles.</summary>
@@ -114,7 +108,7 @@ public class PlayStartTests
 		Assert.True(Run.Until(() => !enemy.gameObject.active, 48));
 		Assert.Equal(1, MainScript.Combo);
 		Assert.Equal(1, MainScript.ThisRank.KillCount);
-		Assert.Equal(Internal<int>(Data.GetLife(1), "gold"), Item.fathers["money"].childCount);
+		Assert.Equal(Run.Field<int>(Data.GetLife(1), "gold"), Item.fathers["money"].childCount);
 	}
 
 	static MovePath Column(float x, float speed)
@@ -157,7 +151,7 @@ public class PlayStartTests
 		DragTo(new Vector3(0, 20, -10));
 		Assert.True(Run.Until(() => MainScript.Combo == 2));
 		Assert.Equal(10, MainScript.ComboPower);
-		int coins = 2 * Internal<int>(Data.GetLife(0), "gold");
+		int coins = 2 * Run.Field<int>(Data.GetLife(0), "gold");
 		Assert.True(Run.Until(() => MainScript.Score == 10 * coins, 24 * 4));
 
 		Assert.True(Run.Until(() => MainScript.Combo == 0, 24 * 6));

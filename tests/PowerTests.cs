@@ -13,11 +13,6 @@ public class PowerTests
 		return (GameObject)Resources.Load(path);
 	}
 
-	static T Internal<T>(object o, string field)
-	{
-		return (T)o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o);
-	}
-
 	/// <summary>Touches the player where it is on screen and drags to the screen point of a sky point (the first move
 	/// under control takes control and starts firing).</summary>
 	static void DragTo(Vector3 sky)
@@ -133,7 +128,7 @@ public class PowerTests
 		Waves(1, 40, -1);
 		TakeControl();
 		Assert.True(Run.Until(() => Shots("13").Count > 0, 48));
-		Assert.Equal(Player.PlaneDat.Atk * Player.WingDat.AtkRatio / 2, Internal<float>(Shots("13")[0], "atk"), 3);
+		Assert.Equal(Player.PlaneDat.Atk * Player.WingDat.AtkRatio / 2, Run.Field<float>(Shots("13")[0], "atk"), 3);
 
 		// Each kill charges 5 (rank 0) x plane score x wing score x 0.011 = 550 of the 10000 the button needs.
 		Assert.True(Run.Until(() => UI.isBoom, 24 * 20));
@@ -172,15 +167,15 @@ public class PowerTests
 		Waves(10, 1, 0);
 		TakeControl();
 		Player.Instance.Hurt(200);
-		float hurt = Internal<float>(Player.Instance.life, "hp");
+		float hurt = Run.Field<float>(Player.Instance.life, "hp");
 
 		Transform health = null;
 		Assert.True(Run.Until(() => Item.fathers.TryGetValue("Health", out health) && health.childCount > 0, 24 * 8));
 		int coins = Item.fathers["money"].childCount;
-		Assert.Equal(Internal<int>(Data.GetLife(1), "gold"), coins);
+		Assert.Equal(Run.Field<int>(Data.GetLife(1), "gold"), coins);
 		DragTo(health.GetChild(0).position);
 		Assert.True(Run.Until(() => health.childCount == 0, 24));
-		Assert.Equal(hurt + Player.Instance.life.HpMax / 2, Internal<float>(Player.Instance.life, "hp"));
+		Assert.Equal(hurt + Player.Instance.life.HpMax / 2, Run.Field<float>(Player.Instance.life, "hp"));
 
 		Assert.True(Run.Until(() => MainScript.Score == 10 * coins, 24 * 4));
 		Assert.Empty(Item.fathers["money"].GetComponentsInChildren<Money>());

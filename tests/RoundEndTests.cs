@@ -8,16 +8,9 @@ using Xunit;
 
 public class RoundEndTests
 {
-	/// <summary>A field the tests cannot see (internal or private); a Type for a static one.</summary>
-	static T Get<T>(object o, string field)
-	{
-		Type t = o as Type ?? o.GetType();
-		return (T)t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o is Type ? null : o);
-	}
-
 	static float Hp()
 	{
-		return Get<float>(Get<object>(Player.Instance, "life"), "hp");
+		return Run.Field<float>(Run.Field<object>(Player.Instance, "life"), "hp");
 	}
 
 	/// <summary>The player's death effect "Prefabs/Effect/Death" as the prefab holds it: numbered frame animations
@@ -97,7 +90,7 @@ public class RoundEndTests
 		UISprite hpBar = SceneObject.GameObjects["Sprite Hp"].GetComponent<UISprite>();
 		Assert.True(Run.Until(() => Hp() < 300));
 		Assert.Equal(200, Hp());
-		Assert.NotNull(Get<Index[]>(typeof(UI), "indexs")[9]);
+		Assert.NotNull(Run.Field<Index[]>(typeof(UI), "indexs")[9]);
 		Assert.True(Run.Until(() => Math.Abs(hpBar.fillAmount - 2 / 3f) < 1e-4f, 24 * 2));
 		Assert.True(Run.Until(() => Player.Instance.IsDead()));
 		Assert.False(Player.CanControl);

@@ -43,4 +43,11 @@ public static class Run
 		}
 		return condition();
 	}
+
+	/// <summary>A field of the game's that the tests cannot see (internal or private); a Type for a static one.</summary>
+	public static T Field<T>(object o, string field)
+	{
+		Type t = o as Type ?? o.GetType();
+		return (T)t.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public).GetValue(o is Type ? null : o);
+	}
 }
