@@ -157,10 +157,11 @@ public class MainScript : GameContraler
 
 	private void InitRank ()
 	{
-		// These three rank indices switch the game to challenge mode. The mode is set here and is
-		// not reset for other ranks in this method.
+		// These three rank indices are played in challenge mode, every other rank in story mode.
 		if (gameRank == 2 || gameRank == 8 || gameRank == 14) {
 			Game.GameMode = Game.GameModeEnum.ChallengeMode;
+		} else {
+			Game.GameMode = Game.GameModeEnum.StoryMode;
 		}
 		// Integer division raises difficulty once every five ranks. Example: ranks 0 to 4 give
 		// 0.6, ranks 5 to 9 give 0.65, and rank 14 gives 0.7.

@@ -294,6 +294,14 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AStoryRankAfterAChallengeRankIsPlayedAsAStory()
+	{
+		Play.Start(3, () => Game.GameMode = Game.GameModeEnum.ChallengeMode);
+		Assert.False(Game.IsChallengeMode);
+		Assert.Null(ChallengeEngine.me);
+	}
+
+	[Fact]
 	public void ChallengeRankTimesEachLimbAndChainsItsThreeBossesToTheEnd()
 	{
 		Play.Start(2, () => { foreach (int type in new[] { 64, 65, 66 }) Boss(type, "BossChain", 1, 15); Strong(); });
