@@ -130,6 +130,7 @@ public static class Record
 		MainScript.playerWizardWing = Convert.ToBoolean(PlayerPrefs.GetString(Keys.WizardWing+"",MainScript.playerWizardWing+""));
 		MainScript.playerWizardPlaneToggle = Convert.ToBoolean(PlayerPrefs.GetString(Keys.WizardPlaneToggle+"",MainScript.playerWizardPlaneToggle+""));
 		MainScript.playerWizardWingToggle = Convert.ToBoolean(PlayerPrefs.GetString(Keys.WizardWingToggle+"",MainScript.playerWizardWingToggle+""));
+		LoadGiftWizard();
 		
 		// TestDrive and DeadStage are read here but never written by Save, so they fall back to 0
 		// unless written elsewhere.

@@ -163,6 +163,8 @@ public class MenuTests
 		int skills = Player.skillNum;
 		MainScript.PassRank();
 		Data.WingDatas[1].Unlock = true;
+		MainScript.bigGiftWizard = 2;
+		Record.SaveGiftWizard();
 		Run.Start(prefs);
 		bool daily = false;
 		Assert.True(Run.Until(() => (daily |= Scene.state == Scene.ST_DAILY) || Scene.state == Scene.ST_MENU));
@@ -174,6 +176,7 @@ public class MenuTests
 		Assert.False(MainScript.ranks[2].Unlock);
 		Assert.True(Data.WingDatas[1].Unlock);
 		Assert.False(Data.WingDatas[2].Unlock);
+		Assert.Equal(2, MainScript.bigGiftWizard);
 		Assert.Equal(1, PlayerPrefs.GetInt("Daily|ComboDay"));
 	}
 
