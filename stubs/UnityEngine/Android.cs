@@ -2,8 +2,9 @@
 // activity (UnityPlayer.currentActivity) and its billing/rank SDK, which is not here. The fake activity answers as
 // a device without that service: every pay request (sendSDKMessage) is answered a second (real time) later, as a
 // user closes the SDK's pay dialog, with "FailCallBack" sent to the object named by setLinker, as the Java side
-// would send it (only a test may set TestAnswersPaid to get "SuccessCallBack"); nothing may be bought again (isRepeatMessage false); a rank upload
-// (checkRankPos) fails: false now, "CRBack" with "" on the next frame; toasts and the other calls only log.
+// would send it (only a test may set TestAnswersPaid to get "SuccessCallBack"); nothing may be bought again
+// (isRepeatMessage false); a rank upload (checkRankPos) fails: false now, "CRBack" with "" on the next frame; toasts
+// and the other calls only log.
 namespace UnityEngine
 {
 	public class AndroidJavaObject
