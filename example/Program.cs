@@ -78,9 +78,7 @@ public static class Program
 
 	public static void Main(string[] args)
 	{
-		Levels.Register();
-		Application.LoadLevel("sp");
-		PlayerLoop.Frame();
+		Start();
 		Console.WriteLine("ready: type help");
 		string line;
 		while (!Application.quitRequested && (line = Console.ReadLine()) != null)
@@ -91,6 +89,14 @@ public static class Program
 			if (w[0] == "quit") break;
 			if (!Run(w[0], w.Length > 1 ? w[1] : "")) Console.WriteLine("commands: frames N | click NAME | touch X Y | drag X Y | release | tap X Y | back | show | quit");
 		}
+	}
+
+	/// <summary>Unity's start: the levels' scenes registered, the first level "sp" loaded in one frame.</summary>
+	public static void Start()
+	{
+		Levels.Register();
+		Application.LoadLevel("sp");
+		PlayerLoop.Frame();
 	}
 
 	/// <summary>One typed command; false when it is not one.</summary>

@@ -46,13 +46,6 @@ public class SecurityCamera : MonoBehaviour {
 		}
 	}
 
-	void OnDestroy () {
-		SecurityCamera registered;
-		if (Cameras.TryGetValue (name, out registered) && registered == this) {
-			Cameras.Remove (name);
-		}
-	}
-
 	/// <summary>
 	/// A registered camera's transform by name, else the scene object of that name.
 	/// </summary>

@@ -12,7 +12,6 @@ public class BossTests
 
 	static List<Enemy> Bosses() { return Run.Field<List<Enemy>>(MainScript.me, "boss"); }
 	static List<Limb> Limbs(Enemy boss) { return Run.Field<List<Limb>>(boss, "limbs"); }
-	static float Hp(object owner) { return Run.Field<float>(Run.Field<object>(owner, "life"), "hp"); }
 	static int Phase(Enemy boss) { return Run.Field<int>(Run.Field<object>(boss, "life"), "phase"); }
 	static Vector3 PlayerBox() { return Player.Instance.GetComponent<BoxCollider>().size; }
 	static bool TipShown(FixedTip.TipType type) { Tip tip; return Tip.GetTip(type.ToString(), out tip); }
@@ -84,13 +83,8 @@ public class BossTests
 	/// <summary>The stone prefab "Prefabs/Enemy/40": Enemy (normal life), trigger box, tag "Stone", enemy layer.</summary>
 	static void Stone()
 	{
-		GameObject go = (GameObject)Resources.Load("Prefabs/Enemy/40");
-		go.tag = "Stone";
-		go.layer = 14;
+		GameObject go = Play.Asset("Prefabs/Enemy/40", "Stone", 2);
 		go.AddComponent<Enemy>().lifeId = 1;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = Vector3.one * 2;
 		go.AddComponent<MeshRenderer>();
 		Play.Built(go);
 	}
@@ -145,14 +139,14 @@ public class BossTests
 		// Its HP is its limbs' (one a phase, the limb life grown by the rank); they are untouchable for its first 5 s.
 		Limb first = Limbs(boss).Find(l => l.activePhase == 0), second = Limbs(boss).Find(l => l.activePhase == 1);
 		Assert.Equal(2 * LimbHp(4), Run.Field<float[]>(Run.Field<object>(boss, "life"), "hpMax")[0]);
-		Assert.Equal(LimbHp(4), Hp(first));
+		Assert.Equal(LimbHp(4), Play.Hp(first));
 		float came = Time.time;
 		Assert.True(Run.Until(() => first.enabled, 24 * 6));
 		Assert.InRange(Time.time - came, 4.9f, 5.1f);
 		Assert.False(second.enabled);
 		// The boss bar shows the enabled limb's share of its HP.
 		UISprite bar = SceneObject.GameObjects["Boss Hp"].GetComponent<UISprite>();
-		Assert.True(Chase(boss, () => Hp(first) < LimbHp(4) && Math.Abs(bar.fillAmount - Hp(first) / LimbHp(4)) < 1e-3f));
+		Assert.True(Chase(boss, () => Play.Hp(first) < LimbHp(4) && Math.Abs(bar.fillAmount - Play.Hp(first) / LimbHp(4)) < 1e-3f));
 
 		// The first limb's death moves the boss to phase 1: 5 s with no limb up, then the second, turning (boss 30).
 		Assert.True(Chase(boss, () => Phase(boss) == 1));
@@ -166,7 +160,7 @@ public class BossTests
 		// The last limb emptied starts the bomb sequence: no more firing, the boss sinks 15 over 5 s, the flash
 		// (0.7 s, 0.5 s, 3 s), then it dies, counted as a kill, and the rank ends.
 		int kills = MainScript.ThisRank.KillCount;
-		Assert.True(Chase(boss, () => Hp(second) == 0));
+		Assert.True(Chase(boss, () => Play.Hp(second) == 0));
 		Assert.False(Player.CanAttack);
 		float bombed = Time.time, y = boss.transform.position.y;
 		Assert.True(Run.Until(() => Time.time - bombed >= 5));
@@ -195,7 +189,7 @@ public class BossTests
 		MainScript.CreateTeam(team);
 		PlayerLoop.Frame();
 		// An elite flies in the enemy pool, a boss under the boss father.
-		Enemy boss = new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>()).Find(e => e.tag == tag) ?? Bosses()[0];
+		Enemy boss = Play.Enemies().Find(e => e.tag == tag) ?? Bosses()[0];
 		List<Limb> limbs = new List<Limb>(Limbs(boss));
 		limbs.Sort((a, b) => a.activePhase.CompareTo(b.activePhase));
 		Weapon gun01 = boss.transform.Find("Gun|0|1").GetComponent<Weapon>(), gun1 = boss.transform.Find("Gun|1|0").GetComponent<Weapon>();
@@ -204,7 +198,7 @@ public class BossTests
 		if (arrive > 0)
 		{
 			Hurt(limbs[0], 100);
-			Assert.Equal(LimbHp(4), Hp(limbs[0]));
+			Assert.Equal(LimbHp(4), Play.Hp(limbs[0]));
 		}
 		Assert.True(Run.Until(() => limbs[0].enabled, 24 * 6));
 		Assert.InRange(Time.time - created, arrive - 0.1f, arrive + 0.1f);
@@ -213,8 +207,8 @@ public class BossTests
 		Assert.False(gun1.enabled);
 		Hurt(limbs[1], 100);
 		Hurt(limbs[0], 100);
-		Assert.Equal(LimbHp(4), Hp(limbs[1]));
-		Assert.Equal(LimbHp(4) - 100, Hp(limbs[0]));
+		Assert.Equal(LimbHp(4), Play.Hp(limbs[1]));
+		Assert.Equal(LimbHp(4) - 100, Play.Hp(limbs[0]));
 		Assert.Equal(3 * LimbHp(4) - 100, (float)typeof(Enemy).GetMethod("GetBossHpWithLimbs", Any).Invoke(boss, null));
 
 		// More than its HP empties the limb: phase 1, every limb down for the change, then the next limb and the
@@ -262,14 +256,14 @@ public class BossTests
 		Assert.Equal(Vector3.one * 2, PlayerBox());
 
 		// The stones end the sprint: the map at normal speed, firing on, the small box; the player shoots them.
-		Func<List<Enemy>> stones = () => new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>()).FindAll(e => e.tag == "Stone");
+		Func<List<Enemy>> stones = () => Play.Enemies().FindAll(e => e.tag == "Stone");
 		var seen = new List<Enemy>();
 		Assert.True(Run.Until(() => stones().Count > 0, 24 * 60));
 		Assert.True(Player.CanAttack);
 		Assert.Equal(Vector3.one * 0.2f, PlayerBox());
 		Assert.Equal(1, Run.Field<float>(Map.me, "fastScale"));
 		Assert.True(Run.Until(() => { foreach (Enemy e in stones()) if (!seen.Contains(e)) seen.Add(e); return seen.Count == 3 && seen.TrueForAll(e => e == null); }, 24 * 20));
-		Assert.All(seen, e => Assert.Equal(0, Hp(e)));
+		Assert.All(seen, e => Assert.Equal(0, Play.Hp(e)));
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
@@ -323,7 +317,7 @@ public class BossTests
 			PlayerLoop.Run(24);
 			Assert.Equal(14, clock.ChallengeClock, 1);
 			int gold = MainScript.ThisRank.GoldCount;
-			Assert.True(Chase(boss, () => Hp(limb) == 0));
+			Assert.True(Chase(boss, () => Play.Hp(limb) == 0));
 			Assert.True(MainScript.ThisRank.GoldCount > gold);
 			if (k == 2) break;
 			// It flies to the middle and goes; the player is taken to the middle without control until the next boss's

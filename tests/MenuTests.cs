@@ -27,8 +27,6 @@ public class MenuTests
 	static void ToMenu(string prefs = null)
 	{
 		Run.Start(prefs);
-		// The press clip every tip button loads (untyped, as "NGUI/Tip/Button"): an asset, not here.
-		Resources.Load<AnimationClip>("NGUI/Tip/Button");
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY || Scene.state == Scene.ST_MENU));
 		if (Scene.state == Scene.ST_DAILY) Click("Receive");
 		Assert.Equal(Scene.ST_MENU, Scene.state);
@@ -63,8 +61,6 @@ public class MenuTests
 	/// weapon's level groups (no muzzles: the preview does not fire here).</summary>
 	static void Weapons()
 	{
-		// Run.Start gives PlaneData's statics their first values after Data's initializer has filled PlaneData.pws.
-		if (PlaneData.pws == null) { Data.Ranks = null; Data.LoadAll(); }
 		for (int p = 0; p < PlaneData.MAX; p++)
 		{
 			GameObject weapons = (GameObject)Resources.Load("Prefabs/Player/Weapon/" + p);

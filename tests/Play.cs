@@ -1,6 +1,7 @@
 // Test helper for play: enters a rank as the rank screen's "Start" does, with the prefabs play needs built from the
 // game's own classes on the placeholder assets (what the prefabs would hold; their art is not here).
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
@@ -29,6 +30,27 @@ public static class Play
 	public static bool UntilControl(int max = 600)
 	{
 		return Run.Until(() => Launcher.state == Launcher.StateEnum.End && Scene.state == Scene.ST_PLAY && Player.CanControl, max);
+	}
+
+	/// <summary>Touches the player where it is on screen and drags to the screen point of a sky point (the first move
+	/// under control takes control and starts firing).</summary>
+	public static void DragTo(Vector3 sky)
+	{
+		Vector3 from = Camera.main.WorldToScreenPoint(Player.Instance.transform.position), to = Camera.main.WorldToScreenPoint(sky);
+		Program.Run("touch", from.x + " " + from.y);
+		Program.Run("drag", to.x + " " + to.y);
+	}
+
+	/// <summary>The HP of an enemy, limb or the player (its internal life).</summary>
+	public static float Hp(object owner)
+	{
+		return Run.Field<float>(Run.Field<object>(owner, "life"), "hp");
+	}
+
+	/// <summary>The enemies flying in the enemy pool.</summary>
+	public static List<Enemy> Enemies()
+	{
+		return new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>());
 	}
 
 	/// <summary>An enemy prefab "Prefabs/Enemy/&lt;type&gt;": Enemy with its life table id, a trigger box, the tag, and a
@@ -103,7 +125,7 @@ public static class Play
 		return l.Length > 0 ? l[0] : go.AddComponent<T>();
 	}
 
-	static GameObject Load(string path)
+	public static GameObject Load(string path)
 	{
 		return (GameObject)Resources.Load(path);
 	}
@@ -120,7 +142,8 @@ public static class Play
 		Physics.IgnoreLayerCollision(13, 14, false);
 	}
 
-	static GameObject Asset(string path, string tag, float size)
+	/// <summary>An asset with the tag, the layer standing for it ("Untagged": items 16; an enemy tag: 14) and a trigger box.</summary>
+	public static GameObject Asset(string path, string tag, float size)
 	{
 		GameObject go = Load(path);
 		go.tag = tag;
@@ -132,7 +155,8 @@ public static class Play
 		return go;
 	}
 
-	static AI Bullet(string path, string tag)
+	/// <summary>A bullet prefab (Asset with a Bullet and an AI, built); its AI.</summary>
+	public static AI Bullet(string path, string tag)
 	{
 		GameObject go = Asset(path, tag, 0.5f);
 		One<Bullet>(go);

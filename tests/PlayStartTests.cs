@@ -6,28 +6,10 @@ using Xunit;
 
 public class PlayStartTests
 {
-	/// <summary>Touches the player where it is on screen and drags to the screen point of a sky point.</summary>
-	static void DragTo(Vector3 sky)
-	{
-		Vector3 from = Camera.main.WorldToScreenPoint(Player.Instance.transform.position), to = Camera.main.WorldToScreenPoint(sky);
-		Program.Run("touch", from.x + " " + from.y);
-		Program.Run("drag", to.x + " " + to.y);
-	}
-
-	static float Hp(Enemy enemy)
-	{
-		return Run.Field<float>(Run.Field<object>(enemy, "life"), "hp");
-	}
-
 	/// <summary>A shot's damage: the weapon's attack ratio times the plane's attack, shared by the muzzles.</summary>
 	static float ShotAtk(int muzzles)
 	{
 		return Player.PlaneDat.PlaneWeapon(0).AtkRatio * Player.PlaneDat.Atk / muzzles;
-	}
-
-	static List<Enemy> ActiveEnemies()
-	{
-		return new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>());
 	}
 
 	static Bullet[] ActiveBullets(MemberManager pool)
@@ -68,7 +50,7 @@ public class PlayStartTests
 		Assert.Empty(ActiveBullets(Player.BulletMng));
 
 		Vector3 target = new Vector3(-6, 20, -10);
-		DragTo(target);
+		Play.DragTo(target);
 		Assert.True(Vector3.Distance(target, Player.Instance.transform.position) < 0.01f);
 		Assert.True(Player.IsAttack);
 
@@ -94,17 +76,17 @@ public class PlayStartTests
 		Play.Start(1, () => Play.Enemy(2, 1));
 		Assert.True(Play.UntilControl());
 		Team first = Data.GetEnemyTeam(1)[0];
-		Assert.True(Run.Until(() => ActiveEnemies().Count > 0));
+		Assert.True(Run.Until(() => Play.Enemies().Count > 0));
 		Assert.InRange(EnemyRunner.Runtime, first.time, first.time + 0.05f);
-		Enemy enemy = ActiveEnemies()[0];
+		Enemy enemy = Play.Enemies()[0];
 		Assert.Equal(2, enemy.team.type);
 
 		Assert.True(Run.Until(() => ActiveBullets(MainScript.enemyBullets).Length > 0, 24 * 6));
 
-		DragTo(new Vector3(enemy.transform.position.x, 20, -10));
-		float hp = Hp(enemy);
-		Assert.True(Run.Until(() => Hp(enemy) < hp, 48));
-		Assert.Equal(hp - ShotAtk(1), Hp(enemy), 3);
+		Play.DragTo(new Vector3(enemy.transform.position.x, 20, -10));
+		float hp = Play.Hp(enemy);
+		Assert.True(Run.Until(() => Play.Hp(enemy) < hp, 48));
+		Assert.Equal(hp - ShotAtk(1), Play.Hp(enemy), 3);
 		Assert.True(Run.Until(() => !enemy.gameObject.active, 48));
 		Assert.Equal(1, MainScript.Combo);
 		Assert.Equal(1, MainScript.ThisRank.KillCount);
@@ -127,17 +109,17 @@ public class PlayStartTests
 		Play.Start(1);
 		Assert.True(Play.UntilControl());
 		EnemyRunner.SetRunners(new List<Team> { Wave(0, 2, 1, Team.CategoryType.Normal, 6), Wave(0.5f, 2, 1, Team.CategoryType.Small, 6) });
-		Assert.True(Run.Until(() => ActiveEnemies().Count == 1));
-		Enemy normal = ActiveEnemies()[0];
+		Assert.True(Run.Until(() => Play.Enemies().Count == 1));
+		Enemy normal = Play.Enemies()[0];
 		Assert.Equal(EnemyRunner.ThroughType.NormalOrPuzzle, EnemyRunner.Through);
 		float held = EnemyRunner.Runtime;
 		PlayerLoop.Run(48);
 		Assert.Equal(held, EnemyRunner.Runtime);
-		Assert.Single(ActiveEnemies());
+		Assert.Single(Play.Enemies());
 
 		Assert.True(Run.Until(() => !normal.gameObject.active));
 		Assert.Equal(EnemyRunner.ThroughType.All, EnemyRunner.Through);
-		Assert.True(Run.Until(() => ActiveEnemies().Count == 1, 24));
+		Assert.True(Run.Until(() => Play.Enemies().Count == 1, 24));
 		Assert.InRange(EnemyRunner.Runtime, 0.5f, 0.57f);
 	}
 
@@ -148,7 +130,7 @@ public class PlayStartTests
 		Assert.True(Play.UntilControl());
 		// A later wave keeps the rank from ending.
 		EnemyRunner.SetRunners(new List<Team> { Wave(0, 2, 2, Team.CategoryType.Small, 4.5f), Wave(100, 2, 1, Team.CategoryType.Small, 4.5f) });
-		DragTo(new Vector3(0, 20, -10));
+		Play.DragTo(new Vector3(0, 20, -10));
 		Assert.True(Run.Until(() => MainScript.Combo == 2));
 		Assert.Equal(10, MainScript.ComboPower);
 		int coins = 2 * Run.Field<int>(Data.GetLife(0), "gold");
@@ -165,7 +147,7 @@ public class PlayStartTests
 	{
 		Play.Start(1);
 		Assert.True(Play.UntilControl());
-		DragTo(new Vector3(-6, 20, -10));
+		Play.DragTo(new Vector3(-6, 20, -10));
 		Team team = Data.GetEnemyTeam(1)[0];
 		var spawns = new List<float>();
 		Enemy first = null;
@@ -173,7 +155,7 @@ public class PlayStartTests
 		foreach (MovePath path in team.paths) ends.Add(path.point[path.point.Length - 1]);
 		Assert.True(Run.Until(() =>
 		{
-			List<Enemy> active = ActiveEnemies();
+			List<Enemy> active = Play.Enemies();
 			if (active.Count > spawns.Count && spawns.Count < team.num) spawns.Add(EnemyRunner.Runtime);
 			if (first == null && active.Count > 0) first = active[0];
 			if (first != null && ends.Count > 0 && Vector3.Distance(first.transform.position, ends[0]) < 0.01f) ends.RemoveAt(0);

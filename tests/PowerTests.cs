@@ -8,23 +8,9 @@ using Xunit;
 
 public class PowerTests
 {
-	static GameObject Asset(string path)
-	{
-		return (GameObject)Resources.Load(path);
-	}
-
-	/// <summary>Touches the player where it is on screen and drags to the screen point of a sky point (the first move
-	/// under control takes control and starts firing).</summary>
-	static void DragTo(Vector3 sky)
-	{
-		Vector3 from = Camera.main.WorldToScreenPoint(Player.Instance.transform.position), to = Camera.main.WorldToScreenPoint(sky);
-		Program.Run("touch", from.x + " " + from.y);
-		Program.Run("drag", to.x + " " + to.y);
-	}
-
 	static void TakeControl()
 	{
-		DragTo(Player.Instance.transform.position + Vector3.right * 0.01f);
+		Play.DragTo(Player.Instance.transform.position + Vector3.right * 0.01f);
 	}
 
 	static List<Bullet> Shots(string name)
@@ -40,17 +26,6 @@ public class PowerTests
 		EnemyRunner.SetRunners(new List<Team> {
 			new Team { type = type, num = num, space = 0.4f, dropItem = dropItem, isLookPath = true, paths = column },
 			new Team { time = 100, type = 1, num = 1, dropItem = -1, paths = column } });
-	}
-
-	/// <summary>An asset with a trigger box on a layer Play uses (13 player bullets, 16 items).</summary>
-	static GameObject Trigger(string path, int layer, float size)
-	{
-		GameObject go = Asset(path);
-		go.layer = layer;
-		BoxCollider box = go.GetComponent<BoxCollider>();
-		box.isTrigger = true;
-		box.size = Vector3.one * size;
-		return go;
 	}
 
 	/// <summary>The skill and shield buttons' cooldown halos as the play screen holds them: a sprite, and no tween
@@ -97,19 +72,15 @@ public class PowerTests
 	{
 		Play.Start(0, () =>
 		{
-			GameObject bullet = Trigger("Prefabs/Bullet/Player/13", 13, 0.5f);
-			bullet.tag = "PlayerBullet";
-			bullet.AddComponent<Bullet>().trailName = "";
-			bullet.AddComponent<AI>();
-			Play.Built(bullet);
-			GameObject wing = Play.Built(Asset("Prefabs/WingPlane/0"));
+			Play.Bullet("Prefabs/Bullet/Player/13", "PlayerBullet").GetComponent<Bullet>().trailName = "";
+			GameObject wing = Play.Built(Play.Load("Prefabs/WingPlane/0"));
 			wing.AddComponent<WingPlane>();
 			Weapon gun = wing.AddComponent<Weapon>();
 			gun.isFriend = true;
 			gun.weaponId = 4;
 			gun.bulletTypesFromUnity[0] = 13;
 			gun.enabled = false;				// WingPlane turns it on when the wing is in place
-			GameObject assist = Asset("Prefabs/Player/AssistWeapon/Plane0Level" + Player.WS_LEVEL_ANGER);
+			GameObject assist = Play.Load("Prefabs/Player/AssistWeapon/Plane0Level" + Player.WS_LEVEL_ANGER);
 			for (int side = -1; side <= 1; side += 2)
 			{
 				Transform turret = assist.transform.Find("+");
@@ -117,7 +88,7 @@ public class PowerTests
 				turret.gameObject.AddComponent<AI>().speed = 0;
 			}
 			Play.Built(assist);
-			foreach (Transform slot in Asset("Prefabs/Player/Player").transform.Find("WingPositioner/Wing_0_Anger"))
+			foreach (Transform slot in Play.Load("Prefabs/Player/Player").transform.Find("WingPositioner/Wing_0_Anger"))
 				slot.localPosition = new Vector3(2 * slot.localPosition.x, 0, 2);
 		});
 		Assert.True(Play.UntilControl());
@@ -158,7 +129,7 @@ public class PowerTests
 	{
 		Play.Start(0, () =>
 		{
-			Capsule capsule = Trigger("Prefabs/Item/Health", 16, 1).AddComponent<Capsule>();
+			Capsule capsule = Play.Asset("Prefabs/Item/Health", "Untagged", 1).AddComponent<Capsule>();
 			capsule.spdx = capsule.spdz = 3;
 			Play.Built(capsule.gameObject);
 			Play.Enemy(10, 1);
@@ -167,15 +138,15 @@ public class PowerTests
 		Waves(10, 1, 0);
 		TakeControl();
 		Player.Instance.Hurt(200);
-		float hurt = Run.Field<float>(Player.Instance.life, "hp");
+		float hurt = Play.Hp(Player.Instance);
 
 		Transform health = null;
 		Assert.True(Run.Until(() => Item.fathers.TryGetValue("Health", out health) && health.childCount > 0, 24 * 8));
 		int coins = Item.fathers["money"].childCount;
 		Assert.Equal(Run.Field<int>(Data.GetLife(1), "gold"), coins);
-		DragTo(health.GetChild(0).position);
+		Play.DragTo(health.GetChild(0).position);
 		Assert.True(Run.Until(() => health.childCount == 0, 24));
-		Assert.Equal(hurt + Player.Instance.life.HpMax / 2, Run.Field<float>(Player.Instance.life, "hp"));
+		Assert.Equal(hurt + Player.Instance.life.HpMax / 2, Play.Hp(Player.Instance));
 
 		Assert.True(Run.Until(() => MainScript.Score == 10 * coins, 24 * 4));
 		Assert.Empty(Item.fathers["money"].GetComponentsInChildren<Money>());
@@ -189,7 +160,7 @@ public class PowerTests
 		{
 			Player.shieldNum = 0;
 			MainScript.money = Player.PRICE_SHIELD - 1;
-			Play.Built(Asset("Prefabs/Effect/shield")).AddComponent<SkillShield>();
+			Play.Built(Play.Load("Prefabs/Effect/shield")).AddComponent<SkillShield>();
 		});
 		Halos();
 		Assert.True(Play.UntilControl());

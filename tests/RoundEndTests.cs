@@ -8,11 +8,6 @@ using Xunit;
 
 public class RoundEndTests
 {
-	static float Hp()
-	{
-		return Run.Field<float>(Run.Field<object>(Player.Instance, "life"), "hp");
-	}
-
 	/// <summary>The player's death effect "Prefabs/Effect/Death" as the prefab holds it: numbered frame animations
 	/// (Slide on a renderer); the last one's end hands the death on (Player.AddDeathEffect). A blank placeholder has no
 	/// children, so nothing would hand it on.</summary>
@@ -49,7 +44,7 @@ public class RoundEndTests
 	{
 		Play.Start(1);
 		Assert.True(Play.UntilControl());
-		Assert.True(Run.Until(() => Hp() < 300));
+		Assert.True(Run.Until(() => Play.Hp(Player.Instance) < 300));
 
 		// Paused within the hit's slow-down.
 		Program.Run("back", "");
@@ -71,7 +66,7 @@ public class RoundEndTests
 		PlayerLoop.Run(24);
 		Click("2", () => Scene.state == Scene.ST_READY);
 		Assert.True(Play.UntilControl());
-		Assert.Equal(300, Hp());
+		Assert.Equal(300, Play.Hp(Player.Instance));
 		Assert.True(EnemyRunner.Runtime < runtime);
 
 		Program.Run("back", "");
@@ -88,8 +83,8 @@ public class RoundEndTests
 		Assert.True(Play.UntilControl());
 		Ram(3);
 		UISprite hpBar = SceneObject.GameObjects["Sprite Hp"].GetComponent<UISprite>();
-		Assert.True(Run.Until(() => Hp() < 300));
-		Assert.Equal(200, Hp());
+		Assert.True(Run.Until(() => Play.Hp(Player.Instance) < 300));
+		Assert.Equal(200, Play.Hp(Player.Instance));
 		Assert.NotNull(Run.Field<Index[]>(typeof(UI), "indexs")[9]);
 		Assert.True(Run.Until(() => Math.Abs(hpBar.fillAmount - 2 / 3f) < 1e-4f, 24 * 2));
 		Assert.True(Run.Until(() => Player.Instance.IsDead()));
@@ -162,19 +157,12 @@ public class RoundEndTests
 		return (int)((60 + MainScript.ComboMax) / 100f * sb);
 	}
 
-	static void DragTo(Vector3 sky)
-	{
-		Vector3 from = Camera.main.WorldToScreenPoint(Player.Instance.transform.position), to = Camera.main.WorldToScreenPoint(sky);
-		Program.Run("touch", from.x + " " + from.y);
-		Program.Run("drag", to.x + " " + to.y);
-	}
-
 	/// <summary>Plays the rank firing from x until the win screen; the collected score.</summary>
 	static int Win(float x = 0)
 	{
 		Assert.True(Play.UntilControl());
 		StatisticsPanel();
-		DragTo(new Vector3(x, 20, -10));
+		Play.DragTo(new Vector3(x, 20, -10));
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_WIN, 24 * 120));
 		Assert.True(MainScript.ThisRank.IsFinished);
 		return MainScript.Score;

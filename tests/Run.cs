@@ -9,7 +9,7 @@ using UnityEngine;
 public static class Run
 {
 	/// <summary>Destroys every object, gives the game's statics their first values again (as a new process would),
-	/// points PlayerPrefs at a new file unless one is kept, registers the example's levels and loads "sp".</summary>
+	/// points PlayerPrefs at a new file unless one is kept, then starts as the example does.</summary>
 	public static void Start(string prefs = null)
 	{
 		PlayerLoop.Reset();
@@ -28,9 +28,7 @@ public static class Run
 				unsafe { ((delegate*<void>)t.TypeInitializer.MethodHandle.GetFunctionPointer())(); }
 		unsafe { ((delegate*<void>)typeof(Data).TypeInitializer.MethodHandle.GetFunctionPointer())(); }
 		AndroidJavaObject.TestAnswersPaid = false;
-		Levels.Register();
-		Application.LoadLevel("sp");
-		PlayerLoop.Frame();
+		Program.Start();
 	}
 
 	/// <summary>Runs frames until the condition holds; false after max frames.</summary>
