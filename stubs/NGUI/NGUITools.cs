@@ -68,8 +68,7 @@ public static class NGUITools
 	// The collider covers the widget's rectangle (flat in z), offset from the pivot to the rectangle's centre.
 	public static BoxCollider AddWidgetCollider(GameObject go, bool considerInactive)
 	{
-		BoxCollider box = go.GetComponent<BoxCollider>();
-		if (box == null) box = go.AddComponent<BoxCollider>();
+		BoxCollider box = go.AddMissingComponent<BoxCollider>();
 		UIWidget w = go.GetComponent<UIWidget>();
 		if (w == null) w = go.GetComponentInChildren<UIWidget>();
 		if (w != null)

@@ -22,8 +22,6 @@ public class UITweener : MonoBehaviour
 	bool mStarted;
 	float mDelayLeft;
 
-	public float tweenFactor { get { return mFactor; } set { mFactor = Mathf.Clamp01(value); } }
-
 	protected void Update()
 	{
 		float dt = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -101,8 +99,7 @@ public class UITweener : MonoBehaviour
 	// Reuses the T on the object or adds one, and plays it forward from 0 over `duration`.
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
-		T comp = go.GetComponent<T>();
-		if (comp == null) comp = go.AddComponent<T>();
+		T comp = go.AddMissingComponent<T>();
 		comp.mStarted = false;
 		comp.mFactor = 0f;
 		comp.mDirection = 1f;

@@ -106,7 +106,7 @@ namespace UnityEngine
 			string[] segs = name.Trim('/').Split('/');
 			bool any = false;
 			foreach (var g in all)
-				if (!g.destroyed && g.name == segs[segs.Length - 1] && Matches(g.tr.parent, segs, segs.Length - 2, rooted))
+				if (!g.destroyed && Matches(g.tr, segs, segs.Length - 1, rooted))
 				{
 					if (g.activeFlag) return g;
 					any = true;
@@ -124,7 +124,7 @@ namespace UnityEngine
 		{
 			for (int k = segs.Length - 1; k > 0; k--)
 				foreach (var g in all)
-					if (!g.destroyed && g.name == segs[k - 1] && Matches(g.tr.parent, segs, k - 2, rooted))
+					if (!g.destroyed && Matches(g.tr, segs, k - 1, rooted))
 						return g.tr.Find(string.Join("/", segs, k, segs.Length - k)).gameObject;
 			var root = MakePlaceholder(segs[0], null);
 			return segs.Length == 1 ? root : root.tr.Find(string.Join("/", segs, 1, segs.Length - 1)).gameObject;

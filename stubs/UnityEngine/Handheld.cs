@@ -15,8 +15,7 @@ namespace UnityEngine
 
 	public class WWW
 	{
-		public readonly string url;
-		public WWW(string url) { this.url = url; }
+		public WWW(string url) { }
 		public byte[] bytes => new byte[0];
 		public int size => 0;
 	}

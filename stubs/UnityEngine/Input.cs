@@ -11,8 +11,6 @@ namespace UnityEngine
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
 	}
 
@@ -36,7 +34,6 @@ namespace UnityEngine
 
 		public static Touch[] touches => (Touch[])touchArr.Clone();
 		public static int touchCount => touchArr.Length;
-		public static Touch GetTouch(int index) => touchArr[index];
 		public static Vector3 mousePosition => mouse;
 		public static bool GetMouseButton(int button) => button == 0 && held;
 		public static bool GetMouseButtonDown(int button) => button == 0 && down;

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
-		public void StopAllCoroutines() => Coroutine.StopAll(this);
 		public void CancelInvoke() { }
 		public void CancelInvoke(string methodName) { }
 		public static void print(object message) => Debug.Log(message);

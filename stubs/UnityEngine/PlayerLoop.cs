@@ -78,13 +78,12 @@ namespace UnityEngine
 		/// Registered levels and PlayerPrefs stay.</summary>
 		public static void Reset()
 		{
-			foreach (var g in GameObject.all.ToArray())
-				if (!g.destroyed && g.transform.parent is null) DestroyTree(g, true);
+			DestroyRoots(true);
 			GameObject.all.Clear(); behaviours.Clear(); pending.Clear(); deferDepth = 0;
 			posted.Clear(); destroyQueue.Clear(); timed.Clear(); Coroutine.Clear();
 			fixedAcc = 0; dirty = false;
 			Time.Reset(); Input.Reset(); Screen.Reset(); Resources.Reset(); Application.Reset();
-			Random.seed = Random.DefaultSeed;
+			Random.Reseed();
 			Exceptions.Clear(); reported.Clear();
 		}
 
@@ -104,7 +103,9 @@ namespace UnityEngine
 		static void Call(Behaviour b, Msg m)
 		{
 			var ms = b.messages ??= Messages(b.GetType());
-			if (ms[(int)m] != null) Invoke(b, ms[(int)m], null);
+			if (ms[(int)m] == null) return;
+			if (m == Msg.OnGUI) GUI.BeginOnGUI(); // identity matrix, no group: GUI.cs's header
+			Invoke(b, ms[(int)m], null);
 		}
 		static void Invoke(Behaviour b, MethodInfo mi, object[] args)
 		{
@@ -154,7 +155,8 @@ namespace UnityEngine
 				Type t = b.GetType();
 				if (!sendCache.TryGetValue((t, name, 1), out var m1)) sendCache[(t, name, 1)] = m1 = FindMethod(t, name, 1);
 				if (!sendCache.TryGetValue((t, name, 0), out var m0)) sendCache[(t, name, 0)] = m0 = FindMethod(t, name, 0);
-				bool fits = m1 != null && (value == null ? !m1.GetParameters()[0].ParameterType.IsValueType : m1.GetParameters()[0].ParameterType.IsInstanceOfType(value));
+				Type p = m1?.GetParameters()[0].ParameterType;
+				bool fits = p != null && (value == null ? !p.IsValueType : p.IsInstanceOfType(value));
 				if (fits && (value != null || m0 == null)) Invoke(b, m1, new[] { value });
 				else if (m0 != null) Invoke(b, m0, null);
 				else continue;
@@ -275,6 +277,11 @@ namespace UnityEngine
 			foreach (var c in g.comps) { c.destroyed = true; if (c is MonoBehaviour mb) Coroutine.StopAll(mb); }
 			dirty = true;
 		}
+		static void DestroyRoots(bool dontDestroyToo)
+		{
+			foreach (var g in GameObject.all.ToArray())
+				if (!g.destroyed && g.transform.parent is null && (dontDestroyToo || !g.dontDestroy)) DestroyTree(g, true);
+		}
 		static void Compact()
 		{
 			if (!dirty) return;
@@ -287,9 +294,7 @@ namespace UnityEngine
 		/// level's build makes its objects; their Awake/OnEnable run once the whole build is done.</summary>
 		internal static void LoadLevel(Action build, bool additive)
 		{
-			if (!additive)
-				foreach (var g in GameObject.all.ToArray())
-					if (!g.destroyed && g.transform.parent is null && !g.dontDestroy) DestroyTree(g, true);
+			if (!additive) DestroyRoots(false);
 			Compact();
 			Defer(build);
 		}

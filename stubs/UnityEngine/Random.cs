@@ -3,20 +3,10 @@ namespace UnityEngine
 {
 	public static class Random
 	{
-		public const int DefaultSeed = 12345;
 		static uint s0, s1, s2, s3;
-		static int seedValue;
-		static Random() { seed = DefaultSeed; }
+		static Random() { Reseed(); }
 
-		public static int seed
-		{
-			get => seedValue;
-			set
-			{
-				seedValue = value;
-				s0 = (uint)value; s1 = s0 * 1812433253u + 1u; s2 = s1 * 1812433253u + 1u; s3 = s2 * 1812433253u + 1u;
-			}
-		}
+		internal static void Reseed() { s0 = 12345u; s1 = s0 * 1812433253u + 1u; s2 = s1 * 1812433253u + 1u; s3 = s2 * 1812433253u + 1u; }
 		static uint Next()
 		{
 			uint t = s0 ^ (s0 << 11);

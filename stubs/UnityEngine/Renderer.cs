@@ -18,7 +18,6 @@ namespace UnityEngine
 		public bool castShadows = true, receiveShadows = true;
 
 		public bool enabled { get => on; set => on = value; }
-		public bool isVisible => visible;
 		public Material sharedMaterial { get => shared; set => shared = value; }
 		public Material material
 		{
@@ -86,10 +85,8 @@ namespace UnityEngine
 
 	public class LineRenderer : Renderer
 	{
-		public bool useWorldSpace = true;
-		public float startWidth = 1f, endWidth = 1f;
 		public Vector3[] positions = new Vector3[2];
-		public void SetWidth(float start, float end) { startWidth = start; endWidth = end; }
+		public void SetWidth(float start, float end) { }
 		public void SetVertexCount(int count) => Array.Resize(ref positions, count);
 		public void SetPosition(int index, Vector3 position) => positions[index] = position;
 	}

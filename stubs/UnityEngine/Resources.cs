@@ -22,13 +22,14 @@ namespace UnityEngine
 	public static class Resources
 	{
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		static readonly Dictionary<string, string> files = new Dictionary<string, string>(); // path -> file or null
 		static string root;
 
 		public static Object Load(string path) => Load(path, typeof(Object));
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 		public static Object Load(string path, Type type)
 		{
-			string file = FindFile(path);
+			if (!files.TryGetValue(path, out string file)) files[path] = file = FindFile(path);
 			// Untyped, a path gives the asset kept there whatever its type (e.g. a clip a test placed with Load<T>).
 			if (type == typeof(Object) && file == null) foreach (var kv in cache) if (kv.Key.EndsWith(":" + path) && kv.Value) return kv.Value;
 			if (type == typeof(Object)) type = file != null ? typeof(TextAsset) : typeof(GameObject);
@@ -46,7 +47,7 @@ namespace UnityEngine
 		/// clip and textures each time it closes, and the next tip loads them again).</summary>
 		public static void UnloadAsset(Object assetToUnload) { }
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
-		internal static void Reset() => cache.Clear();
+		internal static void Reset() { cache.Clear(); files.Clear(); }
 
 		static string FindFile(string path)
 		{
