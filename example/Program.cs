@@ -13,6 +13,7 @@ public static class Levels
 	{
 		// The press clip every tip button loads untyped ("NGUI/Tip/Button"): an asset a placeholder cannot stand for.
 		Resources.Load<AnimationClip>("NGUI/Tip/Button");
+		Prefabs.Register();
 		foreach (string level in new[] { "sp", "cp", "load" })
 			Application.RegisterLevel(level, () => AddUI());
 		Application.RegisterLevel("choosePlane", () => {
@@ -30,6 +31,8 @@ public static class Levels
 				GameObject h = GameObject.Find("UI Root (3D)/Global Panel/Choose Rank/Private/Panel/" + holder);
 				h.AddComponent<UIParam>().gameObjectParam = h.transform.Find(holder + " Marker").gameObject;
 			}
+			// The rank screen's first-gift object, whose place the gift button takes once the first gift is received.
+			GameObject.Find("UI Root (3D)/Global Panel/Choose Rank/Private/Panel/Buttons/First Gift").AddComponent<SceneObject>().keyName = "FirstGiftOfRank";
 		});
 		Application.RegisterLevel("play", () => {
 			AddUI();
@@ -48,6 +51,12 @@ public static class Levels
 			foreach (string key in new[] { "Play/Panel/Score", "Play/Panel/Sprite Hp", "Play/Panel/Boss Hp", "Play/Panel/Boss Hp Title", "Screen Lock" })
 				GameObject.Find("UI Root (3D)/Global/" + key).AddComponent<SceneObject>();
 			GameObject.Find("GUI Textures/Waring").AddComponent<GUITexture>();
+			// The skill and shield buttons' cooldown halos: a sprite, and no tween until the button adds its own.
+			foreach (string button in new[] { "必杀", "盾" })
+				Resources.Built(GameObject.Find("UI Root (3D)/Global/Play/Panel/Button " + button + "/Halo")).AddComponent<UISprite>();
+			// The statistics panel before its first showing (no TweenTime yet), with its info label's template.
+			Resources.Built(GameObject.Find("UI Root (3D)/Global/Statistics"));
+			GameObject.Find("UI Root (3D)/Global/Statistics/Panel/Info").AddComponent<UILabel>().text = "击落 ? 连击 ? 得分 ? 最高 ? 累计 ? 金币 ?";
 			new GameObject("Launcher").AddComponent<Launcher>().transform.position = new Vector3(0, 5, -50);
 			new GameObject("Item").AddComponent<Item>();
 		});
@@ -143,18 +152,18 @@ public static class Program
 	/// <summary>What NGUI's camera does on a tap: the active button gets the message OnClick, which its UIEventListener
 	/// hands to the game's handler (an exception there is logged, as in Unity). A button the game
 	/// never looked up is scene content that isn't here: it comes as a blank placeholder under the UI root, carrying the
-	/// listener a button carries, and the UI wires it as it wires every button.</summary>
+	/// listener a button carries, and the UI wires it as it wires every button; made for this click, it goes after it.</summary>
 	public static bool Click(string name)
 	{
 		GameObject root = GameObject.Find("UI Root (3D)");
-		GameObject button = null;
+		GameObject button = null, made = null;
 		foreach (UIEventListener l in root.GetComponentsInChildren<UIEventListener>())
 			if (l.name == name) { button = l.gameObject; break; }
 		if (button == null)
 		{
 			foreach (Transform t in root.GetComponentsInChildren<Transform>())
 				if (t.name == name) { button = t.gameObject; break; }
-			if (button == null) button = GameObject.Find("UI Root (3D)/" + name);
+			if (button == null) button = made = GameObject.Find("UI Root (3D)/" + name);
 			// The UI wires it as it wired every button at the last state change; the others keep their handlers.
 			var handlers = new Dictionary<UIEventListener, UIEventListener.VoidDelegate>();
 			foreach (UIEventListener l in root.GetComponentsInChildren<UIEventListener>()) handlers[l] = l.onClick;
@@ -164,9 +173,10 @@ public static class Program
 		}
 		UIEventListener listener = button.GetComponent<UIEventListener>();
 		Collider[] colliders = button.GetComponents<Collider>();
-		if (!button.active || listener.onClick == null || (colliders.Length > 0 && !colliders[0].enabled)) return false;
-		button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		return true;
+		bool clickable = button.active && listener.onClick != null && (colliders.Length == 0 || colliders[0].enabled);
+		if (clickable) button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		if (made) UnityEngine.Object.Destroy(made);
+		return clickable;
 	}
 
 	/// <summary>The state, the level, money, and the active UI objects with their label texts and sprite names.</summary>

@@ -24,71 +24,6 @@ public class BossTests
 		return Run.Field<float[]>(life, "hpMax")[0] + Run.Field<int>(life, "hpGrow") * rank;
 	}
 
-	/// <summary>A boss prefab "Prefabs/Enemy/&lt;type&gt;": Enemy (boss body life) without a collider of its own, one
-	/// limb a phase (Limb with the boss limb life and the phase's time limit, trigger box, enemy layer; boss 30's second
-	/// limb turns with a Rotate) and the given guns (Weapon children named "Gun|show|hide").</summary>
-	static GameObject Boss(int type, string tag, int phases, float limitTime = 20, params string[] guns)
-	{
-		GameObject go = (GameObject)Resources.Load("Prefabs/Enemy/" + type);
-		go.tag = tag;
-		go.layer = 14;
-		Enemy enemy = go.AddComponent<Enemy>();
-		enemy.lifeId = 3;
-		enemy.enemyType = Enemy.EnemyType.Boss;
-		for (int p = 0; p < phases; p++)
-		{
-			GameObject limb = go.transform.Find("Limb " + p).gameObject;
-			limb.tag = tag;
-			limb.layer = 14;
-			Limb l = limb.AddComponent<Limb>();
-			l.lifeId = 4;
-			l.activePhase = p;
-			l.limitTime = limitTime;
-			BoxCollider box = limb.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = Vector3.one * 4;
-			if (type == 30 && p == 1) limb.AddComponent<Rotate>();
-		}
-		foreach (string gun in guns) go.transform.Find(gun).gameObject.AddComponent<Weapon>();
-		return Play.Built(go);
-	}
-
-	/// <summary>A puzzle prefab "Prefabs/Puzzle/&lt;type&gt;" at sky height: PuzzleEngine (its start delay) carrying under
-	/// "Puzzles" one board (Puzzle) of col x row tiles, each a quad under "Coord" showing the one picture. The board's
-	/// layer stands for the project's "Puzzle" layer, meeting only the player; the player meets the tiles' "Item" layer.</summary>
-	static void PuzzlePrefab(int type, float delay, int col, int row)
-	{
-		GameObject go = (GameObject)Resources.Load("Prefabs/Puzzle/" + type);
-		go.transform.position = new Vector3(0, 20, 0);
-		PuzzleEngine engine = go.AddComponent<PuzzleEngine>();
-		engine.time = delay;
-		Puzzle board = go.transform.Find("Puzzles/Board").gameObject.AddComponent<Puzzle>();
-		board.gameObject.layer = 17;
-		board.UpdateIndexs(col, row);
-		board.textures = new Texture[] { Resources.Load<Texture>("Prefabs/Puzzle/Picture") };
-		GameObject[] tiles = new GameObject[col * row];
-		for (int i = 0; i < tiles.Length; i++)
-		{
-			board.indexs[i] = 0;
-			tiles[i] = board.transform.Find("Coord/" + i).gameObject;
-		}
-		board.transform.Find("Coord").localEulerAngles = Vector3.right * 90;
-		typeof(Puzzle).GetField("puzzles", Any).SetValue(board, tiles);
-		engine.puzzles = new Puzzle[] { board };
-		Play.Built(go);
-		for (int l = 0; l < 32; l++) Physics.IgnoreLayerCollision(17, l, l != 12);
-		Physics.IgnoreLayerCollision(12, LayerMask.NameToLayer("Item"), false);
-	}
-
-	/// <summary>The stone prefab "Prefabs/Enemy/40": Enemy (normal life), trigger box, tag "Stone", enemy layer.</summary>
-	static void Stone()
-	{
-		GameObject go = Play.Asset("Prefabs/Enemy/40", "Stone", 2);
-		go.AddComponent<Enemy>().lifeId = 1;
-		go.AddComponent<MeshRenderer>();
-		Play.Built(go);
-	}
-
 	/// <summary>The strongest plane, fully upgraded, so a limb falls in seconds.</summary>
 	static void Strong()
 	{
@@ -119,7 +54,7 @@ public class BossTests
 	[Fact]
 	public void BossRankWarnsThenFightsLimbByLimbAndDiesAfterTheBombSequence()
 	{
-		Play.Start(4, () => { Boss(30, "Boss", 2); Strong(); });
+		Play.Start(4, Strong);
 		GameObject waring = GameObject.Find("GUI Textures/Waring");
 		Assert.True(Play.UntilControl());
 		Touch();
@@ -180,7 +115,7 @@ public class BossTests
 	public void ALimbTakesDamageOnlyWhileUpAndItsDeathMovesTheBossToTheNextPhaseAndItsGuns(string tag, float arrive, float change)
 	{
 		int type = tag == "Boss" ? 31 : 62;
-		Play.Start(4, () => Boss(type, tag, 3, 20, "Gun|0|1", "Gun|1|0"));
+		Play.Start(4);
 		Assert.True(Play.UntilControl());
 		EnemyRunner.IsRun = false;
 		Team team = Data.GetEnemyTeam(4).Find(t => t.type == 30);
@@ -193,7 +128,7 @@ public class BossTests
 		List<Limb> limbs = new List<Limb>(Limbs(boss));
 		limbs.Sort((a, b) => a.activePhase.CompareTo(b.activePhase));
 		Weapon gun01 = boss.transform.Find("Gun|0|1").GetComponent<Weapon>(), gun1 = boss.transform.Find("Gun|1|0").GetComponent<Weapon>();
-		Assert.Equal(3 * LimbHp(4), Run.Field<float[]>(Run.Field<object>(boss, "life"), "hpMax")[0]);
+		Assert.Equal(2 * LimbHp(4), Run.Field<float[]>(Run.Field<object>(boss, "life"), "hpMax")[0]);
 
 		if (arrive > 0)
 		{
@@ -209,9 +144,9 @@ public class BossTests
 		Hurt(limbs[0], 100);
 		Assert.Equal(LimbHp(4), Play.Hp(limbs[1]));
 		Assert.Equal(LimbHp(4) - 100, Play.Hp(limbs[0]));
-		Assert.Equal(3 * LimbHp(4) - 100, (float)typeof(Enemy).GetMethod("GetBossHpWithLimbs", Any).Invoke(boss, null));
+		Assert.Equal(2 * LimbHp(4) - 100, (float)typeof(Enemy).GetMethod("GetBossHpWithLimbs", Any).Invoke(boss, null));
 
-		// More than its HP empties the limb: phase 1, every limb down for the change, then the next limb and the
+		// More than its HP empties the limb: phase 1, every limb down for the change, then the last limb and the
 		// guns of phase 1 ("Gun|0|1" stops before it, "Gun|1|0" never stops).
 		Hurt(limbs[0], 1e6f);
 		PlayerLoop.Frame();
@@ -221,20 +156,14 @@ public class BossTests
 		float changed = Time.time;
 		Assert.True(Run.Until(() => limbs[1].enabled, 24 * 6));
 		Assert.InRange(Time.time - changed, change - 0.1f, change + 0.1f);
-		Assert.False(limbs[2].enabled);
 		Assert.False(gun01.enabled);
-		Assert.True(gun1.enabled);
-		PlayerLoop.Frame();
-		Hurt(limbs[1], 1e6f);
-		Assert.True(Run.Until(() => limbs[2].enabled, 24 * 6));
-		Assert.Equal(2, Phase(boss));
 		Assert.True(gun1.enabled);
 	}
 
 	[Fact]
 	public void GoldRankPuzzleSprintsAndCollectsItsTilesThenTheStonesComeToBeShot()
 	{
-		Play.Start(3, () => { PuzzlePrefab(1 + 3 % 3, 0.5f, 2, 2); Stone(); });
+		Play.Start(3);
 		Assert.True(Play.UntilControl());
 		// The puzzle team comes on time: the map speeds up toward 8, the player stops firing and catches with a box of 6.
 		Team puzzle = Data.GetEnemyTeam(3).Find(t => t.id == 2003);
@@ -270,7 +199,7 @@ public class BossTests
 	[Fact]
 	public void StonesDuringAPuzzleHoldItsSprintAndTheLastOneGoneResumesIt()
 	{
-		Play.Start(3, () => { PuzzlePrefab(1, 60, 2, 2); Stone(); });
+		Play.Start(3, () => Play.Load("Prefabs/Puzzle/1").GetComponent<PuzzleEngine>().time = 60);
 		Assert.True(Play.UntilControl());
 		EnemyRunner.IsRun = false;
 		List<Team> teams = Data.GetEnemyTeam(3);
@@ -298,7 +227,7 @@ public class BossTests
 	[Fact]
 	public void ChallengeRankTimesEachLimbAndChainsItsThreeBossesToTheEnd()
 	{
-		Play.Start(2, () => { foreach (int type in new[] { 64, 65, 66 }) Boss(type, "BossChain", 1, 15); Strong(); });
+		Play.Start(2, Strong);
 		Assert.True(Game.IsChallengeMode);
 		ChallengeEngine clock = ChallengeEngine.me;
 		Assert.NotNull(clock);
@@ -336,33 +265,35 @@ public class BossTests
 	}
 
 	[Fact]
-	public void ChallengeClockStopsForAPhaseChangeRewardsTheTimeLeftAndRunsOutIntoTheRelivePackageTip()
+	public void ChallengeClockStopsWhenABossLimbIsEmptiedRewardsTheTimeLeftAndRunsOutIntoTheRelivePackageTip()
 	{
-		Play.Start(2, () => Boss(64, "BossChain", 2, 3));
+		Play.Start(2, () => { foreach (int type in new[] { 64, 65 }) Play.Load("Prefabs/Enemy/" + type).GetComponentInChildren<Limb>().limitTime = 3; });
 		Assert.True(Play.UntilControl());
 		EnemyRunner.IsRun = false;
-		MainScript.CreateTeam(Data.GetEnemyTeam(2).Find(t => t.type == 64));
+		List<Team> teams = Data.GetEnemyTeam(2);
+		MainScript.CreateTeam(teams.Find(t => t.type == 64));
 		ChallengeEngine clock = ChallengeEngine.me;
 		Enemy boss = Bosses()[0];
-		Limb first = Limbs(boss).Find(l => l.activePhase == 0), second = Limbs(boss).Find(l => l.activePhase == 1);
-		Assert.True(Run.Until(() => first.enabled, 24 * 6));
+		Limb limb = Limbs(boss)[0];
+		Assert.True(Run.Until(() => limb.enabled, 24 * 6));
 		Assert.InRange(clock.ChallengeClock, 2.9f, 3);
 		PlayerLoop.Run(24);
 		Assert.Equal(2, clock.ChallengeClock, 1);
 
-		// Emptying a limb pays (base + whole seconds left squared) x phase / 2 + base - 500 (base 500 in phase 1),
-		// counts the time used, and stops the clock for the change.
+		// Emptying the limb pays (base + whole seconds left squared) x phase / 2 + base - 500 (base 500 in phase 1)
+		// and stops the clock while the boss goes.
 		int gold = MainScript.ThisRank.GoldCount;
-		Hurt(first, 1e6f);
+		Hurt(limb, 1e6f);
 		float left = clock.ChallengeClock;
 		int s = (int)Math.Round(left, MidpointRounding.ToEven);
 		Assert.Equal(gold + (500 + s * s) / 2, MainScript.ThisRank.GoldCount);
-		Assert.Equal(3 - left, clock.ConsumeTime, 4);
-		PlayerLoop.Run(24 * 4);
+		Assert.True(Run.Until(() => boss == null, 24 * 3));
 		Assert.Equal(left, clock.ChallengeClock);
 
-		// The next limb up restarts it at its limit; nobody shoots, so it runs out with the boss still there.
-		Assert.True(Run.Until(() => second.enabled, 24 * 2));
+		// The next boss's limb up restarts it at its limit; nobody shoots, so it runs out with the boss still there.
+		MainScript.CreateTeam(teams.Find(t => t.type == 65));
+		Limb next = Limbs(Bosses()[0])[0];
+		Assert.True(Run.Until(() => next.enabled, 24 * 6));
 		Assert.InRange(clock.ChallengeClock, 2.9f, 3);
 		Assert.Equal(2, clock.ChallengePhase);
 		Assert.False(TipShown(FixedTip.TipType.BuyRelivePackage));

@@ -32,41 +32,13 @@ public class MenuTests
 		Assert.Equal(Scene.ST_MENU, Scene.state);
 	}
 
-	/// <summary>Menu "Start" leads to the rank screen; its "Plane Up" or "Wing Unlock" to the choose screens.
-	/// <paramref name="prefabs"/> builds prefab content after the start (which drops every loaded asset).</summary>
-	static void ToChoose(string button, string prefs = null, Action prefabs = null)
+	/// <summary>Menu "Start" leads to the rank screen; its "Plane Up" or "Wing Unlock" to the choose screens.</summary>
+	static void ToChoose(string button, string prefs = null)
 	{
 		ToMenu(prefs);
-		if (prefabs != null) prefabs();
 		Click("Start");
 		Assert.Equal(Scene.ST_RANK, Scene.state);
 		Click(button);
-	}
-
-	/// <summary>What the "Plane Groups" prefab holds for browsing: the axis the planes turn on and the three plane
-	/// previews, each found through SceneObject and spinning with Rotate when in front.</summary>
-	static void PlaneGroups()
-	{
-		Transform groups = ((GameObject)Resources.Load("Prefabs/UI/Choose/Plane Groups")).transform;
-		groups.Find("Axis").gameObject.AddComponent<SceneObject>().keyName = "PlaneAxis";
-		for (int i = 0; i < PlaneData.MAX; i++)
-		{
-			GameObject plane = groups.Find("Axis/Groups/Plane Groups|" + i + "/Pointer/Plane").gameObject;
-			plane.AddComponent<SceneObject>().keyName = "Plane" + i;
-			plane.AddComponent<Rotate>();
-		}
-	}
-
-	/// <summary>The weapon prefabs the wing screen's plane preview starts with: a MemberPositioner with the main
-	/// weapon's level groups (no muzzles: the preview does not fire here).</summary>
-	static void Weapons()
-	{
-		for (int p = 0; p < PlaneData.MAX; p++)
-		{
-			GameObject weapons = (GameObject)Resources.Load("Prefabs/Player/Weapon/" + p);
-			weapons.AddComponent<MemberPositioner>();
-			for (int l = 0; l < 4; l++) weapons.transform.Find("Id_0|Lev_" + l);
-		}
 	}
 
 	static string Logged(Action action)
@@ -115,7 +87,7 @@ public class MenuTests
 	[Fact]
 	public void ChoosePlaneUnlocksWithGoldAndUpgradesOneLevelThenToTheTop()
 	{
-		ToChoose("Plane Up", Prefs(("1000", 110000)), PlaneGroups);
+		ToChoose("Plane Up", Prefs(("1000", 110000)));
 		Assert.Equal(Scene.ST_CHOOSEPLANE, Scene.state);
 		Click("Right");
 		Assert.Equal(1, Player.planeType);
@@ -134,9 +106,24 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void ChoosePlaneTurnsToTheNextPlaneWithItsPriceAndBack()
+	{
+		ToChoose("Plane Up");
+		Click("Right");
+		Assert.Equal(1, Player.planeType);
+		Assert.True(SceneObject.GameObjects["Plane1"].GetComponent<Rotate>().enabled);
+		Assert.False(SceneObject.GameObjects["Plane0"].GetComponent<Rotate>().enabled);
+		Assert.Contains("Gold Number/4 [4]", Program.Show());		// 40656 to unlock
+		Click("Left");
+		Assert.Equal(0, Player.planeType);
+		Assert.True(SceneObject.GameObjects["Plane0"].GetComponent<Rotate>().enabled);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void ChooseWingUnlocksWithGoldAndEquipsOnLeaving()
 	{
-		ToChoose("Wing Unlock", Prefs(("1000", 20000)), Weapons);
+		ToChoose("Wing Unlock", Prefs(("1000", 20000)));
 		Assert.Equal(Scene.ST_CHOOSEWING, Scene.state);
 		Click("Frame 2");
 		Assert.Equal(2, Player.wingType);
@@ -148,6 +135,31 @@ public class MenuTests
 		Assert.Equal(Scene.ST_RANK, Scene.state);
 		Assert.Equal(2, PlayerPrefs.GetInt("Son"));
 		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void OnceTheFirstGiftIsReceivedTheRankScreenHidesItsObjectAndStillOpens()
+	{
+		string prefs = Prefs();
+		Record.GiftReceive = true;
+		ToMenu(prefs);
+		Click("Start");
+		Assert.Equal(Scene.ST_RANK, Scene.state);
+		Assert.False(SceneObject.GameObjects["FirstGiftOfRank"].active);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AButtonMadeForAClickGoesAfterItSoTheUnpaidFirstGiftPanelGrantsNothing()
+	{
+		ToMenu();
+		Assert.DoesNotContain("Receive", Program.Show());
+		Click("Start");
+		Click("First Gift");
+		Assert.Equal(Scene.ST_GIFT_FIRST, Scene.state);
+		Assert.False(Program.Click("Button"));
+		Assert.Equal(1500, MainScript.money);
+		Assert.False(Record.GiftReceive);
 	}
 
 	[Fact]
@@ -209,7 +221,7 @@ public class MenuTests
 	[Fact]
 	public void ShortGoldOpensTheGoldTipForTheShortfallAndAnUnpaidPackGrantsNothing()
 	{
-		ToChoose("Plane Up", null, PlaneGroups);
+		ToChoose("Plane Up");
 		Click("Right");
 		Click("Unlock");
 		Click("Confirm");
@@ -226,13 +238,13 @@ public class MenuTests
 	[Fact]
 	public void LeavingWithALockedPlaneOrWingInFrontKeepsTheLastChosenOne()
 	{
-		ToChoose("Plane Up", null, PlaneGroups);
+		ToChoose("Plane Up");
 		Click("Right");
 		Click("Next");
 		Assert.Equal(Scene.ST_RANK, Scene.state);
 		Assert.Equal(0, PlayerPrefs.GetInt("Parent", -1));
 
-		ToChoose("Wing Unlock", null, Weapons);
+		ToChoose("Wing Unlock");
 		Click("Frame 3");
 		Click("X");
 		Assert.Equal(Scene.ST_RANK, Scene.state);
@@ -247,8 +259,8 @@ public class MenuTests
 		Assert.True(Program.Click("Upgrade"));
 		PlayerLoop.Frame();
 		Assert.True(UI.me.clickScreen);
-		// The upgrade button's collider is off and any other tap is swallowed until the level bar has moved.
-		Assert.False(Program.Click("Upgrade"));
+		// Any other tap is swallowed until the level bar has moved: a second upgrade, or leaving.
+		Assert.True(Program.Click("Upgrade"));
 		Assert.True(Program.Click("Next"));
 		PlayerLoop.Frame();
 		Assert.Equal(Scene.ST_CHOOSEPLANE, Scene.state);

@@ -73,7 +73,7 @@ public class PlayStartTests
 	{
 		// Rank 1's first wave dives down the middle column; its type is given the normal life (200 hp, grown by rank) so a hit shows
 		// before the death.
-		Play.Start(1, () => Play.Enemy(2, 1));
+		Play.Start(1, () => Play.Load("Prefabs/Enemy/2").GetComponent<Enemy>().lifeId = 1);
 		Assert.True(Play.UntilControl());
 		Team first = Data.GetEnemyTeam(1)[0];
 		Assert.True(Run.Until(() => Play.Enemies().Count > 0));

@@ -1,6 +1,5 @@
 // Play power-ups from the start (issue 9): the skill, shield and anger buttons and their gold purchase (J15), wing
-// planes and assist weapons (J16), coin and health pick-up (J18); then the rules they rest on. What the prefabs would
-// hold is built from the game's own classes on the placeholder assets, in Play.Start's callback.
+// planes and assist weapons (J16), coin and health pick-up (J18); then the rules they rest on.
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
@@ -28,15 +27,6 @@ public class PowerTests
 			new Team { time = 100, type = 1, num = 1, dropItem = -1, paths = column } });
 	}
 
-	/// <summary>The skill and shield buttons' cooldown halos as the play screen holds them: a sprite, and no tween
-	/// until the button adds its own on first use (a blank placeholder would hand it a running one, which reads as a
-	/// cooldown under way).</summary>
-	static void Halos()
-	{
-		foreach (string button in new[] { "必杀", "盾" })
-			Play.Built(GameObject.Find("UI Root (3D)/Global/Play/Panel/Button " + button + "/Halo")).AddComponent<UISprite>();
-	}
-
 	static Vector3 Slot(string formation, int i)
 	{
 		return Player.WingsPositioner.GetMember(formation).GetChild(i).position;
@@ -46,7 +36,6 @@ public class PowerTests
 	public void SkillIsBoughtAtItsPriceWhenNoneIsLeftAndAShieldWithTooLittleGoldGoesToAGoldPackThatIsRefused()
 	{
 		Play.Start(0, () => { Player.skillNum = 0; Player.shieldNum = 0; MainScript.money = Player.PRICE_SKILL; });
-		Halos();
 		Assert.True(Play.UntilControl());
 		TakeControl();
 
@@ -70,27 +59,7 @@ public class PowerTests
 	[Fact]
 	public void WingsTakeTheirSlotsAndFireAndTheAngerButtonOnAFullMeterMovesThemAndAddsAimingTurretsUntilAngerEnds()
 	{
-		Play.Start(0, () =>
-		{
-			Play.Bullet("Prefabs/Bullet/Player/13", "PlayerBullet").GetComponent<Bullet>().trailName = "";
-			GameObject wing = Play.Built(Play.Load("Prefabs/WingPlane/0"));
-			wing.AddComponent<WingPlane>();
-			Weapon gun = wing.AddComponent<Weapon>();
-			gun.isFriend = true;
-			gun.weaponId = 4;
-			gun.bulletTypesFromUnity[0] = 13;
-			gun.enabled = false;				// WingPlane turns it on when the wing is in place
-			GameObject assist = Play.Load("Prefabs/Player/AssistWeapon/Plane0Level" + Player.WS_LEVEL_ANGER);
-			for (int side = -1; side <= 1; side += 2)
-			{
-				Transform turret = assist.transform.Find("+");
-				turret.name = "Turret " + side;
-				turret.gameObject.AddComponent<AI>().speed = 0;
-			}
-			Play.Built(assist);
-			foreach (Transform slot in Play.Load("Prefabs/Player/Player").transform.Find("WingPositioner/Wing_0_Anger"))
-				slot.localPosition = new Vector3(2 * slot.localPosition.x, 0, 2);
-		});
+		Play.Start(0);
 		Assert.True(Play.UntilControl());
 		WingPlane[] wings = Player.Instance.wingPlanes;
 		Assert.Equal(2, wings.Length);
@@ -127,13 +96,7 @@ public class PowerTests
 	[Fact]
 	public void AKilledDropperLeavesCoinsThatFlyToThePlayerAndAHealthCapsuleThatHealsHalfTheMaximum()
 	{
-		Play.Start(0, () =>
-		{
-			Capsule capsule = Play.Asset("Prefabs/Item/Health", "Untagged", 1).AddComponent<Capsule>();
-			capsule.spdx = capsule.spdz = 3;
-			Play.Built(capsule.gameObject);
-			Play.Enemy(10, 1);
-		});
+		Play.Start(0);
 		Assert.True(Play.UntilControl());
 		Waves(10, 1, 0);
 		TakeControl();
@@ -160,9 +123,7 @@ public class PowerTests
 		{
 			Player.shieldNum = 0;
 			MainScript.money = Player.PRICE_SHIELD - 1;
-			Play.Built(Play.Load("Prefabs/Effect/shield")).AddComponent<SkillShield>();
 		});
-		Halos();
 		Assert.True(Play.UntilControl());
 		TakeControl();
 		Assert.True(Program.Click("Button 盾"));

@@ -8,22 +8,6 @@ using Xunit;
 
 public class RoundEndTests
 {
-	/// <summary>The player's death effect "Prefabs/Effect/Death" as the prefab holds it: numbered frame animations
-	/// (Slide on a renderer); the last one's end hands the death on (Player.AddDeathEffect). A blank placeholder has no
-	/// children, so nothing would hand it on.</summary>
-	static void DeathEffect()
-	{
-		GameObject death = (GameObject)Resources.Load("Prefabs/Effect/Death");
-		for (int i = 0; i < 3; i++)
-		{
-			Transform part = death.transform.Find("+");
-			part.name = "" + i;
-			part.gameObject.AddComponent<Slide>().waitTime = 0.2f * i;
-			part.gameObject.AddComponent<MeshRenderer>();
-		}
-		Play.Built(death);
-	}
-
 	/// <summary>A wave of small enemies diving one a second onto the player's spot and staying there (a last path of
 	/// one point starts no flight): each rams the player (100 damage) and dies on it.</summary>
 	static void Ram(int num)
@@ -79,7 +63,7 @@ public class RoundEndTests
 	[Fact]
 	public void RamsHurtAndKillTheDeathEffectOffersReliveUnpaidItStaysAndDecliningEndsTheRoundUnfinished()
 	{
-		Play.Start(1, DeathEffect);
+		Play.Start(1);
 		Assert.True(Play.UntilControl());
 		Ram(3);
 		UISprite hpBar = SceneObject.GameObjects["Sprite Hp"].GetComponent<UISprite>();
@@ -112,7 +96,7 @@ public class RoundEndTests
 	[Fact]
 	public void DyingAgainOnARankPastFiveOffersTheTestDriveWhoseUnpaidEndGivesThePlaneBackAndWins()
 	{
-		Play.Start(6, () => { DeathEffect(); Play.Enemy(2, 0); });
+		Play.Start(6);
 		Assert.True(Play.UntilControl());
 		Ram(3);
 		Assert.True(Run.Until(() => Tip.HasActiveTip));
@@ -140,15 +124,6 @@ public class RoundEndTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
-	/// <summary>The statistics panel as the scene holds it before its first showing (a placeholder would carry a
-	/// blank TweenTime on request, and the screen would take itself as shown before: no score kept, no record check),
-	/// with its info label's template.</summary>
-	static void StatisticsPanel()
-	{
-		Play.Built(GameObject.Find("UI Root (3D)/Global/Statistics"));
-		GameObject.Find("UI Root (3D)/Global/Statistics/Panel/Info").AddComponent<UILabel>().text = "kills ? combo ? score ? best ? all ? gold ?";
-	}
-
 	/// <summary>The statistics score: base (if finished) plus collected score, times the rank, plane and wing
 	/// ratios, then times (60 + best combo) %.</summary>
 	static int Score(Rank rank, int collected)
@@ -161,7 +136,6 @@ public class RoundEndTests
 	static int Win(float x = 0)
 	{
 		Assert.True(Play.UntilControl());
-		StatisticsPanel();
 		Play.DragTo(new Vector3(x, 20, -10));
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_WIN, 24 * 120));
 		Assert.True(MainScript.ThisRank.IsFinished);
@@ -183,7 +157,7 @@ public class RoundEndTests
 		Assert.True(MainScript.ranks[2].Unlock);
 
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_RECORD, 24 * 3));
-		Assert.Equal("kills " + rank.KillCount + " combo " + MainScript.ComboMax + " score " + score + " best " + score + " all " + score + " gold " + gold, info.text);
+		Assert.Equal("击落 " + rank.KillCount + " 连击 " + MainScript.ComboMax + " 得分 " + score + " 最高 " + score + " 累计 " + score + " 金币 " + gold, info.text);
 		Assert.Equal(score, rank.ScoreMax);
 		Click("Cancel", () => Scene.state == Scene.ST_STATISTICS);
 		PlayerLoop.Run(24);

@@ -192,18 +192,11 @@ public class RuleTests
 	[Fact]
 	public void FirstWingsSkillOneEndsAfterFiveSecondsAndTurnsItsGunBackOn()
 	{
-		Play.Start(0, () =>
-		{
-			GameObject prefab = (GameObject)Resources.Load("Prefabs/WingPlane/4");
-			prefab.AddComponent<Weapon>().isFriend = true;
-			prefab.AddComponent<WingPlane>().skillDelay = 3;		// after its 1.5 s flight to its slot
-			Play.Built(prefab);
-			Player.wingType = 4;
-		});
+		Play.Start(0, () => Player.wingType = 4);
 		Assert.True(Run.Until(() => Player.Instance.wingPlanes != null, 300));
 		WingPlane wing = Player.Instance.wingPlanes[0];
 		Weapon weapon = wing.GetComponent<Weapon>();
-		Assert.True(Run.Until(() => wing.IsSkill(WingPlane.SKILL_1), 24 * 4));
+		Assert.True(Run.Until(() => wing.IsSkill(WingPlane.SKILL_1), 24 * 11));
 		Assert.False(weapon.enabled);
 		float start = Time.time;
 		Assert.True(Run.Until(() => !wing.IsSkill(), 24 * 6));
@@ -221,12 +214,11 @@ public class RuleTests
 			GameObject beam = (GameObject)Resources.Load("Prefabs/Bullet/Player/0");
 			beam.GetComponent<AI>().enabled = false;		// a beam hits by rays: no mover, no trigger
 			beam.GetComponent<BoxCollider>().enabled = false;
-			beam.AddComponent<CurveRenderer>().targetLayer = 1 << 14;
-			Play.Built(beam);
+			beam.AddComponent<CurveRenderer>().targetLayer = 1 << Prefabs.ENEMY;
 		});
 		Assert.True(Play.UntilControl());
 		GameObject target = new GameObject("target");
-		target.layer = 14;
+		target.layer = Prefabs.ENEMY;
 		target.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
 		target.transform.position = Player.Instance.transform.position + new Vector3(0, 0, 15);
 		Vector3 at = Camera.main.WorldToScreenPoint(Player.Instance.transform.position);

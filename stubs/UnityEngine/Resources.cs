@@ -1,7 +1,8 @@
 // Stand-in for UnityEngine.Resources and TextAsset. A file under src/Resources (the folder from env GAME_RESOURCES,
 // else found by walking up from the program's folder) loads as a TextAsset. A path without a file gives a blank
 // placeholder made once and kept: untyped or GameObject -> a GameObject asset (not in the scene; Instantiate copies it
-// in), a component type -> that component on such an asset, another type T -> a blank T.
+// in), a component type -> that component on such an asset, another type T -> a blank T. A GameObject path the host
+// registered (RegisterPrefab) is built on that asset when first loaded: the prefab's content, which Unity would hold.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -23,6 +24,7 @@ namespace UnityEngine
 	{
 		static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		static readonly Dictionary<string, string> files = new Dictionary<string, string>(); // path -> file or null
+		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
 		static string root;
 
 		public static Object Load(string path) => Load(path, typeof(Object));
@@ -37,11 +39,25 @@ namespace UnityEngine
 			if (cache.TryGetValue(key, out var o) && o) return o;
 			string name = path.Substring(path.LastIndexOf('/') + 1);
 			if (file != null && type == typeof(TextAsset)) o = new TextAsset(File.ReadAllBytes(file));
-			else if (type == typeof(GameObject)) o = new GameObject(name, false) { isPlaceholder = true };
+			else if (type == typeof(GameObject))
+			{
+				o = cache[key] = new GameObject(name, false) { isPlaceholder = true };
+				if (prefabs.TryGetValue(path, out var build)) { build((GameObject)o); Built((GameObject)o); }
+			}
 			else if (typeof(Component).IsAssignableFrom(type)) o = new GameObject(name, false) { isPlaceholder = true }.GetComponent(type);
 			else if (!type.IsAbstract) o = (Object)Activator.CreateInstance(type, true);
 			if (o) o.name = name;
 			return cache[key] = o;
+		}
+		/// <summary>The host's part: what the prefab at the path holds, built on its asset when it is first loaded.</summary>
+		public static void RegisterPrefab(string path, Action<GameObject> build) => prefabs[path] = build;
+		/// <summary>Marks content the host built (a prefab, or scene objects), with its children, as no longer blank
+		/// placeholders: a component it does not carry is absent, as on the real object.</summary>
+		public static GameObject Built(GameObject go)
+		{
+			go.isPlaceholder = false;
+			foreach (Transform child in go.transform) Built(child.gameObject);
+			return go;
 		}
 		/// <summary>Unity reloads an unloaded asset on the next Load; here it simply stays kept (a tip frees its press
 		/// clip and textures each time it closes, and the next tip loads them again).</summary>
