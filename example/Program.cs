@@ -40,7 +40,9 @@ public static class Levels
 			camera.tag = "MainCamera";
 			camera.transform.position = new Vector3(0, 45, 0);
 			camera.transform.rotation = Quaternion.Euler(90, 0, 0);
-			camera.AddComponent<Camera>();
+			// Wide enough to see the battlefield's width (MovePath.worldBounds) on the sky plane, 25 below.
+			double half = MovePath.worldBounds.x / 2 / 25 / ((double)Screen.width / Screen.height);
+			camera.AddComponent<Camera>().fieldOfView = (float)(2 * Math.Atan(half) * 180 / Math.PI);
 			camera.AddComponent<SecurityCamera>();
 			camera.AddComponent<MainScript>();
 			new GameObject("Boss Father").tag = "BossFather";
@@ -184,6 +186,7 @@ public static class Program
 	{
 		var s = new System.Text.StringBuilder();
 		s.AppendLine("state " + StateName(Scene.state) + " (" + Scene.state + "), level " + Application.loadedLevelName + ", money " + MainScript.money);
+		if (Player.Instance && Player.Instance.life != null) s.AppendLine(Round());
 		GameObject root = GameObject.Find("UI Root (3D)");
 		foreach (Transform t in root.GetComponentsInChildren<Transform>())
 		{
@@ -196,6 +199,41 @@ public static class Program
 			s.AppendLine("  " + line);
 		}
 		return s.ToString();
+	}
+
+	/// <summary>While a round runs: the player's screen point (for touch and drag), HP, dead, the skill, shield or
+	/// anger when on, score and combo, and the screen points of the enemies up (bosses with the HP of their limbs).</summary>
+	static string Round()
+	{
+		string line = "round: player at " + Pixel(Player.Instance.transform) + " hp " + Hp(Player.Instance.life) + "/" + Player.Instance.life.HpMax
+			+ (Player.Instance.IsDead() ? ", dead" : "") + (Player.Instance.IsSkill ? ", skill" : "") + (SkillShield.IsEnable ? ", shield" : "") + (Player.Instance.IsAnger ? ", anger" : "")
+			+ ", score " + MainScript.Score + ", combo " + MainScript.Combo + ", enemies:";
+		var enemies = new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>());
+		if (MainScript.bossFather) enemies.AddRange(MainScript.bossFather.GetComponentsInChildren<Enemy>());
+		foreach (Enemy e in enemies)
+		{
+			line += " " + e.name + " at " + Pixel(e.transform);
+			foreach (Limb limb in e.GetComponentsInChildren<Limb>()) line += " " + limb.name + (limb.enabled ? " hp " : " (down) hp ") + Hp(Field(limb, "life"));
+			line += ";";
+		}
+		return enemies.Count == 0 ? line + " none" : line.TrimEnd(';');
+	}
+
+	static string Pixel(Transform t)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(t.position);
+		return "(" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")";
+	}
+
+	/// <summary>A life's HP: the game keeps it internal (its HP bar is drawn by the scene's art).</summary>
+	static int Hp(object life)
+	{
+		return Mathf.RoundToInt((float)Field(life, "hp"));
+	}
+
+	static object Field(object o, string name)
+	{
+		return o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
 	}
 
 	static string Path(Transform t, Transform root)

@@ -17,13 +17,13 @@ public class PowerTests
 		return new List<Bullet>(Player.BulletMng.kind.GetComponentsInChildren<Bullet>()).FindAll(b => b.name == name);
 	}
 
-	/// <summary>A wave of <paramref name="num"/> enemies down the middle column at once, and one at 100 s that keeps
-	/// the rank from ending.</summary>
-	static void Waves(int type, int num, int dropItem)
+	/// <summary>A wave of <paramref name="num"/> enemies down a column (the middle one unless given) at once, and one
+	/// at 100 s that keeps the rank from ending.</summary>
+	static void Waves(int type, int num, int dropItem, float x = 4.5f, float space = 0.4f)
 	{
-		var column = new[] { new MovePath { speed = 5, point = new[] { MovePath.GetPointer(4.5f, -2), MovePath.GetPointer(4.5f, 4) } } };
+		var column = new[] { new MovePath { speed = 5, point = new[] { MovePath.GetPointer(x, -2), MovePath.GetPointer(x, 4) } } };
 		EnemyRunner.SetRunners(new List<Team> {
-			new Team { type = type, num = num, space = 0.4f, dropItem = dropItem, isLookPath = true, paths = column },
+			new Team { type = type, num = num, space = space, dropItem = dropItem, isLookPath = true, paths = column },
 			new Team { time = 100, type = 1, num = 1, dropItem = -1, paths = column } });
 	}
 
@@ -78,9 +78,11 @@ public class PowerTests
 		Assert.Equal(Player.WP_INDEX_ANGER, Player.Instance.weaponIndex);
 		PlayerLoop.Run(48);
 		for (int i = 0; i < 2; i++) Assert.True(Vector3.Distance(Slot("Wing_0_Anger", i), wings[i].transform.position) < 0.1f);
+		// Two enemies at once off the player's column: each turret aims at one of them.
 		AI[] turrets = Player.Instance.transform.Find("Flyer").GetComponentsInChildren<AI>();
 		Assert.Equal(2, turrets.Length);
-		Assert.All(turrets, t => Assert.True(t.target && t.target.active && t.target.GetComponent<Enemy>()));
+		Waves(1, 2, -1, 1, 0);
+		Assert.True(Run.Until(() => System.Array.TrueForAll(turrets, t => t.target && t.target.active && t.target.GetComponent<Enemy>()), 24));
 		Assert.NotEqual(turrets[0].target, turrets[1].target);
 
 		float start = Time.time;

@@ -132,11 +132,11 @@ public class RoundEndTests
 		return (int)((60 + MainScript.ComboMax) / 100f * sb);
 	}
 
-	/// <summary>Plays the rank firing from x until the win screen; the collected score.</summary>
-	static int Win(float x = 0)
+	/// <summary>Plays the rank firing from the middle until the win screen; the collected score.</summary>
+	static int Win()
 	{
 		Assert.True(Play.UntilControl());
-		Play.DragTo(new Vector3(x, 20, -10));
+		Play.DragTo(new Vector3(0, 20, -10));
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_WIN, 24 * 120));
 		Assert.True(MainScript.ThisRank.IsFinished);
 		return MainScript.Score;
@@ -177,7 +177,6 @@ public class RoundEndTests
 	{
 		Play.Start(1);
 		Win();
-		int combo = MainScript.ComboMax;
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_RECORD, 24 * 10));
 		Click("Cancel", () => Scene.state == Scene.ST_STATISTICS);
 		PlayerLoop.Run(24);
@@ -188,10 +187,12 @@ public class RoundEndTests
 		PlayerLoop.Run(24);
 		Assert.Equal(money, MainScript.money);
 
-		// The restarted round is played from the side, with a smaller best combo of its own.
+		// The restarted round scores with a best combo of its own, not the 50 in a row before it.
+		MainScript.Combo = 50;
+		MainScript.Combo = 0;
 		Click("Restart", () => Scene.state == Scene.ST_READY);
-		int collected = Win(-15);
-		Assert.True(MainScript.ComboMax < combo);
+		int collected = Win();
+		Assert.InRange(MainScript.ComboMax, 1, 49);
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_STATISTICS, 24 * 5));
 		Assert.Equal(Score(MainScript.ThisRank, collected), MainScript.Score);
 		Assert.Empty(PlayerLoop.Exceptions);
