@@ -186,7 +186,7 @@ public static class Program
 	{
 		var s = new System.Text.StringBuilder();
 		s.AppendLine("state " + StateName(Scene.state) + " (" + Scene.state + "), level " + Application.loadedLevelName + ", money " + MainScript.money);
-		if (Player.Instance && Player.Instance.life != null) s.AppendLine(Round());
+		if (Application.loadedLevelName == "play" && Player.Instance && Player.Instance.life != null) s.AppendLine(Round());
 		GameObject root = GameObject.Find("UI Root (3D)");
 		foreach (Transform t in root.GetComponentsInChildren<Transform>())
 		{
@@ -202,12 +202,19 @@ public static class Program
 	}
 
 	/// <summary>While a round runs: the player's screen point (for touch and drag), HP, dead, the skill, shield or
-	/// anger when on, score and combo, and the screen points of the enemies up (bosses with the HP of their limbs).</summary>
+	/// anger when on, score and combo, the wing planes (firing once in their slots), health capsules, and the screen
+	/// points of the enemies up (bosses with the HP of their limbs) and of puzzle boards.</summary>
 	static string Round()
 	{
 		string line = "round: player at " + Pixel(Player.Instance.transform) + " hp " + Hp(Player.Instance.life) + "/" + Player.Instance.life.HpMax
 			+ (Player.Instance.IsDead() ? ", dead" : "") + (Player.Instance.IsSkill ? ", skill" : "") + (SkillShield.IsEnable ? ", shield" : "") + (Player.Instance.IsAnger ? ", anger" : "")
-			+ ", score " + MainScript.Score + ", combo " + MainScript.Combo + ", enemies:";
+			+ ", score " + MainScript.Score + ", combo " + MainScript.Combo;
+		if (Player.Instance.wingPlanes != null)
+			foreach (WingPlane wing in Player.Instance.wingPlanes)
+				if (wing) line += ", wing " + wing.name + " at " + Pixel(wing.transform) + (wing.GetComponent<Weapon>().enabled ? " firing" : "");
+		if (Item.fathers.TryGetValue("Health", out Transform capsules))
+			foreach (Transform capsule in capsules) if (capsule.gameObject.active) line += ", health capsule at " + Pixel(capsule);
+		line += ", enemies:";
 		var enemies = new List<Enemy>(MainScript.enemys.kind.GetComponentsInChildren<Enemy>());
 		if (MainScript.bossFather) enemies.AddRange(MainScript.bossFather.GetComponentsInChildren<Enemy>());
 		foreach (Enemy e in enemies)
@@ -216,7 +223,9 @@ public static class Program
 			foreach (Limb limb in e.GetComponentsInChildren<Limb>()) line += " " + limb.name + (limb.enabled ? " hp " : " (down) hp ") + Hp(Field(limb, "life"));
 			line += ";";
 		}
-		return enemies.Count == 0 ? line + " none" : line.TrimEnd(';');
+		if (MainScript.puzzles != null)
+			foreach (Puzzle board in MainScript.puzzles.kind.GetComponentsInChildren<Puzzle>()) line += " puzzle at " + Pixel(board.transform) + ";";
+		return line.EndsWith(":") ? line + " none" : line.TrimEnd(';');
 	}
 
 	static string Pixel(Transform t)
@@ -225,7 +234,7 @@ public static class Program
 		return "(" + Mathf.RoundToInt(p.x) + ", " + Mathf.RoundToInt(p.y) + ")";
 	}
 
-	/// <summary>A life's HP: the game keeps it internal (its HP bar is drawn by the scene's art).</summary>
+	/// <summary>A life's HP, which the game keeps internal.</summary>
 	static int Hp(object life)
 	{
 		return Mathf.RoundToInt((float)Field(life, "hp"));

@@ -696,7 +696,8 @@ public partial class UI : GameContraler
         {
             if (MainScript.me.boss.Count > 0)
             {
-                GameObject bossHpGo = GameObject.Find(OBJ_BOSSHP);
+                // Kept: the bar is hidden when a limb empties, and Find does not return a hidden object.
+                if (!bossHpGo) bossHpGo = GameObject.Find(OBJ_BOSSHP);
                 Limb limb = MainScript.me.boss[0].GetEnabledLimbScript();
                 if (limb)
                 {
@@ -707,6 +708,8 @@ public partial class UI : GameContraler
                             GameObject go;
                             if (SceneObject.GameObjects.TryGetValue("Boss Hp", out go))
                             {
+                                // The next limb or boss shows the bar again.
+                                if (!bossHpGo.active) bossHpGo.SetActiveRecursively(true);
                                 TweenTime tt = bossHpGo.GetComponent<TweenTime>();
                                 if (tt && !tt.enabled)
                                 {

@@ -359,6 +359,7 @@ public partial class UI : GameContraler {
     bool isSkill;
     bool isShield;
     bool hpShow;
+    GameObject bossHpGo;
     bool isChangeBoss;
     bool isWarning;
     public bool isShowTestDriveOver;

@@ -236,11 +236,13 @@ public class BossTests
 		Assert.Equal(new[] { 64, 65, 66 }, Data.GetEnemyTeam(2).FindAll(t => t.type > 60).ConvertAll(t => t.type));
 		for (int k = 0; k < 3; k++)
 		{
-			// Each boss comes after its warning; its limb's clock starts at the limb's limit once the limb is up.
+			// Each boss comes after its warning; its limb's clock starts at the limb's limit once the limb is up, and
+			// its HP bar shows (hidden when the boss before it emptied its limb).
 			Assert.True(Chase(null, () => Bosses().Count == 1 && Bosses()[0] && Bosses()[0].name == "" + (64 + k)));
 			Enemy boss = Bosses()[0];
 			Limb limb = Limbs(boss)[0];
 			Assert.True(Run.Until(() => limb.enabled, 24 * 6));
+			Assert.True(Run.Until(() => GameObject.Find("UI Root (3D)/Global/BossHp"), 2));
 			Assert.Equal(15, clock.ChallengeTime);
 			Assert.Equal(k + 1, clock.ChallengePhase);
 			PlayerLoop.Run(24);
@@ -262,6 +264,7 @@ public class BossTests
 			Assert.Equal("" + (65 + k), Bosses()[0].name);
 		}
 		Assert.True(Run.Until(() => MainScript.ThisRank.IsFinished, 24 * 5));
+		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
 	[Fact]

@@ -34,6 +34,7 @@ public class PlayStartTests
 
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_READY));
 		Assert.Equal(new Vector3(0, 20, -5), player.position);
+		Assert.Contains("round: player at (240, 340) hp 300/300, score 0, combo 0, wing 0 at", Program.Show());
 		Assert.True(Player.CanControl);
 		float ready = Time.time;
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_PLAY));
