@@ -268,7 +268,7 @@ public static class Prefabs
 	}
 
 	/// <summary>Tag, layer and a trigger box of the size.</summary>
-	public static GameObject Trigger(GameObject go, string tag, int layer, float size)
+	static GameObject Trigger(GameObject go, string tag, int layer, float size)
 	{
 		go.tag = tag;
 		go.layer = layer;

@@ -1,12 +1,13 @@
 // The start: a console program doing Unity's part for the game, no more. It registers what each level's scene
-// holds of start objects (Levels), loads the first level "sp", runs frames and reads typed commands (see README).
+// holds of start objects (Levels) and what each prefab holds (Prefabs), loads the first level "sp", runs frames and
+// reads typed commands (see README).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-/// <summary>What each level's scene holds of the objects that carry its start scripts; the rest of a scene comes as
-/// blank placeholders when the game looks it up.</summary>
+/// <summary>What each level's scene holds of the objects that carry its start scripts and of what the game looks up on
+/// them; the rest of a scene comes as blank placeholders when the game looks it up.</summary>
 public static class Levels
 {
 	public static void Register()
