@@ -26,6 +26,8 @@ public static class Prefabs
 			int t = type;
 			Resources.RegisterPrefab("Prefabs/Enemy/" + t, go => Enemy(go, t));
 		}
+		// The sound object every level makes once: Sound names the sounds and keeps the object across levels.
+		Resources.RegisterPrefab("Prefabs/Sound/Audio", audio => audio.AddComponent<Sound>());
 		Resources.RegisterPrefab("Prefabs/UI/Choose/Plane Groups", PlaneGroups);
 		Resources.RegisterPrefab("Prefabs/Player/Player", Player);
 		for (int p = 0; p < PlaneData.MAX; p++)

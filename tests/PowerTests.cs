@@ -56,6 +56,25 @@ public class PowerTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	/// <summary>Plane 0: homing shots from either side; plane 1: fireballs flying in before the area damage; plane 2:
+	/// blasts along its path. Each hurts every enemy up, off the line of fire too.</summary>
+	[Theory]
+	[InlineData(0)]
+	[InlineData(1)]
+	[InlineData(2)]
+	public void EachPlanesSkillHurtsEveryEnemyUp(int plane)
+	{
+		Play.Start(0, () => { MainScript.planeUnlock[plane] = 1; Player.planeType = plane; });
+		Assert.True(Play.UntilControl());
+		TakeControl();
+		Waves(1, 3, -1, 1, 0);
+		Assert.True(Run.Until(() => Play.Enemies().Count == 3, 24));
+		Assert.True(Program.Click("Button 必杀"));
+		Assert.True(Run.Until(() => Play.Enemies().Count == 0, 48));
+		Assert.Equal(3, MainScript.ThisRank.KillCount);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Fact]
 	public void WingsTakeTheirSlotsAndFireAndTheAngerButtonOnAFullMeterMovesThemAndAddsAimingTurretsUntilAngerEnds()
 	{

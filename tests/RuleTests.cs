@@ -67,29 +67,25 @@ public class RuleTests
 	[Fact]
 	public void ShieldAbsorbsEnemyBulletsUntilShieldDelayEndsIt()
 	{
-		Run.Start();
-		Sound.audioObj.AddComponent<Sound>();		// what the Audio prefab carries: the sound names
-		GameObject shield = new GameObject("shield");
-		Object.DontDestroyOnLoad(shield);
-		shield.tag = "Shield";
-		shield.AddComponent<SphereCollider>().isTrigger = true;
-		shield.AddComponent<SkillShield>();
+		Play.Start(0);
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		Play.DragTo(Player.Instance.transform.position);		// takes control
+		float start = Time.time;
+		Assert.True(Program.Click("Button 盾"));
 		Assert.True(SkillShield.IsEnable);
 
-		GameObject bullet = new GameObject("bullet");
-		Object.DontDestroyOnLoad(bullet);
-		bullet.tag = "EnemyBullet";
-		bullet.AddComponent<SphereCollider>();
-		bullet.AddComponent<Bullet>();
+		// An enemy bullet coming down meets the shield before the player.
+		Transform player = Player.Instance.transform;
+		GameObject bullet = Enemy.AddBullet(null, "0", 10, player.position + Vector3.forward * 2.5f, Quaternion.LookRotation(Vector3.back));
 		PlayerLoop.Frame();
 		Assert.False(bullet.active);
+		Assert.Equal(300, Play.Hp(Player.Instance));
 		Assert.True(Sound.audioClips.ContainsKey("shield"));	// SkillShield.me.OnHit played its sound
 		Assert.Empty(PlayerLoop.Exceptions);
 
-		float start = Time.time;
 		Assert.True(Run.Until(() => !SkillShield.IsEnable, 300));
 		Assert.InRange(Time.time - start, Player.shieldDelay - 0.1f, Player.shieldDelay + 0.1f);
-		Assert.False(shield.active);
 	}
 
 	[Fact]
@@ -136,12 +132,10 @@ public class RuleTests
 	[Fact]
 	public void ReusedEnemyBulletStartsFromTheDifficultyNotTheLastAiRate()
 	{
-		PlayerLoop.Reset();
+		Run.Start();
 		MainScript.gameDifficulty = 0.8f;
-		GameObject bullet = new GameObject("bullet");
-		bullet.tag = "EnemyBullet";
-		AI ai = bullet.AddComponent<AI>();
-		bullet.AddComponent<Bullet>();		// BulletBase.Awake gives its AI the difficulty
+		GameObject bullet = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Bullet/Enemy/0"));		// BulletBase.Awake gives its AI the difficulty
+		AI ai = bullet.GetComponent<AI>();
 		for (int use = 0; use < 2; use++)
 		{
 			bullet.SetActiveRecursively(true);
@@ -155,15 +149,11 @@ public class RuleTests
 	[Fact]
 	public void AuraFireballsFlyInForOneSecondBeforeTheAreaDamage()
 	{
-		PlayerLoop.Reset();
+		Run.Start();
 		MainScript.enemys = new MemberManager("Enemys", "Prefabs/Enemy/");
 		MainScript.bossFather = new GameObject("Boss Father");
-		GameObject aura = new GameObject("aura");
-		aura.active = false;
-		Transform ball = new GameObject("fireball").transform;
-		ball.parent = aura.transform;
-		aura.AddComponent<AuraSkill>().fireBalls = new Transform[] { ball };
-		aura.active = true;
+		GameObject aura = (GameObject)Object.Instantiate(Resources.Load("Prefabs/Effect/skill_lightning"));		// plane 1's skill
+		Transform ball = aura.GetComponent<AuraSkill>().fireBalls[0];
 		PlayerLoop.Run(12);
 		Assert.InRange(ball.localPosition.z, 8f, 12f);		// half way in, not NaN
 		Assert.True(AuraSkill.isSkill);
