@@ -203,13 +203,13 @@ public static class Program
 	}
 
 	/// <summary>While a round runs: the player's screen point (for touch and drag), HP, dead, the skill, shield or
-	/// anger when on, score and combo, the wing planes (firing once in their slots), health capsules, and the screen
+	/// anger when on, score and combo, the challenge clock, the wing planes (firing once in their slots), health capsules, and the screen
 	/// points of the enemies up (bosses with the HP of their limbs) and of puzzle boards.</summary>
 	static string Round()
 	{
 		string line = "round: player at " + Pixel(Player.Instance.transform) + " hp " + Hp(Player.Instance.life) + "/" + Player.Instance.life.HpMax
 			+ (Player.Instance.IsDead() ? ", dead" : "") + (Player.Instance.IsSkill ? ", skill" : "") + (SkillShield.IsEnable ? ", shield" : "") + (Player.Instance.IsAnger ? ", anger" : "")
-			+ ", score " + MainScript.Score + ", combo " + MainScript.Combo;
+			+ ", score " + MainScript.Score + ", combo " + MainScript.Combo + (ChallengeEngine.me ? ", clock " + ChallengeEngine.me.ChallengeClock.ToString("0.0") : "");
 		if (Player.Instance.wingPlanes != null)
 			foreach (WingPlane wing in Player.Instance.wingPlanes)
 				if (wing) line += ", wing " + wing.name + " at " + Pixel(wing.transform) + (wing.GetComponent<Weapon>().enabled ? " firing" : "");

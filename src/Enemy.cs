@@ -575,6 +575,8 @@ public class Enemy : MonoBehaviour {
     /// </summary>
     public void MoveToMiddle() {
         isMovingToMiddle = true;
+        // A path waiting to start after a stop is cancelled too, or it would replace this flight.
+        ready = false;
         path = team.paths[0];
 
         Destroy(GetComponent<iTween>());

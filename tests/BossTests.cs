@@ -268,6 +268,20 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AChainBossEmptiedWhileHoveringStillFliesToTheMiddleAndGoes()
+	{
+		Play.Start(2);
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		MainScript.CreateTeam(Data.GetEnemyTeam(2).Find(t => t.type == 64));
+		Enemy boss = Bosses()[0];
+		Limb limb = Limbs(boss)[0];
+		Assert.True(Run.Until(() => limb.enabled && Run.Field<float>(boss, "waitTime") > 0, 24 * 20));
+		Hurt(limb, 1e6f);
+		Assert.True(Run.Until(() => boss == null, 24 * 4));
+	}
+
+	[Fact]
 	public void ChallengeClockStopsWhenABossLimbIsEmptiedRewardsTheTimeLeftAndRunsOutIntoTheRelivePackageTip()
 	{
 		Play.Start(2, () => { foreach (int type in new[] { 64, 65 }) Play.Load("Prefabs/Enemy/" + type).GetComponentInChildren<Limb>().limitTime = 3; });
