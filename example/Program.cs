@@ -182,7 +182,8 @@ public static class Program
 		return clickable;
 	}
 
-	/// <summary>The state, the level, money, and the active UI objects with their label texts and sprite names.</summary>
+	/// <summary>The state, the level, money, in a round the round line, and the active UI objects with their label texts
+	/// and sprite names.</summary>
 	public static string Show()
 	{
 		var s = new System.Text.StringBuilder();
@@ -203,8 +204,8 @@ public static class Program
 	}
 
 	/// <summary>While a round runs: the player's screen point (for touch and drag), HP, dead, the skill, shield or
-	/// anger when on, score and combo, the challenge clock, the wing planes (firing once in their slots), health capsules, and the screen
-	/// points of the enemies up (bosses with the HP of their limbs) and of puzzle boards.</summary>
+	/// anger when on, score and combo, the challenge clock, the wing planes (firing once in their slots), health
+	/// capsules, and the screen points of the enemies up (bosses with the HP of their limbs) and of puzzle boards.</summary>
 	static string Round()
 	{
 		string line = "round: player at " + Pixel(Player.Instance.transform) + " hp " + Hp(Player.Instance.life) + "/" + Player.Instance.life.HpMax
