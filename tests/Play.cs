@@ -35,6 +35,12 @@ public static class Play
 		Program.Run("drag", to.x + " " + to.y);
 	}
 
+	/// <summary>A drag where the player is: the first move under control takes control and starts firing.</summary>
+	public static void TakeControl()
+	{
+		DragTo(Player.Instance.transform.position + Vector3.right * 0.01f);
+	}
+
 	/// <summary>The HP of an enemy, limb or the player (its internal life).</summary>
 	public static float Hp(object owner)
 	{

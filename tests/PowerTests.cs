@@ -7,11 +7,6 @@ using Xunit;
 
 public class PowerTests
 {
-	static void TakeControl()
-	{
-		Play.DragTo(Player.Instance.transform.position + Vector3.right * 0.01f);
-	}
-
 	static List<Bullet> Shots(string name)
 	{
 		return new List<Bullet>(Player.BulletMng.kind.GetComponentsInChildren<Bullet>()).FindAll(b => b.name == name);
@@ -37,7 +32,7 @@ public class PowerTests
 	{
 		Play.Start(0, () => { Player.skillNum = 0; Player.shieldNum = 0; MainScript.money = Player.PRICE_SKILL; });
 		Assert.True(Play.UntilControl());
-		TakeControl();
+		Play.TakeControl();
 
 		Assert.True(Program.Click("Button 必杀"));
 		Assert.Equal(0, MainScript.money);
@@ -66,7 +61,7 @@ public class PowerTests
 	{
 		Play.Start(0, () => { MainScript.planeUnlock[plane] = 1; Player.planeType = plane; });
 		Assert.True(Play.UntilControl());
-		TakeControl();
+		Play.TakeControl();
 		Waves(1, 3, -1, 1, 0);
 		Assert.True(Run.Until(() => Play.Enemies().Count == 3, 24));
 		Assert.True(Program.Click("Button 必杀"));
@@ -85,7 +80,7 @@ public class PowerTests
 		for (int i = 0; i < 2; i++) Assert.Equal(Slot("Wing_0", i), wings[i].transform.position);
 
 		Waves(1, 40, -1);
-		TakeControl();
+		Play.TakeControl();
 		Assert.True(Run.Until(() => Shots("13").Count > 0, 48));
 		Assert.Equal(Player.PlaneDat.Atk * Player.WingDat.AtkRatio / 2, Run.Field<float>(Shots("13")[0], "atk"), 3);
 
@@ -120,7 +115,7 @@ public class PowerTests
 		Play.Start(0);
 		Assert.True(Play.UntilControl());
 		Waves(10, 1, 0);
-		TakeControl();
+		Play.TakeControl();
 		Player.Instance.Hurt(200);
 		float hurt = Play.Hp(Player.Instance);
 
@@ -146,7 +141,7 @@ public class PowerTests
 			MainScript.money = Player.PRICE_SHIELD - 1;
 		});
 		Assert.True(Play.UntilControl());
-		TakeControl();
+		Play.TakeControl();
 		Assert.True(Program.Click("Button 盾"));
 		Assert.Equal(0, Time.timeScale);
 		Assert.False(Player.CanControl);

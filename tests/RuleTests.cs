@@ -70,7 +70,7 @@ public class RuleTests
 		Play.Start(0);
 		Assert.True(Play.UntilControl());
 		EnemyRunner.IsRun = false;
-		Play.DragTo(Player.Instance.transform.position);		// takes control
+		Play.TakeControl();
 		float start = Time.time;
 		Assert.True(Program.Click("Button 盾"));
 		Assert.True(SkillShield.IsEnable);
