@@ -18,8 +18,8 @@ public class GameText
 
     public void Load(TextAsset textAsset)
     {
-        // Splits only on CRLF. A file saved with LF line endings comes out as one line.
-        string[] lines = textAsset.text.Split(new string[] { "\r\n" }, System.StringSplitOptions.None);
+        // Splits on CRLF or LF, so a file saved with either line ending gives its lines.
+        string[] lines = textAsset.text.Split(new string[] { "\r\n", "\n" }, System.StringSplitOptions.None);
 
         string[] record;
         

@@ -1,4 +1,5 @@
-// Rules the menu and play jobs rest on (issues 4, 5 and 10), each through the game's own code.
+// Rules the menu and play jobs rest on (issues 4, 5 and 10) and the engine helpers under them (issue 18), each through
+// the game's own code.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
@@ -12,6 +13,10 @@ public class RuleTests
 		Assert.Equal("获得护盾×3", UI.gameText["获得", "护盾", 3]);
 		Assert.Equal("支付6元购买?金币", UI.gameText["购买金币", 6]);		// a missing arg leaves '?'
 		Assert.Equal("积分加成10%20", UI.gameText["积分加成", 10, 20]);	// an extra arg is appended
+		GameText lf = new GameText();
+		lf.Load(new TextAsset("获得|获得?×?\n购买金币|支付?元购买?金币"));		// saved with LF line endings
+		Assert.Equal("获得护盾×3", lf["获得", "护盾", 3]);
+		Assert.Equal("支付6元购买22000金币", lf["购买金币", 6, 22000]);
 	}
 
 	[Fact]
