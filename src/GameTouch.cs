@@ -66,9 +66,9 @@ public class GameTouch {
 			convertPositions[0] = new Vector2(positions[0].x, Screen.height - positions[0].y);
 			break;
 		case ANDROID:
-			// Touches beyond TOUCH_COUNT are counted here but never stored, so touchCount can
-			// exceed the array length.
-			touchCount = Input.touchCount;
+			// Touches beyond TOUCH_COUNT are neither counted nor stored, so touchCount stays
+			// within the array length.
+			touchCount = Mathf.Min(Input.touchCount, TOUCH_COUNT);
 			for(int i=0; i<TOUCH_COUNT; i++){
 				// Slots with no touch are set to FREE but keep their last positions.
 				if(Input.touchCount <= 0 || i >= Input.touchCount){

@@ -115,6 +115,18 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void SevenFingersOnTheScreenAreReadAsTheFirstSix()
+	{
+		Run.Start();
+		Touch[] fingers = new Touch[7];
+		for (int i = 0; i < fingers.Length; i++) fingers[i] = new Touch { position = new Vector2(60 * i, 400), phase = TouchPhase.Began };
+		Input.SetTouches(fingers);
+		PlayerLoop.Run(2);		// UI.Update: GameTouch.OnUpdate, then OnTouch over the touches
+		Assert.Equal(GameTouch.TOUCH_COUNT, GameTouch.touchCount);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AIHomesOnItsTargetAndHoldsWhilePaused()
 	{
 		PlayerLoop.Reset();
