@@ -67,6 +67,7 @@ public class Index {
 
 	public Index (int focus, int focusMin, int focusMax, float time, float timeMax, bool direction) {
 		this.focus = focus;
+		this.next = focus;
 		this.focusMin = focusMin;
 		this.focusMax = focusMax;
 		this.focusLen = focusMax - focusMin + 1;

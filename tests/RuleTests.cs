@@ -127,6 +127,16 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ALoopingIndexStepsOnFromItsFocus()
+	{
+		Index index = new Index(2, 1, 3, 0f, 0.3f, true, true);
+		index.Next(1);
+		Assert.Equal(3, index.next);
+		index.Next(1);
+		Assert.Equal(1, index.next);		// past focusMax back to focusMin
+	}
+
+	[Fact]
 	public void AIHomesOnItsTargetAndHoldsWhilePaused()
 	{
 		PlayerLoop.Reset();
