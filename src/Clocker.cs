@@ -96,11 +96,11 @@ public class Clocker : MonoBehaviour
 
 	private void FixedUpdate()
 	{
-		// Removals are queued into OnUpdate and run after the loop, since removing from timers
-		// while iterating it would throw.
+		// The loop runs over a copy, so a timer begun from a callback starts on the next tick;
+		// removals are queued into OnUpdate and run after the loop.
 		OnUpdate = null;
 
-		foreach (Timer timer in timers)
+		foreach (Timer timer in timers.ToArray())
 		{
 			timer.Run();
 		}

@@ -137,6 +137,17 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void AClockerTimerEndingMayBeginTheNextWhichRunsItsOwnTime()
+	{
+		Run.Start();
+		float chained = -1;
+		Clocker.Begin(0.5f, null, () => Clocker.Begin(0.5f, null, () => chained = Time.time));
+		PlayerLoop.Run(30);
+		Assert.InRange(chained, 1f, 1.1f);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
 	public void AIHomesOnItsTargetAndHoldsWhilePaused()
 	{
 		PlayerLoop.Reset();
