@@ -40,8 +40,11 @@ public class AnimationParam {
 			return;
 		}
 		
-		// The indexer is null if the clip was not added to the Animation component.
+		// The indexer is null if the clip was not added to the Animation component; nothing plays then.
 		AnimationState state = animation[clip.name];
+		if (state == null) {
+			return;
+		}
 
 		// A false direction flag inverts the requested direction.
 		dir = param.direction ? dir : !dir;

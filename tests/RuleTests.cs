@@ -111,6 +111,7 @@ public class RuleTests
 		// No Animation or no such clip (prefabs without them): nothing happens.
 		GameAnimation.Play(null, "anger");
 		GameAnimation.Rewind(animation, "anger");
+		AnimationParam.Play(animation, new AnimationParam { animationClip = new AnimationClip { name = "anger" } });
 		Assert.True(animation.IsPlaying("phase1"));
 	}
 
