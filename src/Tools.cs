@@ -144,9 +144,9 @@ public static T GetComponentInFathers<T> (Transform transform) where T : Compone
 	public static T AddComponent<T>(GameObject obj) where T : Component{
 		T addAnimation = obj.GetComponent<T> ();
 		if(addAnimation){
-			// Destroy is deferred, so for a frame both the old and new component exist; for types
-			// that allow only one per object, AddComponent may return null.
-			GameObject.Destroy(addAnimation);
+			// Destroyed at once, so the new component replaces the old one even for types that
+			// allow only one per object.
+			GameObject.DestroyImmediate(addAnimation);
 		}
 		addAnimation = obj.AddComponent<T> ();
 		return addAnimation;

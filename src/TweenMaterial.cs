@@ -57,9 +57,9 @@ public class TweenMaterial : UITweener
     /// </summary>
     protected override void OnUpdate(float factor, bool isFinished) { value = Color.Lerp(from, to, factor); }
 
-    static public TweenColor Begin(GameObject go, float duration, Color color)
+    static public TweenMaterial Begin(GameObject go, float duration, Color color)
     {
-        TweenColor comp = UITweener.Begin<TweenColor>(go, duration);
+        TweenMaterial comp = UITweener.Begin<TweenMaterial>(go, duration);
         comp.from = comp.value;
         comp.to = color;
 

@@ -149,6 +149,25 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void TweenMaterialBeginFadesItsMaterialAndToolsAddComponentReplacesATweenAtOnce()
+	{
+		PlayerLoop.Reset();
+		GameObject flash = new GameObject("flash");
+		TweenMaterial tween = flash.AddComponent<TweenMaterial>();
+		tween.mat = new Material(Shader.Find("Particles/Additive"));
+		tween.colorName = "_TintColor";
+		tween.enabled = false;
+		TweenMaterial.Begin(flash, 0.5f, Color.red);
+		PlayerLoop.Run(13);
+		Assert.Equal(0f, tween.mat.GetColor("_TintColor").g, 3);
+
+		TweenAlpha first = Tools.AddComponent<TweenAlpha>(flash);
+		TweenAlpha second = Tools.AddComponent<TweenAlpha>(flash);
+		Assert.Same(second, flash.GetComponent<TweenAlpha>());
+		Assert.Single(flash.GetComponents<TweenAlpha>());
+	}
+
+	[Fact]
 	public void AIHomesOnItsTargetAndHoldsWhilePaused()
 	{
 		PlayerLoop.Reset();
