@@ -88,14 +88,14 @@ public class MemberManager {
 	}
 
 	/// <summary>
-	/// Always instantiates a new copy without reuse; a failed load is still cached as null, so
-	/// later calls for that name keep failing.
+	/// Always instantiates a new copy without reuse; a failed load is not cached, so later calls
+	/// for that name load again.
 	/// </summary>
 	public T AddMember<T>(string name) where T : Component{
 		GameObject prefabs;
 		if(!memberPrefabs.TryGetValue(name, out prefabs)){
 			prefabs = Resources.Load(path + name) as GameObject;
-			memberPrefabs.Add(name, prefabs);
+			if(prefabs) memberPrefabs.Add(name, prefabs);
 		}
 		GameObject go = UnityEngine.Object.Instantiate(prefabs) as GameObject;
 		go.transform.parent = kind;
@@ -243,7 +243,7 @@ public class MemberManager {
 	public GameObject AddKeeper(GameObject source, string key, Transform branch, Vector3 position, Quaternion rotation){
 		if(!source) return null;
 		
-		GameObject target = AddKeeper(source.name, key, branch);
+		GameObject target = AddKeeper(source, key, branch);
 		if(!target) return null;
 		
 		target.transform.position = position;

@@ -40,7 +40,7 @@ public class ResourceLoader {
 				continue;
 			}
 			//do free
-			Resources.UnloadAsset (objects[key]);
+			if (objects[key] && !(objects[key] is GameObject)) Resources.UnloadAsset (objects[key]);
 			//	free resource
 			objects.Remove (key);
 		}
@@ -57,7 +57,8 @@ public class ResourceLoader {
 	//释放所有资源
 	public void FreeAll () {
 		foreach (Object destroyObj in objects.Values) {
-			Resources.UnloadAsset (destroyObj);
+			// Only single assets unload: a prefab (GameObject) or a failed load (null) is just dropped.
+			if (destroyObj && !(destroyObj is GameObject)) Resources.UnloadAsset (destroyObj);
 		}	
 		objects.Clear ();
 	}

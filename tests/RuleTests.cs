@@ -168,6 +168,26 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void LoadedPrefabsAndAssetsAreFreedAndAKeeperIsACopyOfTheSourceItIsGiven()
+	{
+		Run.Start();
+		ResourceLoader loader = new ResourceLoader();
+		Assert.NotNull(loader.Load<GameObject>("Prefabs/Bullet/Enemy/", "0"));
+		loader.Free("Prefabs/");
+		Assert.NotNull(loader.Load<GameObject>("Prefabs/Bullet/Enemy/", "0"));
+		Assert.NotNull(loader.Load<TextAsset>("Text/", "GameText"));
+		loader.FreeAll();
+		Assert.Empty(Run.Field<Dictionary<string, Object>>(loader, "objects"));
+
+		MemberManager effects = new MemberManager("Effects", FilePath.effect);
+		GameObject source = new GameObject("made here");
+		source.AddComponent<Rotate>().rotateSpeed = Vector3.up;
+		GameObject keeper = effects.AddKeeper(source, "1", effects.GetBranch("made"), Vector3.right, Quaternion.identity);
+		Assert.Equal(Vector3.up, keeper.GetComponent<Rotate>().rotateSpeed);
+		Assert.Equal(Vector3.right, keeper.transform.position);
+	}
+
+	[Fact]
 	public void AIHomesOnItsTargetAndHoldsWhilePaused()
 	{
 		PlayerLoop.Reset();

@@ -60,8 +60,13 @@ namespace UnityEngine
 			return go;
 		}
 		/// <summary>Unity reloads an unloaded asset on the next Load; here it simply stays kept (a tip frees its press
-		/// clip and textures each time it closes, and the next tip loads them again).</summary>
-		public static void UnloadAsset(Object assetToUnload) { }
+		/// clip and textures each time it closes, and the next tip loads them again). A GameObject or component throws,
+		/// as in Unity.</summary>
+		public static void UnloadAsset(Object assetToUnload)
+		{
+			if (assetToUnload is GameObject || assetToUnload is Component)
+				throw new ArgumentException("UnloadAsset may only be used on individual assets and can not be used on GameObject's / Components or AssetBundles");
+		}
 		public static AsyncOperation UnloadUnusedAssets() => new AsyncOperation { isDone = true };
 		internal static void Reset() { cache.Clear(); files.Clear(); }
 
