@@ -138,7 +138,10 @@ public class Pack {
 		
 		string path = GetPath() + packName;
 
-		FixedDB(GetPath(), packName);
+		// The pak is copied only while the persistent folder has none, so a kept copy is never replaced.
+		if (!File.Exists(path)) {
+			FixedDB(GetPath(), packName);
+		}
 
 		// When the copy yields no file, the stream and the tables stay unset, and the Read methods
 		// will then fail on a null stream.
@@ -211,12 +214,16 @@ public class Pack {
 		Debug.Log("!File.Exists");
 		
 		// The pak is read from inside the APK with a jar:file URL. That path only resolves on
-		// Android, and the bytes are read right away without waiting for the request to finish.
+		// Android; the bytes are read once the request has finished.
 		WWW loadDB = new WWW("jar:file://"+Application.dataPath+"!/assets/"+appDBPathName);
+		while (!loadDB.isDone) {
+		}
 	
 		Debug.Log("WriteAllBytes | " + loadDB.size + " | " + Application.dataPath);
-		// The copy is written on every load, replacing any existing file in the persistent folder.
-		File.WriteAllBytes(appDBPath + appDBPathName,loadDB.bytes);
+		// A failed read writes no file.
+		if (string.IsNullOrEmpty(loadDB.error)) {
+			File.WriteAllBytes(appDBPath + appDBPathName,loadDB.bytes);
+		}
 		
 	}
 

@@ -1,6 +1,7 @@
 // Rules the menu and play jobs rest on (issues 4, 5 and 10) and the engine helpers under them (issue 18), each through
 // the game's own code.
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -185,6 +186,21 @@ public class RuleTests
 		GameObject keeper = effects.AddKeeper(source, "1", effects.GetBranch("made"), Vector3.right, Quaternion.identity);
 		Assert.Equal(Vector3.up, keeper.GetComponent<Rotate>().rotateSpeed);
 		Assert.Equal(Vector3.right, keeper.transform.position);
+	}
+
+	[Fact]
+	public void PackOpensTheCopyKeptInThePersistentFolder()
+	{
+		string dir = Directory.CreateTempSubdirectory().FullName, cwd = Directory.GetCurrentDirectory();
+		byte[] pak = { 0, (byte)'A', 0, 1, 1, (byte)'a', 0, 0, 0, 3 };		// marker 'A', one file "a" ending at 3
+		File.WriteAllBytes(Path.Combine(dir, "db.pak"), pak);
+		string none = Directory.CreateTempSubdirectory().FullName;
+		Directory.SetCurrentDirectory(dir);		// Application.persistentDataPath
+		try { Pack.LoadPack(); Pack.ClosePack(); Directory.SetCurrentDirectory(none); Pack.LoadPack(); }
+		finally { Directory.SetCurrentDirectory(cwd); }
+		Assert.Equal(new[] { "a" }, Pack.files);
+		Assert.Equal(pak, File.ReadAllBytes(Path.Combine(dir, "db.pak")));
+		Assert.False(File.Exists(Path.Combine(none, "db.pak")));		// the APK's copy is not here: no empty pack is written
 	}
 
 	[Fact]

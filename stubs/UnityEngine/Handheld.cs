@@ -1,5 +1,5 @@
 // Stand-ins for UnityEngine.Handheld (the device's movie player: nothing to show here, so a movie only logs) and
-// WWW (a download; no network or APK here, so it holds no bytes).
+// WWW (a download; no network or APK here, so it is done at once with an error and holds no bytes).
 namespace UnityEngine
 {
 	public enum FullScreenMovieControlMode { Full, Minimal, CancelOnInput, Hidden }
@@ -16,6 +16,8 @@ namespace UnityEngine
 	public class WWW
 	{
 		public WWW(string url) { }
+		public bool isDone => true;
+		public string error => "no network or APK here";
 		public byte[] bytes => new byte[0];
 		public int size => 0;
 	}
