@@ -71,6 +71,8 @@ public class GMath
 	/// An array of probabilities, for example {20,30,60}.
 	public static int Ratio(params int[] args)
 	{
+		// The running sums go into a copy, so the caller's weights stay as given.
+		args = (int[])args.Clone();
 		int last = 0;
 		
 		for( int i = 0 ; i < args.Length ; i++)
@@ -79,8 +81,8 @@ public class GMath
 			last = args[i];
 		}
 		
-		// Int Range excludes the maximum, so the roll is 1..last-1.
-		int value =  UnityEngine.Random.Range(1 , last);
+		// Int Range excludes the maximum, so the roll is 1..last and each bucket gets its weight.
+		int value =  UnityEngine.Random.Range(1 , last + 1);
 		
 		last = 0;
 		for(; value > args[last]; last++);
