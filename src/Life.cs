@@ -125,9 +125,11 @@ public class Life  {
 
 	internal bool ChangeHp( float num)
 	{
-		// HP is floored at 0. The return value is true when this change brought it to exactly 0.
+		// HP is floored at 0. The return value is true only when this change brought it to 0, so a
+		// hit on HP already used up reports nothing again.
+		bool alive = hp > 0;
 		hp = Mathf.Clamp( hp + num , 0, float.MaxValue);
-		return hp == 0;
+		return alive && hp == 0;
 	}
 
 	internal bool CanChangePhase( int changeValue )

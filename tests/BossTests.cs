@@ -158,6 +158,14 @@ public class BossTests
 		Assert.InRange(Time.time - changed, change - 0.1f, change + 0.1f);
 		Assert.False(gun01.enabled);
 		Assert.True(gun1.enabled);
+
+		// A second hit on the emptied last limb before it goes at the frame's end kills nothing more: the elite dies
+		// once, the boss starts its bomb sequence.
+		PlayerLoop.Frame();
+		int kills = MainScript.ThisRank.KillCount;
+		Hurt(limbs[1], 1e6f);
+		Hurt(limbs[1], 1);
+		Assert.Equal(kills + (arrive > 0 ? 0 : 1), MainScript.ThisRank.KillCount);
 	}
 
 	[Fact]
