@@ -28,8 +28,10 @@ public class UniformPlane : MonoBehaviour
 		}
 		else
 		{
+			// 没有则按网格大小添加一个
 			MeshFilter meshFilter = GetComponent<MeshFilter>();
 			size = meshFilter.mesh.bounds.size;
+			armyCollider = gameObject.AddComponent<BoxCollider>();
 		}
     }
 
@@ -52,6 +54,8 @@ public class UniformPlane : MonoBehaviour
         else
         {
             Debug.Log("No cast target layer");
+            // 没有命中则保持原样，rayhit 是上一次的结果
+            return;
         }
         // 调整碰撞器大小和坐标
         armyCollider.size = size * dDynamic / dtarget;

@@ -45,6 +45,28 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void UniformPlaneWithoutABoxColliderGetsOneOfItsMeshSizeScaledToWhereTheRayHitsTheTargetLayer()
+	{
+		PlayerLoop.Reset();
+		GameObject eye = new GameObject("camera");
+		eye.tag = "MainCamera";
+		eye.AddComponent<Camera>();
+		GameObject ground = new GameObject("ground");
+		ground.layer = 8;
+		ground.transform.position = new Vector3(0, 0, 20.5f);
+		ground.AddComponent<BoxCollider>().size = new Vector3(100, 100, 1);
+		GameObject plane = new GameObject("plane");
+		plane.transform.position = new Vector3(0, 0, 10);
+		plane.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, new Vector3(2, 2, 0));
+		plane.AddComponent<UniformPlane>().targetLayer = 1 << 8;
+		PlayerLoop.Run(2);
+		Assert.Empty(PlayerLoop.Exceptions);
+		BoxCollider box = plane.GetComponent<BoxCollider>();
+		Assert.Equal(new Vector3(4, 4, 0), box.size);		// twice as far as the plane
+		Assert.Equal(new Vector3(0, 0, 10), box.center);
+	}
+
+	[Fact]
 	public void SlideRaisesWaitFinishAfterItsWaitAndFrameEndAfterItsFramesThenHides()
 	{
 		PlayerLoop.Reset();
