@@ -141,8 +141,8 @@ public class Enemy : MonoBehaviour {
 
     /// <summary>
     /// A renderer on the root is taken alone; otherwise every child renderer gets a Became listener
-    /// and visibleCount starts at the renderer count, so it only drops to zero after each of them
-    /// has gone invisible.
+    /// and visibleCount counts those in view, so it only drops to zero after each of them has gone
+    /// invisible.
     /// </summary>
     void Awake() {
         state = new State();
@@ -152,7 +152,7 @@ public class Enemy : MonoBehaviour {
             renderers[0] = renderer;
         } else {
             renderers = gameObject.GetComponentsInChildren<Renderer>();
-            visibleCount = renderers.Length;
+            visibleCount = 0;
             foreach (Renderer r in renderers) {
                 SetRendererListener(r.gameObject);
             }

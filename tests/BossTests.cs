@@ -169,6 +169,22 @@ public class BossTests
 	}
 
 	[Fact]
+	public void AnEnemySeenThroughItsLimbsIsNotVisibleOnceTheyAllLeaveTheView()
+	{
+		Play.Start(4, () => Play.Load("Prefabs/Enemy/62").transform.Find("Limb 0").gameObject.AddComponent<MeshRenderer>());
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		Team team = Data.GetEnemyTeam(4).Find(t => t.type == 30);
+		team.type = 62;
+		MainScript.CreateTeam(team);
+		Enemy elite = Play.Enemies().Find(e => e.tag == "Elite");
+		Assert.True(Run.Until(() => elite.IsVisible, 24 * 6));
+		elite.transform.Find("Limb 0").renderer.enabled = false;
+		PlayerLoop.Frame();
+		Assert.False(elite.IsVisible);
+	}
+
+	[Fact]
 	public void GoldRankPuzzleSprintsAndCollectsItsTilesThenTheStonesComeToBeShot()
 	{
 		Play.Start(3);
