@@ -308,8 +308,8 @@ public partial class Map : MonoBehaviour {
     /// </summary>
     /// <returns></returns>
     private Vector3 GetFloorSizeOfMap() {
-        //地板在世界坐标中的 size 与自身的缩放相乘
-        return MultVector3(floor.transform.TransformDirection(floor.renderer.bounds.size), floor.transform.lossyScale);
+        //地板在世界坐标中的 size，已含自身的缩放
+        return floor.renderer.bounds.size;
     }
 
     /// <summary>

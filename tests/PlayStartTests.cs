@@ -44,6 +44,17 @@ public class PlayStartTests
 	}
 
 	[Fact]
+	public void AScaledFloorIsFittedToTheMapWidthAndTheSecondPieceFollowsAtItsLength()
+	{
+		Play.Start(0, () => Play.Load("Prefabs/Map/0").transform.Find("Floor").localScale = new Vector3(2, 1, 2));
+		Transform original = Run.Field<GameObject>(Map.me, "originalMap").transform, clone = Run.Field<GameObject>(Map.me, "cloneMap").transform;
+		Vector3 floor = original.Find("Floor").renderer.bounds.size;
+		Assert.Equal(new Vector3(40, 0, 80), floor);
+		Assert.Equal(floor, Map.floorSize);
+		Assert.Equal(floor.z, clone.position.z - original.position.z, 3);
+	}
+
+	[Fact]
 	public void DragSteersOnTheSkyPlaneAndTheUpgradedPlaneFiresItsLevelsMuzzles()
 	{
 		Play.Start(0, () => { MainScript.planeUnlock[1] = 1; Player.planeType = 1; Data.PlaneDatas[1].Upgrade = 3; });
