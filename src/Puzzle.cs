@@ -332,10 +332,10 @@ public class Puzzle : MonoBehaviour {
         go.transform.rotation = transform.rotation;
         go.transform.localScale = size;
 
-        //增加碰撞器
+        //增加碰撞器  本地大小为 1，碎图的缩放已使它成为 size
         BoxCollider collider = NGUITools.AddMissingComponent<BoxCollider>(go);
         collider.isTrigger = true;
-        collider.size = size;
+        collider.size = Vector3.one;
 
         //增加刚体
         Rigidbody rigidbody = NGUITools.AddMissingComponent<Rigidbody>(go);

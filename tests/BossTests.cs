@@ -241,6 +241,20 @@ public class BossTests
 	}
 
 	[Fact]
+	public void ABoardOfLargerTilesGivesEachTileACatchOfItsOwnSize()
+	{
+		Play.Start(3);
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		MainScript.CreateTeam(Data.GetEnemyTeam(3).Find(t => t.id == 2003));
+		Puzzle board = MainScript.Puzzles.kind.GetComponentInChildren<Puzzle>();
+		board.SetSize(2, 2);
+		board.UpdatePuzzles();
+		BoxCollider tile = Run.Field<GameObject[]>(board, "puzzles")[0].GetComponent<BoxCollider>();
+		Assert.Equal(Vector3.one * 2, Vector3.Scale(tile.size, tile.transform.lossyScale));
+	}
+
+	[Fact]
 	public void AStoryRankAfterAChallengeRankIsPlayedAsAStory()
 	{
 		Play.Start(3, () => Game.GameMode = Game.GameModeEnum.ChallengeMode);
