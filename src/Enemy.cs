@@ -117,7 +117,7 @@ public class Enemy : MonoBehaviour {
 
     public static Quaternion stopQua = Quaternion.AngleAxis(180f, Vector3.up);
 
-    int isGUI = 0;
+    int isGUI = 1;
     [NonSerialized]
     public bool isMovingToMiddle = false;
 
@@ -397,7 +397,8 @@ public class Enemy : MonoBehaviour {
     }
 
     /// <summary>
-    /// OnGUI runs several times a frame; this counter draws on every other call only.
+    /// OnGUI runs in pairs, a layout call before each event; this counter, starting at 1, skips the
+    /// layout call and draws on the event's, the repaint among them.
     /// </summary>
     void OnGUI() {
         if (++isGUI > 1) {

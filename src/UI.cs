@@ -222,7 +222,7 @@ public partial class UI : GameContraler {
     float time;
     bool keyBack;
     public bool clickScreen;//当点击屏幕时
-    int isGUI;//当前GUI
+    int isGUI = 1;//当前GUI，从 1 开始：OnGUI 成对调用（先布局后事件），只在事件（含重绘）时绘制
     /// <summary>
     /// While shockTime is above zero, the screen is offset by up to shockRange. shockOffset holds
     /// the displacement for the current frame.
