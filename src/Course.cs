@@ -484,7 +484,7 @@ public abstract class Course
                 }
             }
             //如果该教学阶段没有对话并且有引导按钮，就不显示对话框
-            if (courseContent.Dialogs.Count > 1)
+            if (courseContent.Dialogs.Count > 0)
             {
                 GUI.BeginGroup(dialogGroup);
                 DrawDialog(stage, courseContent.Dialogs[courseIndex]);
