@@ -24,6 +24,11 @@ public class Eyes : MonoBehaviour
 		{
 			target = Player.Instance.gameObject.transform;
 		}
+		// 还没有玩家（或已销毁）时不看
+		if (! target)
+		{
+			return;
+		}
 
 		// 看向目标
 		_transform.rotation = Quaternion.LookRotation(target.position + offsetVector3 - _transform.position);

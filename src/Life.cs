@@ -97,7 +97,7 @@ public class Life  {
 
 	internal void Revive()
 	{
-		hp = GetHpMax();
+		hp = Formula(formula , GetHpMax() , hpGrow);
 		mp = mpMax;
 	}
 

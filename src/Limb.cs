@@ -98,6 +98,7 @@ public class Limb : MonoBehaviour
 	{
 		// Toggling enabled also controls whether Hurt takes damage, since Hurt returns early while
 		// disabled.
+		bool wasEnabled = enabled;
 		enabled = isEnable;
 		
 		if (collider)
@@ -113,10 +114,10 @@ public class Limb : MonoBehaviour
 				ChallengeEngine.me.SetChallengeTime(limitTime);
 			}
 		}
-		else
+		else if (! wasEnabled)
 		{
-			// Disabling fires the display event directly, because Unity does not call OnDisable
-			// when only enabled is toggled.
+			// Clearing enabled makes Unity call OnDisable, which fires the display event; a limb
+			// already disabled gets no OnDisable, so the event is fired directly.
 			OnDisable();
 		}
 		

@@ -21,6 +21,12 @@ public class LimbShip : MonoBehaviour
 
     void OnEnable()
     {
+        // An event cut short by a disable ends first, so the linked scripts come back and the lid
+        // closes before the clocks restart.
+        if (lid && !float.IsNaN(eventDurationClock))
+        {
+            RemoveEvent();
+        }
         limb = GetComponent<Limb>();
         lid = shipLimb.transform.FindChild("Lid");
         lidDefPos = lid.localPosition;

@@ -137,10 +137,10 @@ public class Tunnel : MonoBehaviour {
             vectorsLooper[i] += Vector3.forward * move;
             if (UnityEngine.Mathf.Abs(vectorsLooper[i].z)
                 >
-                UnityEngine.Mathf.Abs(normalizeSize.z)) {
-                // A slice that goes past one length is pulled back by two lengths, which assumes
-                // count is 2.
-                vectorsLooper[i] -= Vector3.forward * normalizeSize.z * 2 * Mathf.Sign(move);
+                UnityEngine.Mathf.Abs(normalizeSize.z * (count - 1))) {
+                // A slice that goes past the last of the count places is pulled back by count
+                // lengths, behind the others.
+                vectorsLooper[i] -= Vector3.forward * normalizeSize.z * count * Mathf.Sign(move);
                 int index = GetNextSliceIndex();
                 if (index != slicesLooper[i].index) {
                     GameObject go = GetSlice(index);
