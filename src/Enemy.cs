@@ -117,7 +117,7 @@ public class Enemy : MonoBehaviour {
 
     public static Quaternion stopQua = Quaternion.AngleAxis(180f, Vector3.up);
 
-    int isGUI = 0;
+    int isGUI = 1;
     [NonSerialized]
     public bool isMovingToMiddle = false;
 
@@ -141,8 +141,8 @@ public class Enemy : MonoBehaviour {
 
     /// <summary>
     /// A renderer on the root is taken alone; otherwise every child renderer gets a Became listener
-    /// and visibleCount starts at the renderer count, so it only drops to zero after each of them
-    /// has gone invisible.
+    /// and visibleCount counts those in view, so it only drops to zero after each of them has gone
+    /// invisible.
     /// </summary>
     void Awake() {
         state = new State();
@@ -152,7 +152,7 @@ public class Enemy : MonoBehaviour {
             renderers[0] = renderer;
         } else {
             renderers = gameObject.GetComponentsInChildren<Renderer>();
-            visibleCount = renderers.Length;
+            visibleCount = 0;
             foreach (Renderer r in renderers) {
                 SetRendererListener(r.gameObject);
             }
@@ -397,7 +397,8 @@ public class Enemy : MonoBehaviour {
     }
 
     /// <summary>
-    /// OnGUI runs several times a frame; this counter draws on every other call only.
+    /// OnGUI runs in pairs, a layout call before each event; this counter, starting at 1, skips the
+    /// layout call and draws on the event's, the repaint among them.
     /// </summary>
     void OnGUI() {
         if (++isGUI > 1) {

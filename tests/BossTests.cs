@@ -158,6 +158,30 @@ public class BossTests
 		Assert.InRange(Time.time - changed, change - 0.1f, change + 0.1f);
 		Assert.False(gun01.enabled);
 		Assert.True(gun1.enabled);
+
+		// A second hit on the emptied last limb before it goes at the frame's end kills nothing more: the elite dies
+		// once, the boss starts its bomb sequence.
+		PlayerLoop.Frame();
+		int kills = MainScript.ThisRank.KillCount;
+		Hurt(limbs[1], 1e6f);
+		Hurt(limbs[1], 1);
+		Assert.Equal(kills + (arrive > 0 ? 0 : 1), MainScript.ThisRank.KillCount);
+	}
+
+	[Fact]
+	public void AnEnemySeenThroughItsLimbsIsNotVisibleOnceTheyAllLeaveTheView()
+	{
+		Play.Start(4, () => Play.Load("Prefabs/Enemy/62").transform.Find("Limb 0").gameObject.AddComponent<MeshRenderer>());
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		Team team = Data.GetEnemyTeam(4).Find(t => t.type == 30);
+		team.type = 62;
+		MainScript.CreateTeam(team);
+		Enemy elite = Play.Enemies().Find(e => e.tag == "Elite");
+		Assert.True(Run.Until(() => elite.IsVisible, 24 * 6));
+		elite.transform.Find("Limb 0").renderer.enabled = false;
+		PlayerLoop.Frame();
+		Assert.False(elite.IsVisible);
 	}
 
 	[Fact]
@@ -214,6 +238,20 @@ public class BossTests
 		Assert.Equal(Vector3.one * 6, PlayerBox());
 		Assert.False(Player.CanAttack);
 		Assert.Equal(5, Run.Field<float>(Map.me, "fastScale"));
+	}
+
+	[Fact]
+	public void ABoardOfLargerTilesGivesEachTileACatchOfItsOwnSize()
+	{
+		Play.Start(3);
+		Assert.True(Play.UntilControl());
+		EnemyRunner.IsRun = false;
+		MainScript.CreateTeam(Data.GetEnemyTeam(3).Find(t => t.id == 2003));
+		Puzzle board = MainScript.Puzzles.kind.GetComponentInChildren<Puzzle>();
+		board.SetSize(2, 2);
+		board.UpdatePuzzles();
+		BoxCollider tile = Run.Field<GameObject[]>(board, "puzzles")[0].GetComponent<BoxCollider>();
+		Assert.Equal(Vector3.one * 2, Vector3.Scale(tile.size, tile.transform.lossyScale));
 	}
 
 	[Fact]
