@@ -418,7 +418,7 @@ public partial class UI : GameContraler
 
     /// <summary>
     /// While a tutorial toggle is on, only the highlighted button is accepted: Plane on rank 0,
-    /// Rank on rank 5. Other buttons just re-apply the screen lock.
+    /// Rank on rank 4. Other buttons just re-apply the screen lock.
     /// </summary>
     private bool isWizardTouch(string bt)
     {
@@ -443,7 +443,7 @@ public partial class UI : GameContraler
                 temp = true;
             }
         }
-        else if (MainScript.gameRank == 5)
+        else if (MainScript.gameRank == 4)
         {
             if (MainScript.playerWizardWingToggle)
             {

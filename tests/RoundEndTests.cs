@@ -23,6 +23,16 @@ public class RoundEndTests
 		Assert.True(Run.Until(until, 3000), button);
 	}
 
+	/// <summary>Plays the rank until rams kill the player, then declines the relive: the statistics of a lost round.</summary>
+	static void Lose(int rank)
+	{
+		Play.Start(rank);
+		Assert.True(Play.UntilControl());
+		Ram(3);
+		Assert.True(Run.Until(() => Tip.HasActiveTip));
+		Click("X", () => Scene.state == Scene.ST_STATISTICS);
+	}
+
 	[Fact]
 	public void BackKeyPausesMusicAndSoundGoOffResumeCountsDownRestartReplaysAndMenuLeavesForTheRanks()
 	{
@@ -96,11 +106,7 @@ public class RoundEndTests
 	[Fact]
 	public void DyingAgainOnARankPastFiveOffersTheTestDriveWhoseUnpaidEndGivesThePlaneBackAndWins()
 	{
-		Play.Start(6);
-		Assert.True(Play.UntilControl());
-		Ram(3);
-		Assert.True(Run.Until(() => Tip.HasActiveTip));
-		Click("X", () => Scene.state == Scene.ST_STATISTICS);
+		Lose(6);
 		Assert.Equal(6, MainScript.lastDead);
 		Click("Restart", () => Scene.state == Scene.ST_READY);
 		Assert.True(Play.UntilControl());
@@ -121,6 +127,18 @@ public class RoundEndTests
 		Assert.Equal(0, Data.PlaneDatas[2].Upgrade);
 		Assert.True(Run.Until(() => Scene.state == Scene.ST_STATISTICS));
 		Assert.True(MainScript.ThisRank.IsFinished);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void AfterRankFourTheWingGuideTakesOnlyTheRankButton()
+	{
+		Lose(4);
+		Assert.True(MainScript.playerWizardWingToggle);
+		PlayerLoop.Run(24 * 3);		// the counters have run and the screen takes touches
+		Assert.True(Program.Click("Plane"));
+		Assert.False(Run.Until(() => Scene.state != Scene.ST_STATISTICS, 24 * 3));
+		Click("Rank", () => Scene.state == Scene.ST_RANK);
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
