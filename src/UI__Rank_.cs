@@ -770,8 +770,8 @@ public partial class UI : GameContraler
                                     tempUIParam = clone.GetComponent<UIParam>();
                                     tempRank = MainScript.ranks[tempUIParam.intParam];
 
-                                    id = bottom.FindChild("RankId");
                                     bottom = cloneTrans.FindChild("Bottom");
+                                    id = bottom.FindChild("RankId");
                                     id.gameObject.active = true;
                                     UISpriteAnimation anim = NGUITools.AddMissingComponent<UISpriteAnimation>(bottom.gameObject);
                                     anim.namePrefix = "anmt_unlock";

@@ -163,6 +163,27 @@ public class ShopTests
 	}
 
 	[Fact]
+	public void EachNewlyUnlockedRankShowsItsOwnIdAfterItsUnlockAnimation()
+	{
+		Run.Start();
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));
+		Tap("Receive");
+		MainScript.ranks[0].UnlockAnmt = true;
+		MainScript.ranks[1].Unlock = MainScript.ranks[2].Unlock = true;
+		Assert.True(Program.Click("Start"));
+		GameObject[] ids = new GameObject[3];
+		for (int r = 0; r < 3; r++)
+		{
+			ids[r] = GameObject.Find(RankPanel + "Scroll View/UIGrid/Rank Icon " + (Rank.STORY_RANKMAX - r) + "/Bottom/RankId");
+			ids[r].active = false;
+		}
+		PlayerLoop.Run(48);
+		Assert.False(ids[0].active);		// its animation played before
+		Assert.True(ids[1].active && ids[2].active);
+		Assert.True(MainScript.ranks[1].UnlockAnmt && MainScript.ranks[2].UnlockAnmt);
+	}
+
+	[Fact]
 	public void LinkerTakesOneRequestAtATimeAndCountsOnlyPaidOnes()
 	{
 		Run.Start();
