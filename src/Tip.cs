@@ -194,16 +194,17 @@ public class Tip {
 		// After this, any Add or indexer call throws because uiObjects is null.
 		uiObjects = null;
 		FreeResource ();
-		// Removes by the original name; a tip registered under a suffixed name stays in the list.
+		// Removes the name it was registered under, suffixed or not.
 		tips.Remove (name);
 	}
 	private static bool RecordTip (string name, Tip tip) {
 		Tip value;
 		if (tips.TryGetValue (name, out value)) { // 防止重名
 			Debug.Log ("There is a repeated name of Tip! name = " + name);
-			// A duplicate name gets a running suffix, e.g. "Tip" becomes "Tip1"; the suffix is not
-			// stored in the instance's own name.
+			// A duplicate name gets a running suffix, e.g. "Tip" becomes "Tip1", kept as the
+			// instance's own name so Destory removes this entry.
 			name += ++tipRepeatIndex;
+			tip.name = name;
 		}
 		tips.Add (name, tip);	
 		return false;

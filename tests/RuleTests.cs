@@ -220,4 +220,16 @@ public class RuleTests
 		Assert.Single(beams);
 		Assert.True(beams[0].transform.childCount > 0);		// CurveHit's hit effect at the target
 	}
+
+	[Fact]
+	public void ATipOfARepeatedNameLeavesTheListAloneWhenDestroyed()
+	{
+		Run.Start();
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));
+		FixedTip first = FixedTip.AddTempletTip("Same", FixedTip.TipStyle.TextTip);
+		FixedTip.AddTempletTip("Same", FixedTip.TipStyle.TextTip).Destory();
+		Assert.Same(first, Tip.GetTip("Same"));
+		first.Destory();
+		Assert.False(Tip.HasActiveTip);
+	}
 }
