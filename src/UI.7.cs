@@ -708,11 +708,10 @@ public partial class UI : GameContraler
             {
                 num_9 = go.transform.GetChild(i).GetComponent<UISprite>();
                 num_9.spriteName = name + index + "l";
-                // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
-                // Only reused sprites are repositioned, and extra old children beyond the length
-                // are left as they were.
-                num_9.transform.localPosition = (float)((i * x) - ((length - 1) * x / 2)) * Vector3.right;
             }
+            // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
+            // Extra old children beyond the length are left as they were.
+            num_9.transform.localPosition = (float)((i * x) - ((length - 1) * x / 2)) * Vector3.right;
         }
     }
 

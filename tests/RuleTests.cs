@@ -232,4 +232,13 @@ public class RuleTests
 		first.Destory();
 		Assert.False(Tip.HasActiveTip);
 	}
+
+	[Fact]
+	public void ANumberLaysItsDigitsOutSideBySideAroundTheMiddle()
+	{
+		PlayerLoop.Reset();
+		GameObject number = new GameObject("Number");
+		UI.AddNumber(123, 20, 30, number, null, "n");
+		for (int i = 0; i < 3; i++) Assert.Equal((i - 1) * 20f, number.transform.GetChild(i).localPosition.x);
+	}
 }
