@@ -9,9 +9,9 @@ public partial class UI : GameContraler
     {
         platform = GlobalSettings.Instance[GlobalSettings.SettingTypeEnum.Platform].byteValue;
 		Application.targetFrameRate = 24;
-        if (Camera.current)
+        if (Camera.main)
         {
-            Camera.current.backgroundColor = Color.black;
+            Camera.main.backgroundColor = Color.black;
         }
         me = this;
         Sound.Create();

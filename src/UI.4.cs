@@ -676,7 +676,7 @@ public partial class UI : GameContraler {
         float targetFillAmount = targetLv / 5f;
         TweenTime tt = NGUITools.AddMissingComponent<TweenTime>(bar);
         tt.duration = 0.3f;
-        tt.onUpdate += delegate(float time, bool isfinished) {
+        tt.onUpdate = delegate(float time, bool isfinished) {
             // This interpolates from the fill the bar had when the tween started, not from the
             // current fill. Tween time 0.5 from 0.4 to 0.6 gives 0.5.
             barSprite.fillAmount = barFillAmount + (targetFillAmount - barFillAmount) * time;

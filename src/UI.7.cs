@@ -354,9 +354,8 @@ public partial class UI : GameContraler
         }
         tweener.duration = 1.5f;
         Debug.Log("***************************score:" + score_ + "  gold_:" + gold_);
-        // The handler is added each time this is called. Calling it again on the same label stacks
-        // another updater.
-        tweener.onUpdate += (factor, isFinished) =>
+        // The handler replaces the one an earlier call set on the same label.
+        tweener.onUpdate = (factor, isFinished) =>
         {
             if (isFinished)
             {
