@@ -354,9 +354,8 @@ public partial class UI : GameContraler
         }
         tweener.duration = 1.5f;
         Debug.Log("***************************score:" + score_ + "  gold_:" + gold_);
-        // The handler is added each time this is called. Calling it again on the same label stacks
-        // another updater.
-        tweener.onUpdate += (factor, isFinished) =>
+        // The handler replaces the one an earlier call set on the same label.
+        tweener.onUpdate = (factor, isFinished) =>
         {
             if (isFinished)
             {
@@ -418,7 +417,7 @@ public partial class UI : GameContraler
 
     /// <summary>
     /// While a tutorial toggle is on, only the highlighted button is accepted: Plane on rank 0,
-    /// Rank on rank 5. Other buttons just re-apply the screen lock.
+    /// Rank on rank 4. Other buttons just re-apply the screen lock.
     /// </summary>
     private bool isWizardTouch(string bt)
     {
@@ -443,7 +442,7 @@ public partial class UI : GameContraler
                 temp = true;
             }
         }
-        else if (MainScript.gameRank == 5)
+        else if (MainScript.gameRank == 4)
         {
             if (MainScript.playerWizardWingToggle)
             {
@@ -708,11 +707,10 @@ public partial class UI : GameContraler
             {
                 num_9 = go.transform.GetChild(i).GetComponent<UISprite>();
                 num_9.spriteName = name + index + "l";
-                // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
-                // Only reused sprites are repositioned, and extra old children beyond the length
-                // are left as they were.
-                num_9.transform.localPosition = (float)((i * x) - ((length - 1) * x / 2)) * Vector3.right;
             }
+            // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
+            // Extra old children beyond the length are left as they were.
+            num_9.transform.localPosition = (float)((i * x) - ((length - 1) * x / 2)) * Vector3.right;
         }
     }
 

@@ -336,4 +336,25 @@ public class RuleTests
 		Assert.Single(beams);
 		Assert.True(beams[0].transform.childCount > 0);		// CurveHit's hit effect at the target
 	}
+
+	[Fact]
+	public void ATipOfARepeatedNameLeavesTheListAloneWhenDestroyed()
+	{
+		Run.Start();
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));
+		FixedTip first = FixedTip.AddTempletTip("Same", FixedTip.TipStyle.TextTip);
+		FixedTip.AddTempletTip("Same", FixedTip.TipStyle.TextTip).Destory();
+		Assert.Same(first, Tip.GetTip("Same"));
+		first.Destory();
+		Assert.False(Tip.HasActiveTip);
+	}
+
+	[Fact]
+	public void ANumberLaysItsDigitsOutSideBySideAroundTheMiddle()
+	{
+		PlayerLoop.Reset();
+		GameObject number = new GameObject("Number");
+		UI.AddNumber(123, 20, 30, number, null, "n");
+		for (int i = 0; i < 3; i++) Assert.Equal((i - 1) * 20f, number.transform.GetChild(i).localPosition.x);
+	}
 }
