@@ -743,12 +743,13 @@ public partial class Player : MonoBehaviour
 	
 	public void UpdateWeaponLevel()
 	{
-		weaponLevel = PlaneDat.Upgrade;
-		mainWeaponLevel = GetMainWeaponLevel(weaponLevel);
-		assistWeaponLevel = GetAssistWeaponLevel(weaponLevel);
-		wingLevel = GetWingLevel(weaponLevel);
+		// weaponLevel counts the round's level-ups; WeaponLevel adds the plane's upgrade.
+		weaponLevel = 0;
+		mainWeaponLevel = GetMainWeaponLevel(WeaponLevel);
+		assistWeaponLevel = GetAssistWeaponLevel(WeaponLevel);
+		wingLevel = GetWingLevel(WeaponLevel);
 		print("UpdateWeaponLevel assistWeaponLevel = " + assistWeaponLevel + 
-			", weaponLevel = " + weaponLevel + 
+			", weaponLevel = " + WeaponLevel + 
 			",  wingLevel:" + wingLevel);
 	}
 

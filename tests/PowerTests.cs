@@ -109,6 +109,24 @@ public class PowerTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	/// <summary>The test drive upgrades the plane in the round (to 5: assist level 2); anger ends on that level's
+	/// assist weapon.</summary>
+	[Fact]
+	public void AnUpgradeInTheRoundKeepsItsAssistWeaponWhenAngerEnds()
+	{
+		Play.Start(0);
+		Assert.True(Play.UntilControl());
+		Transform body = Player.Instance.transform.Find("Flyer");
+		Player.Instance.UpgradePlane(5, true, true);
+		Player.Instance.SetAnger();
+		PlayerLoop.Frame();
+		Assert.Equal("Plane0Level3(Clone)", ((Transform)Assert.Single(body)).name);
+		Assert.True(Run.Until(() => !Player.Instance.IsAnger, 24 * 12));
+		PlayerLoop.Frame();
+		Assert.Equal("Plane0Level2(Clone)", ((Transform)Assert.Single(body)).name);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Fact]
 	public void AKilledDropperLeavesCoinsThatFlyToThePlayerAndAHealthCapsuleThatHealsHalfTheMaximum()
 	{
