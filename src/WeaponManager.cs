@@ -44,8 +44,9 @@ public class WeaponManager : MonoBehaviour {
             waitChangeClock -= Time.deltaTime;
             return;
         }
-        // groupIndex starts at -1, so the first pass after the wait shows nextGroupIndex.
-        if (nextGroupIndex != groupIndex) ChangeWeaponGroup(nextGroupIndex);
+        // groupIndex starts at -1, so the first pass after the wait shows nextGroupIndex. A stopped
+        // timer shows it too: a single group follows itself.
+        if (nextGroupIndex != groupIndex || changeClock == -1) ChangeWeaponGroup(nextGroupIndex);
 
         // -1 means the timer is stopped. ChangeWeaponGroup(int) restarts it with the shown group's
         // time.
@@ -63,10 +64,11 @@ public class WeaponManager : MonoBehaviour {
     public void AddWeaponGroup(int groupId, WeaponGroup weaponGroup)
     {
         int key;
-        // A duplicate groupId is stored under the current count, e.g. keys {0,1} plus another 1
-        // goes to key 2.
-        if(weaponGroups.ContainsKey(groupId)) key = weaponGroups.Keys.Count;
+        // A duplicate groupId is stored under the lowest free key, e.g. keys {0,1} plus another 1
+        // goes to key 2, a second 1 after a lone 1 to key 0.
+        if(weaponGroups.ContainsKey(groupId)) key = 0;
         else key = groupId;
+        while(weaponGroups.ContainsKey(key)) key++;
         weaponGroups.Add(key, weaponGroup);
     }
 

@@ -195,6 +195,37 @@ public class RuleTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	/// <summary>Groups on one manager's object, each shown for 0.5 s, the next after a 0.25 s wait: two of one id both
+	/// take their turns, and a lone group comes back after its wait.</summary>
+	[Theory]
+	[InlineData(new[] { 1, 1 })]
+	[InlineData(new[] { 0 })]
+	public void WeaponGroupsTakeTurnsAndALoneOneComesBack(int[] ids)
+	{
+		PlayerLoop.Reset();
+		GameObject owner = new GameObject("weapons");
+		owner.active = false;
+		WeaponManager manager = owner.AddComponent<WeaponManager>();
+		var guns = new List<GameObject>();
+		foreach (int id in ids)
+		{
+			WeaponGroup group = owner.AddComponent<WeaponGroup>();
+			group.groupId = id;
+			group.time = 0.5f;
+			group.waitTime = 0.25f;
+			guns.Add(new GameObject("gun"));
+			group.weapons = new Component[] { guns[guns.Count - 1].transform };
+		}
+		owner.active = true;
+		Assert.Equal(ids.Length, manager.WeaponGroups.Count);
+		PlayerLoop.Run(24);
+		var shown = new HashSet<GameObject>();
+		for (int i = 0; i < 36; i++, PlayerLoop.Frame())		// from 1 s to 2.5 s
+			shown.UnionWith(guns.FindAll(gun => gun.active));
+		Assert.Equal(guns.Count, shown.Count);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Fact]
 	public void CurveBeamIsMadeOnceAndReusedSoItsHitsShow()
 	{
