@@ -68,7 +68,8 @@ public class Laser : ResourceObject {
 		} else {
 			this.SetScale (1f);
 			isHit = RaycastAll ();
-			AutoScale (isHit);
+			// A beam through all targets (castAll) keeps its full length.
+			AutoScale (isHit && !castAll);
 		}
 	}
 

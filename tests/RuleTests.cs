@@ -227,6 +227,24 @@ public class RuleTests
 	}
 
 	[Fact]
+	public void ALaserThroughAllTargetsKeepsItsFullLengthOnAHit()
+	{
+		PlayerLoop.Reset();
+		GameObject target = new GameObject("enemy");
+		target.layer = Prefabs.ENEMY;
+		target.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+		target.transform.position = new Vector3(0, 0, 5);
+		GameObject beam = new GameObject("beam");
+		beam.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+		Laser laser = beam.AddComponent<Laser>();
+		laser.distance = 10;
+		laser.castAll = laser.autoScale = true;
+		laser.targetLayer = 1 << Prefabs.ENEMY;
+		PlayerLoop.Run(2);
+		Assert.Equal(10f, beam.transform.localScale.z);
+	}
+
+	[Fact]
 	public void CurveBeamIsMadeOnceAndReusedSoItsHitsShow()
 	{
 		Play.Start(0, () =>
