@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections;
+using System.Collections.Generic;
 
 /// <summary>
 /// Laser weapon. Each group slot keeps one beam in the manager and reuses it on later shots instead
@@ -10,6 +11,8 @@ public class WeaponOfLaser : WeaponBase
     public GameObject hitEffect;
 	private MemberManager manager;
     public float duration = 2;
+    // Each beam's latest end: an earlier shot's wait leaves a beam that was fired again.
+    Dictionary<GameObject, float> disableTimes = new Dictionary<GameObject, float>();
 
     // Use this for initialization
     protected override void OnBaseAwake()
@@ -86,8 +89,10 @@ public class WeaponOfLaser : WeaponBase
 
     IEnumerator WaitToDisable(float waitTime, GameObject go)
     {
+        float disableTime = disableTimes[go] = Time.time + waitTime;
         yield return new WaitForSeconds(waitTime);
-        go.SetActiveRecursively(false);
+        if (disableTimes[go] == disableTime)
+            go.SetActiveRecursively(false);
     }
 
 

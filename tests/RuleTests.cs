@@ -244,6 +244,24 @@ public class RuleTests
 		Assert.Equal(10f, beam.transform.localScale.z);
 	}
 
+	/// <summary>Weapon 4 fires four shots 0.2 s apart, the next four after 0.6 s; on one reused beam of 1 s each.</summary>
+	[Fact]
+	public void ALaserBeamFiredAgainLastsUntilItsLastShotsDuration()
+	{
+		Run.Start();
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));		// the menu level, which stays
+		WeaponOfLaser weapon = new GameObject("gun").AddComponent<WeaponOfLaser>();
+		weapon.weaponId = 4;
+		weapon.bulletTypeSuffix = " beam";		// an enemy bullet without a prefab: a blank that stays put
+		weapon.duration = 1;
+		Assert.True(Run.Until(() => weapon.transform.childCount > 0, 24));
+		GameObject beam = weapon.transform.GetChild(0).gameObject;
+		for (int i = 0; i < 60; i++, PlayerLoop.Frame())
+			Assert.True(beam.active, "frame " + i);
+		Assert.Equal(1, weapon.transform.childCount);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Fact]
 	public void CurveBeamIsMadeOnceAndReusedSoItsHitsShow()
 	{
