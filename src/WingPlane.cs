@@ -231,8 +231,12 @@ public class WingPlane : MonoBehaviour {
 	{
 		switch(skillType)
 		{
-		case SKILL_1	:
+		case SKILL_1	:	//bullet40 recycle
+			GameObject bullet40 = Player.BulletMng.GetKeeper("bullet40", string.Empty + sortId, "Bullet40");
+			if(bullet40) bullet40.SetActiveRecursively(false);
 			Player.Instance.ResetWings();																													//remake 
+			if(superLaser) superLaser.SetActiveRecursively(false);
+			if(superLaserFire) superLaserFire.SetActiveRecursively(false);
 			break;
 		case SKILL_2	:	Weapon weapon = GetComponent<Weapon>();weapon.bulletTypesFromUnity[0] = 13;	transform.rotation = skill2LastQuaternion;	break;
 		}
