@@ -11,6 +11,7 @@ public class AuraFlash : MonoBehaviour {
 	int state;
 
 	void OnEnable() {
+		state = 0;
 		enableIndex = new Index(0f, enableTime);
 		stayIndex = new Index(0f, stayTime);
 		disableIndex = new Index(0f, disableTime);
@@ -40,8 +41,8 @@ public class AuraFlash : MonoBehaviour {
 			stayIndex.ToChange(Time.deltaTime);
 			break;
 		case 2:
-			// The fade-out phase has no following state. The object is never hidden or reset here,
-			// so state stays 2 when the object is enabled again.
+			// The fade-out phase has no following state. The object is never hidden here; OnEnable
+			// starts again from the grow phase.
 			renderer.material.SetColor("_TintColor", Color.white * disableIndex.SurplusTime());
 			disableIndex.ToChange(Time.deltaTime);
 			break;

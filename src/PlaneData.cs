@@ -42,7 +42,7 @@ public class PlaneData
 
         public void Print()
         {
-            Debug.Log(ToString());
+            Debug.Log(SayString());
         }
 
 

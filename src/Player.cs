@@ -407,7 +407,7 @@ public partial class Player : MonoBehaviour
 		bodyAnimation = body.GetComponentInChildren<Animation>();
 		AddBodyAnimationEvents(new string[] { ANMT_ANGER, ANMT_SKILL });
 
-		OnAngerBegin += () =>
+		OnAngerBegin = () =>
 		{
 			MoveWings("Wing_0_Anger");
 			PlayBodyAnimation(ANMT_ANGER, true, () =>
@@ -417,7 +417,7 @@ public partial class Player : MonoBehaviour
 			});
 		};
 
-		OnAngerFinish += () =>
+		OnAngerFinish = () =>
 		{
 			MoveWings("Wing_0");
 			PlayBodyAnimation(ANMT_ANGER, false, null);
@@ -463,7 +463,7 @@ public partial class Player : MonoBehaviour
 		bodyAnimation = body.GetComponentInChildren<Animation>();
 		AddBodyAnimationEvents(new string[] { ANMT_ANGER, ANMT_SKILL });
 
-		OnAngerBegin += () =>
+		OnAngerBegin = () =>
 		{
 			MoveWings("Wing_0_Anger");
 			PlayBodyAnimation(ANMT_ANGER, true, () =>
@@ -473,7 +473,7 @@ public partial class Player : MonoBehaviour
 			});
 		};
 
-		OnAngerFinish += () =>
+		OnAngerFinish = () =>
 		{
 			MoveWings("Wing_0");
 			PlayBodyAnimation(ANMT_ANGER, false, null);
@@ -1751,9 +1751,9 @@ public partial class Player : MonoBehaviour
 			return trans.position;
 		}
 
-		// The offset is stored in world terms and mapped through the target's rotation, so the aim
+		// The offset is kept in the target's own terms and turned with its rotation, so the aim
 		// point follows the target as it turns.
-		var localOffset = trans.InverseTransformDirection(lockedOffsetArray[offsetIndex]);
+		var localOffset = trans.TransformDirection(lockedOffsetArray[offsetIndex]);
 		return trans.collider.bounds.center + localOffset;
 	}
 
