@@ -311,6 +311,73 @@ public class RuleTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	/// <summary>Groups on one manager's object, each shown for 0.5 s, the next after a 0.25 s wait: two of one id both
+	/// take their turns, and a lone group comes back after its wait.</summary>
+	[Theory]
+	[InlineData(new[] { 1, 1 })]
+	[InlineData(new[] { 0 })]
+	public void WeaponGroupsTakeTurnsAndALoneOneComesBack(int[] ids)
+	{
+		PlayerLoop.Reset();
+		GameObject owner = new GameObject("weapons");
+		owner.active = false;
+		WeaponManager manager = owner.AddComponent<WeaponManager>();
+		var guns = new List<GameObject>();
+		foreach (int id in ids)
+		{
+			WeaponGroup group = owner.AddComponent<WeaponGroup>();
+			group.groupId = id;
+			group.time = 0.5f;
+			group.waitTime = 0.25f;
+			guns.Add(new GameObject("gun"));
+			group.weapons = new Component[] { guns[guns.Count - 1].transform };
+		}
+		owner.active = true;
+		Assert.Equal(ids.Length, manager.WeaponGroups.Count);
+		PlayerLoop.Run(24);
+		var shown = new HashSet<GameObject>();
+		for (int i = 0; i < 36; i++, PlayerLoop.Frame())		// from 1 s to 2.5 s
+			shown.UnionWith(guns.FindAll(gun => gun.active));
+		Assert.Equal(guns.Count, shown.Count);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
+	[Fact]
+	public void ALaserThroughAllTargetsKeepsItsFullLengthOnAHit()
+	{
+		PlayerLoop.Reset();
+		GameObject target = new GameObject("enemy");
+		target.layer = Prefabs.ENEMY;
+		target.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
+		target.transform.position = new Vector3(0, 0, 5);
+		GameObject beam = new GameObject("beam");
+		beam.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
+		Laser laser = beam.AddComponent<Laser>();
+		laser.distance = 10;
+		laser.castAll = laser.autoScale = true;
+		laser.targetLayer = 1 << Prefabs.ENEMY;
+		PlayerLoop.Run(2);
+		Assert.Equal(10f, beam.transform.localScale.z);
+	}
+
+	/// <summary>Weapon 4 fires four shots 0.2 s apart, the next four after 0.6 s; on one reused beam of 1 s each.</summary>
+	[Fact]
+	public void ALaserBeamFiredAgainLastsUntilItsLastShotsDuration()
+	{
+		Run.Start();
+		Assert.True(Run.Until(() => Scene.state == Scene.ST_DAILY));		// the menu level, which stays
+		WeaponOfLaser weapon = new GameObject("gun").AddComponent<WeaponOfLaser>();
+		weapon.weaponId = 4;
+		weapon.bulletTypeSuffix = " beam";		// an enemy bullet without a prefab: a blank that stays put
+		weapon.duration = 1;
+		Assert.True(Run.Until(() => weapon.transform.childCount > 0, 24));
+		GameObject beam = weapon.transform.GetChild(0).gameObject;
+		for (int i = 0; i < 60; i++, PlayerLoop.Frame())
+			Assert.True(beam.active, "frame " + i);
+		Assert.Equal(1, weapon.transform.childCount);
+		Assert.Empty(PlayerLoop.Exceptions);
+	}
+
 	[Fact]
 	public void CurveBeamIsMadeOnceAndReusedSoItsHitsShow()
 	{
