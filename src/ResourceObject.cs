@@ -13,19 +13,19 @@ public class ResourceObject : MonoBehaviour {
 	public void SetScale(float scale) {
 		Transform parent;
 		parent = transform.parent;
-		// Detaching before scaling and reattaching afterwards keeps the parent out of the
-		// assignment; the parent is restored either way.
+		// The parent is detached and restored first; the scale is set after, so it stays a local
+		// scale whatever the parent's scale.
 		transform.parent = null;
-		transform.localScale = defaultScale * scale;
 		transform.parent = parent;
+		transform.localScale = defaultScale * scale;
 	}
 
 	public void SetScale(float x, float y, float z) {
 		Transform parent;
 		parent = transform.parent;
 		transform.parent = null;
-		transform.localScale = new Vector3(defaultScale.x * x, defaultScale.y * y, defaultScale.z * z);
 		transform.parent = parent;
+		transform.localScale = new Vector3(defaultScale.x * x, defaultScale.y * y, defaultScale.z * z);
 	}
 
 	public static void SetScale(GameObject resource, float scale) {

@@ -222,12 +222,13 @@ public class Sound : MonoBehaviour {
 	public static void ContinueLooper(){
 		for (int i = 0; i < audioPlayers.Count; i++) {
 			AudioSource audioSource=audioPlayers[i];
-			// Resumes only sources marked as playing by the last PauseLooper; sources added since
-			// then have no flag.
+			// Resumes only sources marked as playing by the last PauseLooper, once; sources added
+			// since then have no flag, and a StopLooper clears the marks.
 			if(audioSource&&!audioSource.isPlaying&&sound_toggle!=null&&i<sound_toggle.Length&&sound_toggle[i]){
 				audioSource.Play();
 			}
 		}
+		sound_toggle=null;
 	}
 	
 	public static void PauseLooper(){
@@ -262,6 +263,7 @@ public class Sound : MonoBehaviour {
 	
 	public static void StopLooper(){
 		
+		sound_toggle=null;
 		foreach (AudioSource audioSource in audioPlayers) {
 			if (audioSource && audioSource.isPlaying) {
 				audioSource.Stop();

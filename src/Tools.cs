@@ -226,8 +226,8 @@ public static T GetComponentInFathers<T> (Transform transform) where T : Compone
 		// wrapped.
 		float angle = to - from;
 		if (Mathf.Abs (angle) > 180) {
-			// Only positive results come from the wrap; -190 becomes 170.
-			angle = (angle + 360) % 360;
+			// The wrap turns the other way round: -190 becomes 170, 190 becomes -170.
+			angle -= Mathf.Sign (angle) * 360;
 		}
 		return angle;
 	}

@@ -150,6 +150,39 @@ public class RuleTests
 		Assert.Empty(PlayerLoop.Exceptions);
 	}
 
+	/// <summary>A pause of the music pauses the loops playing; a resume brings them back once, and not a loop stopped or
+	/// paused on its own since.</summary>
+	[Fact]
+	public void LoopsPausedWithTheMusicResumeOnceAndNotAfterTheyStop()
+	{
+		Run.Start();
+		Sound.Create();
+		Resources.Load<AudioClip>("Prefabs/Sound/open");		// clips as the sound folder holds them
+		Resources.Load<AudioClip>("Prefabs/Sound/anger 1");
+		Sound.PlayMusic("open");
+		Sound.PlayLooper("anger 1");
+		AudioSource anger = System.Array.Find(Sound.audioObj.GetComponents<AudioSource>(), source => source.clip && source.clip.name == "anger 1");
+		Sound.Pause();
+		Sound.StopLooper();		// the player's end while paused
+		Sound.Continue();
+		Assert.False(anger.isPlaying);
+
+		Sound.PlayLooper("anger 1");
+		Sound.Pause();
+		Sound.SetMusic(true);
+		Assert.True(anger.isPlaying);
+		Sound.PauseLooper(Sound.ANGER1);
+		Sound.Continue();		// a focus regained with no pause before it
+		Assert.False(anger.isPlaying);
+	}
+
+	[Fact]
+	public void FromToAngleTakesTheShortWayRound()
+	{
+		Assert.Equal(20f, Tools.FromToAngle(350, 10));
+		Assert.Equal(-170f, Tools.FromToAngle(10, 200));
+	}
+
 	[Fact]
 	public void ALoopingIndexStepsOnFromItsFocus()
 	{
@@ -351,6 +384,8 @@ public class RuleTests
 		target.AddComponent<BoxCollider>().size = new Vector3(4, 4, 4);
 		target.transform.position = new Vector3(0, 0, 5);
 		GameObject beam = new GameObject("beam");
+		beam.transform.parent = new GameObject("bullets").transform;
+		beam.transform.parent.localScale = new Vector3(2, 2, 2);
 		beam.AddComponent<MeshFilter>().mesh.bounds = new Bounds(Vector3.zero, Vector3.one);
 		Laser laser = beam.AddComponent<Laser>();
 		laser.distance = 10;
@@ -358,6 +393,7 @@ public class RuleTests
 		laser.targetLayer = 1 << Prefabs.ENEMY;
 		PlayerLoop.Run(2);
 		Assert.Equal(10f, beam.transform.localScale.z);
+		Assert.Equal(1f, beam.transform.localScale.x);		// SetScale(1): its own scale, under a scaled parent too
 	}
 
 	/// <summary>Weapon 4 fires four shots 0.2 s apart, the next four after 0.6 s; on one reused beam of 1 s each.</summary>
