@@ -836,7 +836,7 @@ public partial class UI : GameContraler
         if (dialog.IsEnd())
         {
             dialog.End();
-            Scene.SetNextState(1);
+            Scene.SetNextState(Scene.ST_MENU);
         }
 
         if (!dialog.IsBusy()) return;

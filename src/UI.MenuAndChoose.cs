@@ -23,10 +23,10 @@ public partial class UI : GameContraler {
                 if (Teach.IsFirstTeaching()) {
                     MainScript.gameRank = 0;
                     Player.planeType = 0;
-                    Scene.SetNextState(3);
+                    Scene.SetNextState(Scene.ST_PLAY);
                 }
                 else {
-                    Scene.SetNextState(2);
+                    Scene.SetNextState(Scene.ST_RANK);
                 }
                 FreeMenu();
                 break;
@@ -41,7 +41,7 @@ public partial class UI : GameContraler {
                 break;
             case "About":
                 showAbout();
-                Scene.SetState(8);
+                Scene.SetState(Scene.ST_ABOUT);
                 resetLock();
                 break;
             case "More":
@@ -100,10 +100,10 @@ public partial class UI : GameContraler {
                 if (Teach.IsFirstTeaching()) {
                     MainScript.gameRank = 0;
                     Player.planeType = 0;
-                    Scene.SetNextState(3);
+                    Scene.SetNextState(Scene.ST_PLAY);
                 }
                 else {
-                    Scene.SetNextState(11);
+                    Scene.SetNextState(Scene.ST_CHOOSEPLANE);
                 }
                 FreeMenu();
                 break;
@@ -117,19 +117,19 @@ public partial class UI : GameContraler {
                     Record.Load();
                     guiTxs["Title"].gameObject.active = false;
                     Game.GameMode = Game.GameModeEnum.ChallengeMode;
-                    Scene.SetNextState(11);
+                    Scene.SetNextState(Scene.ST_CHOOSEPLANE);
                     FreeMenu();
                 }
                 break;
             case 1:
-                Scene.SetNextState(6);
+                Scene.SetNextState(Scene.ST_SETUP);
                 FreeMenu();
                 break;
             case 2:
                 InitMenu();
                 break;
             case 3:
-                Scene.SetNextState(9);
+                Scene.SetNextState(Scene.ST_HELP);
                 FreeMenu();
                 break;
             case 5:
@@ -153,7 +153,7 @@ public partial class UI : GameContraler {
         GUI.Box(new Rect(106, 450, 520, 59), string.Empty, "SliderBG");
         Sound.volumeSound = GUI.HorizontalSlider(new Rect(106, 450, 520, 59), Sound.volumeSound, 0, 100, "SliderBG", "Thumb");
         if (GUI.Button(new Rect(185, 675, 271, 82), string.Empty, "Confirm")) {
-            Scene.SetNextState(1);
+            Scene.SetNextState(Scene.ST_MENU);
         }
         GUI.EndGroup();
 
@@ -166,13 +166,13 @@ public partial class UI : GameContraler {
         Sound.PlayMusic(1);
 
         switch (Scene.state) {
-            case 11:
+            case Scene.ST_CHOOSEPLANE:
                 InitPlane();
                 break;
-            case 12:
+            case Scene.ST_CHOOSEWING:
                 InitWing();
                 break;
-            case 2:
+            case Scene.ST_RANK:
                 InitRank();
                 break;
         }
@@ -404,7 +404,7 @@ public partial class UI : GameContraler {
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                 DisablePlayer();
 
-                Scene.SetNextState(24);
+                Scene.SetNextState(Scene.ST_FLASHSALE);
                 break;
             case "Shop":
                 if (!Player.WingDat.Unlock) {
@@ -424,7 +424,7 @@ public partial class UI : GameContraler {
                 UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                Scene.SetNextState(16);
+                Scene.SetNextState(Scene.ST_SHOP);
                 break;
             case "X":
                 if (!Player.WingDat.Unlock) {
@@ -445,7 +445,7 @@ public partial class UI : GameContraler {
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                 DisablePlayer();
                 Record.Save();
-                Scene.SetNextState(2);
+                Scene.SetNextState(Scene.ST_RANK);
                 break;
 
             // Next does not re-check the unlock, unlike X, Shop and Flash Sale. It leaves with
@@ -465,7 +465,7 @@ public partial class UI : GameContraler {
                 DisablePlayer();
                 Record.Save();
 
-                Scene.SetNextState(2);
+                Scene.SetNextState(Scene.ST_RANK);
                 break;
             case "Unlock":
                 // This reads the wing entry directly by wingType, so wingType must be a valid
@@ -572,7 +572,7 @@ public partial class UI : GameContraler {
 
         // When coming back from the stage list (state 2), the window is not force-released, so the
         // selection is not re-applied on return.
-        if (Scene.LastState != 2) {
+        if (Scene.LastState != Scene.ST_RANK) {
             OnReleasedPlaneWindow(dragWindow);
         }
 

@@ -23,7 +23,7 @@ public partial class UI : GameContraler
                     UIEffect(ui_gift, PanelEffectType.FadeIn, true);
                     FreeChooseRank();
                     eqBack = true;
-                    Scene.SetNextState(22);
+                    Scene.SetNextState(Scene.ST_GIFT);
                 };
                 break;
 
@@ -34,7 +34,7 @@ public partial class UI : GameContraler
                     UIEffect(ui_gift, PanelEffectType.FadeIn, true);
                     FreeChooseRank();
                     eqBack = true;
-                    Scene.SetNextState(23);
+                    Scene.SetNextState(Scene.ST_GIFT_FIRST);
                 };
                 break;
 
@@ -42,18 +42,18 @@ public partial class UI : GameContraler
                 {
                     // "Box" toggles the equipment panel. In state 26 it closes the panel and
                     // writes state 2 directly; otherwise it opens the panel and moves to state 26.
-                    if (Scene.state == 26)
+                    if (Scene.state == Scene.ST_EQUIPMENT)
                     {
                         FreeEquipment();
-                        Scene.state = 2;
-                        Scene.nextState = 2;
+                        Scene.state = Scene.ST_RANK;
+                        Scene.nextState = Scene.ST_RANK;
                         isTip = false;
                     }
                     else
                     {
                         isTip = true;
                         SetEquipment();
-                        Scene.SetNextState(26);
+                        Scene.SetNextState(Scene.ST_EQUIPMENT);
                         FreeChooseRank();
                     }
                 }
@@ -67,7 +67,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_MENU), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(1);
+                    Scene.SetNextState(Scene.ST_MENU);
                     FreeChooseRank();
                 }
                 break;
@@ -79,7 +79,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                     FreeChooseRank();
-                    Scene.SetNextState(11);
+                    Scene.SetNextState(Scene.ST_CHOOSEPLANE);
                 }
                 break;
 
@@ -89,7 +89,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_RANK), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_WING), PanelEffectType.InStage3, true);
                     FreeChooseRank();
-                    Scene.SetNextState(12); 
+                    Scene.SetNextState(Scene.ST_CHOOSEWING); 
                 }
                 break;
 
@@ -99,7 +99,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(21);
+                    Scene.SetNextState(Scene.ST_LOTTERY);
                     FreeChooseRank();
                 }
                 break;
@@ -110,7 +110,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(16);
+                    Scene.SetNextState(Scene.ST_SHOP);
                     FreeChooseRank();
                 }
                 break;
@@ -120,7 +120,7 @@ public partial class UI : GameContraler
                     if (!IsFlashsaleDate()) break;
                     UIEffect(GameObject.Find(OBJ_RANK), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(24);
+                    Scene.SetNextState(Scene.ST_FLASHSALE);
                     FreeChooseRank();
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
@@ -136,7 +136,7 @@ public partial class UI : GameContraler
                         Player.planeType = MainScript.GetUnlockPlane();
                     }
                     FreeChooseRank();
-                    Scene.SetNextStateAfterLoading(3);
+                    Scene.SetNextStateAfterLoading(Scene.ST_PLAY);
                     // Unsubscribes the money listener before leaving for the stage, so this screen
                     // stops receiving money updates.
                     MainScript.onMoney -= UpdateRankMoney;
@@ -252,7 +252,7 @@ public partial class UI : GameContraler
             default:
                 FreeEquipment();
                 eqBack = true;
-                Scene.SetNextState(2);
+                Scene.SetNextState(Scene.ST_RANK);
                 isTip = false;
                 break;
         }
@@ -374,7 +374,7 @@ public partial class UI : GameContraler
         UIEffect(GameObject.Find(OBJ_WING), PanelEffectType.InStage3, true);
         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-        Scene.SetNextState(12);
+        Scene.SetNextState(Scene.ST_CHOOSEWING);
     }
 
 
@@ -390,56 +390,56 @@ public partial class UI : GameContraler
                     // Scene.LastState. Any state not listed here leaves the panel open.
                     switch (Scene.LastState)
                     {
-                        case 2:     //这篇章所有选择的UI入口
+                        case Scene.ST_RANK:     //这篇章所有选择的UI入口
                             {
                                 UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_RANK), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(2);
+                                Scene.SetNextState(Scene.ST_RANK);
                             }
                             break;
 
-                        case 16:    //商店
+                        case Scene.ST_SHOP:    //商店
                             {
                                 UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(16);
+                                Scene.SetNextState(Scene.ST_SHOP);
                             }
                             break;
 
-                        case 21:
+                        case Scene.ST_LOTTERY:
                             {
                                 //抽奖
                                 UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(21);
+                                Scene.SetNextState(Scene.ST_LOTTERY);
                             }
                             break;
 
-                        case 11:
+                        case Scene.ST_CHOOSEPLANE:
                             {
                                 //飞机强化
                                 UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_PLANE), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(11);
+                                Scene.SetNextState(Scene.ST_CHOOSEPLANE);
                             }
                             break;
 
-                        case 12:
+                        case Scene.ST_CHOOSEWING:
                             {
                                 //僚机解锁
                                 UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_WING), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(12);
+                                Scene.SetNextState(Scene.ST_CHOOSEWING);
                             }
                             break;
                     }
@@ -487,7 +487,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_RANK_PUBLIC_BOTTOM), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(16);
+                    Scene.SetNextState(Scene.ST_SHOP);
                 }
                 break;
         }
@@ -535,7 +535,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(24);
+                    Scene.SetNextState(Scene.ST_FLASHSALE);
 
                 }
                 break;
@@ -572,7 +572,7 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_RANK_PUBLIC_BOTTOM), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(16);
+                    Scene.SetNextState(Scene.ST_SHOP);
                 }
                 break;
 
@@ -582,32 +582,32 @@ public partial class UI : GameContraler
                     // listed, nothing happens.
                     switch (Scene.LastState)
                     {
-                        case 2:     //这篇章所有选择的UI入口
+                        case Scene.ST_RANK:     //这篇章所有选择的UI入口
                             {
                                 UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_RANK), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(2);
+                                Scene.SetNextState(Scene.ST_RANK);
                             }
                             break;
 
-                        case 16:    //商店
+                        case Scene.ST_SHOP:    //商店
                             {
                                 UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(16);
+                                Scene.SetNextState(Scene.ST_SHOP);
                             }
                             break;
-                        case 24:  //旋风核弹限时抢购
+                        case Scene.ST_FLASHSALE:  //旋风核弹限时抢购
                             {
                                 UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.OutStage3, false);
                                 UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                                Scene.SetNextState(24);
+                                Scene.SetNextState(Scene.ST_FLASHSALE);
                             }
                             break;
                     }
@@ -618,7 +618,7 @@ public partial class UI : GameContraler
                 {
                     UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.OutStage3, false);
                     UIEffect(GameObject.Find(OBJ_RANK_PRIVATE), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(2);
+                    Scene.SetNextState(Scene.ST_RANK);
                 }
                 break;
 
@@ -802,7 +802,7 @@ public partial class UI : GameContraler
     void UpdateShopGift()
     {
         // Runs only in state 16, since the widgets it looks up belong to the shop.
-        if (!Scene.IsState(16)) return;
+        if (!Scene.IsState(Scene.ST_SHOP)) return;
         tempGo = GameObject.Find(OBJ_SHOP_RIGHTGIFT_SELLOUT);
         UISprite tempUI = tempGo.GetComponent<UISprite>();
         // A hidden second gift is shown grayed, with the sold-out mark on top and no touch area.

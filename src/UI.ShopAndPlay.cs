@@ -16,27 +16,27 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(24);
+                    Scene.SetNextState(Scene.ST_FLASHSALE);
                 }
                 break;
             case "Gift Left":
                 GameObject go = LoadUI("First Gift");
                 isTip = true;
                 UIEffect(go, PanelEffectType.FadeIn, true);
-                Scene.SetNextState(23);
+                Scene.SetNextState(Scene.ST_GIFT_FIRST);
                 break;
             case "Gift Right":
                 go = LoadUI("Gift");
                 isTip = true;
                 UIEffect(go, PanelEffectType.FadeIn, true);
-                Scene.SetNextState(22);
+                Scene.SetNextState(Scene.ST_GIFT);
                 break;
             case "X":
                 // The close button goes back to whichever screen opened the shop, using
                 // Scene.LastState.
                 switch (Scene.LastState)
                 {
-                    case 11:
+                    case Scene.ST_CHOOSEPLANE:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_PLANE), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
@@ -45,28 +45,28 @@ public partial class UI : GameContraler
                         if (dragWindow != null && keyBack)
                             OnReleasedPlaneWindow(dragWindow);
                         break;
-                    case 2:
+                    case Scene.ST_RANK:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_RANK), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                        Scene.SetNextState(2);
+                        Scene.SetNextState(Scene.ST_RANK);
                         break;
-                    case 21:
+                    case Scene.ST_LOTTERY:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                        Scene.SetNextState(21);
+                        Scene.SetNextState(Scene.ST_LOTTERY);
                         break;
-                    case 24:
+                    case Scene.ST_FLASHSALE:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                        Scene.SetNextState(24);
+                        Scene.SetNextState(Scene.ST_FLASHSALE);
                         break;
-                    case 12:
+                    case Scene.ST_CHOOSEWING:
 					UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
 					// Going back to the wing screen raises the tip camera depth so that screen
 					// draws above the rest.
@@ -84,7 +84,7 @@ public partial class UI : GameContraler
                 UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                Scene.SetNextState(21);
+                Scene.SetNextState(Scene.ST_LOTTERY);
                 break;
             case "BuySkill":
                 // Buying a skill from the shop costs 10000 gold and a shield costs 8000. The same
@@ -163,7 +163,7 @@ public partial class UI : GameContraler
     {
         // State 23 means the first gift (free) panel is open, and any other state means the paid
         // gift panel.
-        bool fg = Scene.state == 23;
+        bool fg = Scene.state == Scene.ST_GIFT_FIRST;
         string root = fg ? OBJ_FG : OBJ_GIFT;
         UITweener tt = null;
         isTip = false;
@@ -196,14 +196,14 @@ public partial class UI : GameContraler
                             // What gets refreshed after a purchase depends on the screen the gift
                             // was opened from: the shop (16), the rank screen (2) or the mid menu
                             // (4).
-                            if (Scene.IsState(16))
+                            if (Scene.IsState(Scene.ST_SHOP))
                                 UpdateShopGift();
-                            else if (Scene.IsState(2))
+                            else if (Scene.IsState(Scene.ST_RANK))
                             {
                                 if (!HasGift())
                                     Destroy(GameObject.Find(OBJ_RANK_GIFT));
                             }
-                            else if (Scene.IsState(4))
+                            else if (Scene.IsState(Scene.ST_MIDMENU))
                                 UpdateMidmenuGift();
                             InitTextTip(FixedTip.TipType.TextTip, 2.0f, "购买成功！");
                             Record.Gift2Visible = false;
@@ -298,7 +298,7 @@ public partial class UI : GameContraler
                     {
                         Destroy(GameObject.Find(OBJ_GO));
                     }, true);
-                    Scene.state = 3;
+                    Scene.state = Scene.ST_PLAY;
                     index.End();
                     break;
             }
@@ -673,7 +673,7 @@ public partial class UI : GameContraler
                 break;
             case "Button Stop":
                 // Pausing is allowed only during play state 3 with stagePhase 3.
-                if (Player.stagePhase == 3 && Scene.IsState(3))
+                if (Player.stagePhase == 3 && Scene.IsState(Scene.ST_PLAY))
                     showGameMenu();
                 break;
         }
@@ -683,14 +683,14 @@ public partial class UI : GameContraler
 	    Sound.PlaySound((byte)6);
 	    Player.IsControl = false;
 	    UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
-	    Scene.SetNextState(4);
+	    Scene.SetNextState(Scene.ST_MIDMENU);
 	}
 
     void DrawPlay()
     {
         Player player = Player.Instance;
         // Nothing is drawn outside play or before the player has a life.
-        if (!Scene.IsState(3) || !player || player.life == null) return;
+        if (!Scene.IsState(Scene.ST_PLAY) || !player || player.life == null) return;
         DrawPlayerHurt();
         if (!IsChangeBoss)
         {

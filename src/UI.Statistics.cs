@@ -21,7 +21,7 @@ public partial class UI : GameContraler
                 UIEffect(uii, PanelEffectType.OutStage4, false);
                 GameObject ui_ = LoadUI("Statistics");
                 UIEffect(ui_, PanelEffectType.InStage4, true);
-                Scene.SetNextState(5);
+                Scene.SetNextState(Scene.ST_STATISTICS);
                 MainScript.SetGameSpeed(3);
                 clickScreen = false;
                 keyBack = false;
@@ -36,7 +36,7 @@ public partial class UI : GameContraler
         Android.ShowRank();
         GameObject ui_ = LoadUI("Statistics");
         UIEffect(ui_, PanelEffectType.InStage4, true);
-        Scene.SetNextState(5);
+        Scene.SetNextState(Scene.ST_STATISTICS);
         MainScript.SetGameSpeed(3);
     }
     
@@ -330,7 +330,7 @@ public partial class UI : GameContraler
                     UIEffect(ui, PanelEffectType.OutStage4, false);
                     GameObject newrecord = LoadUI("Record");
                     UIEffect(newrecord, PanelEffectType.InStage4, true);
-                    Scene.SetNextState(27);
+                    Scene.SetNextState(Scene.ST_RECORD);
                     moneyShow = true;
                 }
             }, true);
@@ -482,7 +482,7 @@ public partial class UI : GameContraler
                         Player.planeType = prePlaneType;
                     }
                     Debug.Log("#############################################  to rank money:" + MainScript.money);
-                    StatisticsToOther(2);
+                    StatisticsToOther(Scene.ST_RANK);
                     break;
                 case "Plane":
                     if (!MainScript.IsUnlockPlane(2) && Player.planeType == 2)
@@ -490,7 +490,7 @@ public partial class UI : GameContraler
                         Player.planeType = prePlaneType;
                     }
                     isStartPlane = true;
-                    StatisticsToOther(11);
+                    StatisticsToOther(Scene.ST_CHOOSEPLANE);
                     break;
                 case "Restart":
                     if (!MainScript.IsUnlockPlane(2) && Player.planeType == 2)
@@ -508,7 +508,7 @@ public partial class UI : GameContraler
                     GameObject ui = LoadUI("Gift");
                     UIEffect(ui, PanelEffectType.FadeIn, true);
                     UIEffect(GameObject.Find(OBJ_MASK), PanelEffectType.FadeIn, true);
-                    Scene.SetNextState(22);
+                    Scene.SetNextState(Scene.ST_GIFT);
                     break;
                 case "Button Forward":
                     int focus;
@@ -575,7 +575,7 @@ public partial class UI : GameContraler
             if (++index.focus >= tutorialImgs.Length)
             {
                 indexs[11] = null;
-                Scene.SetNextState(5);
+                Scene.SetNextState(Scene.ST_STATISTICS);
             }
             else index.SetDirection(true);
         }
@@ -592,25 +592,25 @@ public partial class UI : GameContraler
             case 1:
                 // Clamped so the next rank never passes the last story rank.
                 MainScript.gameRank = Mathf.Clamp(MainScript.gameRank + 1, 0, Rank.STORY_RANKMAX - 1);
-                Scene.SetNextStateWithCloseEyes(3);
+                Scene.SetNextStateWithCloseEyes(Scene.ST_PLAY);
                 MainScript.me.Restart();
                 FreeStatistics();
                 break;
             case 2:
-                Scene.SetNextStateWithCloseEyes(3);
+                Scene.SetNextStateWithCloseEyes(Scene.ST_PLAY);
                 MainScript.me.Restart();
                 FreeStatistics();
                 Sound.Continue();
                 break;
 
             case 3:
-                StatisticsToOther(2);
+                StatisticsToOther(Scene.ST_RANK);
                 break;
             case 4:
-                StatisticsToOther(11);
+                StatisticsToOther(Scene.ST_CHOOSEPLANE);
                 break;
             case 5:
-                StatisticsToOther(1);
+                StatisticsToOther(Scene.ST_MENU);
                 break;
         }
     }

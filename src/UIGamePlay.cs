@@ -177,7 +177,7 @@ public partial class UI : GameContraler
         MainScript.SetGameSpeed(3);
         Sound.Pause();
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeIn, true);
-        Scene.SetNextState(40);
+        Scene.SetNextState(Scene.ST_TESTDRIVEOVER);
     }
     private void closeTestDriveOver()
     {
@@ -186,7 +186,7 @@ public partial class UI : GameContraler
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeOut, false);
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
         Sound.Continue();
-        Scene.SetNextState(3);
+        Scene.SetNextState(Scene.ST_PLAY);
     }
     private void TouchTestDriveOver(GameObject button)
     {
@@ -238,7 +238,7 @@ public partial class UI : GameContraler
         MainScript.SetGameSpeed(3);
         Sound.Pause();
         UIEffect(GameObject.Find(OBJ_TESTDRIVE), PanelEffectType.FadeIn, true);
-        Scene.SetNextState(25);
+        Scene.SetNextState(Scene.ST_TESTDRIVE);
         PlaneData data = Player.PlaneDat;
         GameObject atk = GameObject.Find("UI Root (3D)/Global/TestDrive/Panel/ProOld/Atk");
         atk.GetComponent<UILabel>().text = data.Atk.ToString();
@@ -260,7 +260,7 @@ public partial class UI : GameContraler
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
                 MainScript.SetGameSpeed(1);
                 Sound.Continue();
-                Scene.SetNextState(3);
+                Scene.SetNextState(Scene.ST_PLAY);
                 // The current plane is stored first, so leaving the test drive can put it back.
                 prePlaneType = Player.planeType;
                 Player.Instance.ChangeBody(2);
@@ -374,7 +374,7 @@ public partial class UI : GameContraler
         {
             GameObject.Find(OBJ_ABOUT).transform.localScale = Vector3.zero;
         }
-        Scene.SetState((byte)1);
+        Scene.SetState(Scene.ST_MENU);
         resetLock();
     }
     private void showAbout()
@@ -407,7 +407,7 @@ public partial class UI : GameContraler
                 gft = LoadUI("Gift");
                 UIEffect(gft, PanelEffectType.FadeIn, true);
                 isTip = true;
-                Scene.SetNextState(22);
+                Scene.SetNextState(Scene.ST_GIFT);
                 break;
             case "Icon2":
                 tipBase = InitTip(FixedTip.TipType.BuyShield, TouchTipOfBuyShield);
@@ -426,7 +426,7 @@ public partial class UI : GameContraler
                 {
                     FreeMidmenu();
                     Player.IsControl = true;
-                    Scene.SetNextState(18);
+                    Scene.SetNextState(Scene.ST_321GO);
                 }, true);
                 break;
             case "3":
@@ -442,7 +442,7 @@ public partial class UI : GameContraler
                 LeaveMidmenu(() =>
                 {
                     Record.Save();
-                    Scene.SetNextStateAfterLoading(2);
+                    Scene.SetNextStateAfterLoading(Scene.ST_RANK);
                     MainScript.me.Free(true);
                     FreeMidmenu();
                 });
@@ -458,7 +458,7 @@ public partial class UI : GameContraler
                 resetValueR();
                 LeaveMidmenu(() =>
                 {
-                    Scene.SetNextStateWithCloseEyes(3);
+                    Scene.SetNextStateWithCloseEyes(Scene.ST_PLAY);
                     MainScript.me.Restart();
                     FreeMidmenu();
                     Sound.Continue();
@@ -564,7 +564,7 @@ public partial class UI : GameContraler
         SetPlayShield(Player.shieldNum);
         MainScript.SetGameSpeed(1);
         Sound.Continue();
-        Scene.state=(byte)3;
+        Scene.state=Scene.ST_PLAY;
         disRingHalo();
     }
     private void InitWin()
@@ -587,7 +587,7 @@ public partial class UI : GameContraler
         {
             index.End();
             UIEffect(GameObject.Find(OBJ_WIN), PanelEffectType.OutStage3, false);
-            Scene.SetNextState(5);
+            Scene.SetNextState(Scene.ST_STATISTICS);
             MainScript.SetGameSpeed(3);
         }
         index.ToChange(Time.deltaTime);
@@ -610,7 +610,7 @@ public partial class UI : GameContraler
                 UITweener tween = UIEffect(GameObject.Find(OBJ_TREASURE), PanelEffectType.OutStage4, false);
                 EventDelegate.Add(tween.onFinished, () =>
                 {
-                    Scene.SetNextState(5);
+                    Scene.SetNextState(Scene.ST_STATISTICS);
                     GameObject.Destroy(GameObject.Find(OBJ_TREASURE));
                 });
                 break;
@@ -634,7 +634,7 @@ public partial class UI : GameContraler
         {
             GUI.Box(Element.GetRect(173, 896, 376, -125), string.Empty, "Frame");
             if (GUI.Button(Element.GetRect(173, 771, 376, 125), string.Empty, "None"))
-                Scene.SetNextState(5);
+                Scene.SetNextState(Scene.ST_STATISTICS);
             GUI.Box(Element.GetRect(254, 816, 203, 60), string.Empty, "Button");
         }
         for (int i = 0; i < 6; i++)
@@ -719,9 +719,9 @@ public partial class UI : GameContraler
                     string temp;
                     // The sale button to turn on depends on which screen is open: state 12, state
                     // 11 or otherwise the rank screen.
-                    if (Scene.IsState(12))
+                    if (Scene.IsState(Scene.ST_CHOOSEWING))
                         temp = OBJ_WING_PUBLIC_TOP_FLASHSALE;
-                    else if (Scene.IsState(11))
+                    else if (Scene.IsState(Scene.ST_CHOOSEPLANE))
                         temp = OBJ_PLANE_PUBLIC_TOP_FLASHSALE;
                     else
                         temp = OBJ_RANK_PUBLIC_TOP_FLASHSALE;
@@ -770,7 +770,7 @@ public partial class UI : GameContraler
         if (sc)
             sc.Number = pre;
         Debug.Log("Upload success");
-        Scene.SetNextState(28);
+        Scene.SetNextState(Scene.ST_RANKUP);
     }
     public void UploadFail()
     {
@@ -780,7 +780,7 @@ public partial class UI : GameContraler
         // opens.
         GameObject go = LoadUI("Record");
         UIEffect(go, PanelEffectType.OutStage4, false);
-        Scene.SetState((byte)5);
+        Scene.SetState(Scene.ST_STATISTICS);
         Android.ShowRank();
         Debug.Log("Upload failed");
     }
