@@ -8,10 +8,10 @@ public partial class UI : GameContraler {
 
     //菜单触摸事件
     void TouchMenu(GameObject gameObject) {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         switch (gameObject.name) {
             case "Start":
-                Sound.PlaySound(7);
+                Sound.PlaySound(Sound.SWISHOUT);
                 ChangeScreenBackground(UI.ScreenBackground.Rank, PanelEffectType.BackgroundFadeIn, PanelEffectType.BackgroundFadeOut);
                 UIEffect(GameObject.Find(OBJ_MENU), PanelEffectType.OutStage3, false);
                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
@@ -371,7 +371,7 @@ public partial class UI : GameContraler {
 
     void TouchWing(GameObject button) {
         if (wingWizardTouch(button.name)) {
-            Sound.PlaySound(0);
+            Sound.PlaySound(Sound.BUTTON);
             TouchWing(button.name);
         }
     }

@@ -11,7 +11,7 @@ public partial class UI : GameContraler
     /// </summary>
     private void TouchPlane(string buttonName)
     {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         switch (buttonName)
         {
             case "X":
@@ -75,7 +75,7 @@ public partial class UI : GameContraler
                         closePlaneWizard();
                         dragWindow.islock = true;
                         tempButton.collider.enabled = false;
-                        Sound.PlaySound(19);
+                        Sound.PlaySound(Sound.UPGRADE);
                         // During a level the upgrade is applied directly through Player. Elsewhere
                         // it is animated, and isUpgrade stays set until that animation ends.
                         if (Scene.IsState(Scene.ST_PLAY))
@@ -251,7 +251,7 @@ public partial class UI : GameContraler
         }
         if (MainScript.playerWizardPlaneToggle)
             showOnce = true;
-        Sound.PlaySound(22);
+        Sound.PlaySound(Sound.SELECT);
         int nextIndex = window.Index.next;
 
         int offset = GetIndexWithMiddle(nextIndex, 3) * this.planeOffAngle;
@@ -433,7 +433,7 @@ public partial class UI : GameContraler
     /// </summary>
     internal void ClickChooseButton(byte nextState, bool lastDirection)
     {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         Index index = indexs[13];
         index.focus = nextState;
         if (lastDirection)

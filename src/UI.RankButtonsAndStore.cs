@@ -459,7 +459,7 @@ public partial class UI : GameContraler
                             UpdateRankCountdown(new TimeSpan(0, 0, 0));
                             MainScript.enableFlashGift = false;
                             MainScript.isFlashGift = 14;
-                            Sound.PlaySound(20);
+                            Sound.PlaySound(Sound.UNLOCK);
                             GameObject.Find(OBJ_FLASHSALE_BT).collider.enabled = false;
                             unlockFlashSale = true;
                             InitTextTip(FixedTip.TipType.TextTip, 2, "解锁僚机 - 旋风&核弹。");
@@ -629,7 +629,7 @@ public partial class UI : GameContraler
     void BeginLottery(bool isFree, GameObject button)
     {
         isLottery = true;
-        Sound.PlaySound(24);
+        Sound.PlaySound(Sound.LOTTERY_TURNTABLE);
         // Disables the pressed button during the spin so it cannot be pressed again until the
         // tween finishes.
         button.collider.enabled = false;
@@ -678,12 +678,12 @@ public partial class UI : GameContraler
             case 1:
                 MainScript.money += 10000;
                 prompt = gameText["获得", "金币", 10000];
-                Sound.PlaySound(23);
+                Sound.PlaySound(Sound.LOTTERY_GOLD);
                 break;
             case 2:
                 MainScript.money += 3000;
                 prompt = gameText["获得", "金币", 3000];
-                Sound.PlaySound(23);
+                Sound.PlaySound(Sound.LOTTERY_GOLD);
                 break;
             case 3:
                 Player.skillNum++;
@@ -697,7 +697,7 @@ public partial class UI : GameContraler
             case 5:
                 MainScript.money += 1000;
                 prompt = gameText["获得", "金币", 1000];
-                Sound.PlaySound(23);
+                Sound.PlaySound(Sound.LOTTERY_GOLD);
                 break;
         }
 

@@ -419,7 +419,7 @@ public partial class UI : GameContraler
                 }
                 else if (!isBoom && MainScript.ActionR >= 10000)
                 {
-                    Sound.PlaySound((byte)20);
+                    Sound.PlaySound(Sound.UNLOCK);
                     isBoom = true;
                     haloRing.SetActiveRecursively(true);
                 }
@@ -464,7 +464,7 @@ public partial class UI : GameContraler
     }
     void TouchPlay(GameObject button)
     {
-        Sound.PlaySound((byte)0);
+        Sound.PlaySound(Sound.BUTTON);
         TouchPlay(button.name);
     }
 
@@ -487,7 +487,7 @@ public partial class UI : GameContraler
                 if (isKb) return;
                 isKb = true;
 
-                Sound.PlayLooper(15 + Player.planeType);
+                Sound.PlayLooper(Sound.ANGER1 + Player.planeType);
 
                 UITweener tr;
                 GameObject go = GameObject.Find(OBJ_ANGERINTO);
@@ -665,7 +665,7 @@ public partial class UI : GameContraler
                         }
                     };
                     
-                    Sound.PlaySound((byte)18);
+                    Sound.PlaySound(Sound.SHIELD);
                     MainScript.me.role.SetShield(true);
                 }
                 Record.Save();
@@ -679,8 +679,8 @@ public partial class UI : GameContraler
         }
     }
 	void showGameMenu() {
-	    Sound.PlaySound((byte)7);
-	    Sound.PlaySound((byte)6);
+	    Sound.PlaySound(Sound.SWISHOUT);
+	    Sound.PlaySound(Sound.SWISHIN);
 	    Player.IsControl = false;
 	    UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
 	    Scene.SetNextState(Scene.ST_MIDMENU);
@@ -920,7 +920,7 @@ public partial class UI : GameContraler
         indexs[4].SetLastDirection(true);
         Player.IsControl = false;
         me.isWarning = true;
-        Sound.PlaySound((byte)9);
+        Sound.PlaySound(Sound.WARING);
     }
     public static bool IsWaringEnd()
     {

@@ -764,7 +764,7 @@ public partial class UI : GameContraler
         tempRect = Element.GetRect(461, 1148, 239, 112);
         if (GUI.Button(tempRect, "", "Button"))
         {
-            Sound.PlaySound(0);
+            Sound.PlaySound(Sound.BUTTON);
             Scene.SetNextState(Scene.ST_MENU);
         }
         tempRect = Element.GetRect(211, 68, tempRect);

@@ -9,7 +9,7 @@ public partial class UI : GameContraler
 {
     void TouchRecord(GameObject button)
     {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         switch(button.name)
         {
             case "Upload":
@@ -284,7 +284,7 @@ public partial class UI : GameContraler
             Record.SaveGiftWizard();
         }
         initWizard(rank);
-        Sound.PlaySound(6);
+        Sound.PlaySound(Sound.SWISHIN);
 
         // Unlocks reach two ranks past the one just played, clamped to 1..25. Math.Max keeps
         // replaying an early rank from lowering progress already made.
@@ -349,7 +349,7 @@ public partial class UI : GameContraler
         TweenTime tweener = label.GetComponent<TweenTime>();
         if (!tweener)
         {
-            Sound.PlaySound(21);
+            Sound.PlaySound(Sound.STATISTICS);
             tweener = label.gameObject.AddComponent<TweenTime>();
         }
         tweener.duration = 1.5f;
@@ -678,7 +678,7 @@ public partial class UI : GameContraler
     {
         if (dragWindow != null && dragWindow.Released())
         {
-            Sound.PlaySound(7);
+            Sound.PlaySound(Sound.SWISHOUT);
         }
     }
 

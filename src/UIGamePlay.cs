@@ -182,7 +182,7 @@ public partial class UI : GameContraler
     private void closeTestDriveOver()
     {
         MainScript.SetGameSpeed(1);
-        Sound.PlaySound((byte)7);
+        Sound.PlaySound(Sound.SWISHOUT);
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeOut, false);
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
         Sound.Continue();
@@ -196,7 +196,7 @@ public partial class UI : GameContraler
                 MainScript.isTestDriving = false;
                 isShowTestDriveOver = false;
                 LvDecrease();
-                Sound.PlaySound((byte)0);
+                Sound.PlaySound(Sound.BUTTON);
                 closeTestDriveOver();
                 break;
             case "Button":
@@ -207,7 +207,7 @@ public partial class UI : GameContraler
                 // here, so each new press adds another set of callbacks on the shared linker.
                 AndroidLinker.me.onSuccess += () => 
                 {
-                    Sound.PlaySound((byte)(20));
+                    Sound.PlaySound(Sound.UNLOCK);
                     MonoBehaviour.print(">>>>>>>>>>>>>>>>>>>>>>=============================== testdriveover");
                     InitTextTip(FixedTip.TipType.TextTip, 2f, "解锁飞机 - 雷霄战神。");
                     closeTestDriveOver();
@@ -253,9 +253,9 @@ public partial class UI : GameContraler
         switch (button.name)
         {
             case "Button":
-                Sound.PlaySound((byte)0);
+                Sound.PlaySound(Sound.BUTTON);
                 MainScript.SetGameSpeed(1);
-                Sound.PlaySound((byte)7);
+                Sound.PlaySound(Sound.SWISHOUT);
                 UIEffect(GameObject.Find(OBJ_TESTDRIVE), PanelEffectType.FadeOut, false);
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
                 MainScript.SetGameSpeed(1);
@@ -327,7 +327,7 @@ public partial class UI : GameContraler
         GameObject.Find(OBJ_MIDMENU_BOTTOM).SetActiveRecursively(false);
         // Every tweener under the panel plays forward so the menu parts slide in together.
         Tools.CallAllCompenent<UITweener>(GameObject.Find(OBJ_MIDMENU_PANEL), (tweener) => { tweener.PlayForward(); });
-        Sound.PlaySound((byte)6);
+        Sound.PlaySound(Sound.SWISHIN);
         UpdateMidmenuButton(Sound.openMusic, Sound.openSound);
         UpdateMidmenuGift();
     }
@@ -477,7 +477,7 @@ public partial class UI : GameContraler
                 clickScreen = false;
                 break;
         }
-        Sound.PlaySound((byte)(0));
+        Sound.PlaySound(Sound.BUTTON);
     }
     private void TouchMidmenuBottom(GameObject button)
     {
@@ -488,7 +488,7 @@ public partial class UI : GameContraler
 
     private void LeaveMidmenu(Action action)
     {
-        Sound.PlaySound((byte)7);
+        Sound.PlaySound(Sound.SWISHOUT);
         GameObject left = GameObject.Find(OBJ_MIDMENU_LEFT);
         left.GetComponent<UITweener>().PlayReverse();
         GameObject bg = GameObject.Find(OBJ_MIDMENU_BG);
@@ -577,7 +577,7 @@ public partial class UI : GameContraler
         TweenPosition tween = GameObject.Find(OBJ_WIN_CENTER).GetComponent<TweenPosition>();
         EventDelegate.Add(tween.onFinished, () => 
         {
-            Sound.PlaySound((byte)13);
+            Sound.PlaySound(Sound.WIN);
         });
     }
     private void UpdateWin()
