@@ -825,9 +825,9 @@ public partial class UI : GameContraler
     {
         GUI.skin = skin[2];
 
-        Index dialog = indexs[13];
-        Index back = indexs[0];
-        Index gift = indexs[1];
+        Index dialog = indexs[UI_Stage];
+        Index back = indexs[Daily_Frame];
+        Index gift = indexs[Daily_RewardGold];
 
         tempRect = Element.GetRect(659 * dialog.LackTime(), 464 * dialog.LackTime(), 30, 444, 659, 464);
         GUI.Box(tempRect, string.Empty, "BG");

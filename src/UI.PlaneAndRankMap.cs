@@ -434,7 +434,7 @@ public partial class UI : GameContraler
     internal void ClickChooseButton(byte nextState, bool lastDirection)
     {
         Sound.PlaySound(Sound.BUTTON);
-        Index index = indexs[13];
+        Index index = indexs[UI_Stage];
         index.focus = nextState;
         if (lastDirection)
         {

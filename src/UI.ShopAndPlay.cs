@@ -267,13 +267,13 @@ public partial class UI : GameContraler
     {
         // The timer runs from 0 to 3 seconds with focus -1 and is marked last, so UpdateReady
         // begins at focus -1 when it ends.
-        indexs[0] = new Index(0f, 3f);
-        indexs[0].SetLast();
+        indexs[Play_Ready] = new Index(0f, 3f);
+        indexs[Play_Ready].SetLast();
         UIEffect(GameObject.Find(OBJ_READY), PanelEffectType.InStage4, true);
     }
     void UpdateReady()
     {
-        Index index = indexs[0];
+        Index index = indexs[Play_Ready];
         if (index.IsEnd())
         {
             switch (index.focus)
@@ -365,9 +365,9 @@ public partial class UI : GameContraler
 
     void InitPlay()
     {
-        indexs = new Index[16];
-        indexs[13] = new Index(0, 0.5f);
-        indexs[12] = new Index(0f, 2f);
+        indexs = new Index[UI_Max];
+        indexs[UI_Stage] = new Index(0, 0.5f);
+        indexs[Play_Win] = new Index(0f, 2f);
 
         GameObject.Find(OBJ_PLAY).SetActiveRecursively(true);
         SetUISprite(OBJ_PLAY_ICON, "5-" + (Player.planeType + 1));
@@ -809,9 +809,9 @@ public partial class UI : GameContraler
     {
         // A new hurt flash starts only when none is running or the current one is on its last leg,
         // so repeated hits do not restart it.
-        if (indexs[9] == null || indexs[9].IsLast)
+        if (indexs[Play_PlayerHurt] == null || indexs[Play_PlayerHurt].IsLast)
         {
-            indexs[9] = new Index(0f, 1f);
+            indexs[Play_PlayerHurt] = new Index(0f, 1f);
         }
     }
 
@@ -839,12 +839,12 @@ public partial class UI : GameContraler
 
     void FreePlayerHurt()
     {
-        indexs[9] = null;
+        indexs[Play_PlayerHurt] = null;
     }
 
     void DrawPlayerHurt()
     {
-        Index index = indexs[9];
+        Index index = indexs[Play_PlayerHurt];
         if (index == null) return;
 
         // The hurt overlay scales with the remaining time, from 1.5 at the start down to 1.
@@ -875,7 +875,7 @@ public partial class UI : GameContraler
 
     void FreeChallengePhaseInfo()
     {
-        indexs[8] = null;
+        indexs[Play_Challenge_Phase] = null;
         InitBossName();
     }
     public bool IsChangeBoss
@@ -896,9 +896,9 @@ public partial class UI : GameContraler
         Player.CanControl = false;
         player.MoveToMiddle();
         IsChangeBoss = true;
-        indexs[5] = new Index(0, 0.5f);
-        indexs[6] = new Index(0f, 6f, 1f);
-        indexs[6].SetLast();
+        indexs[Play_CB_Mask] = new Index(0, 0.5f);
+        indexs[Play_CB_Clock] = new Index(0f, 6f, 1f);
+        indexs[Play_CB_Clock].SetLast();
         SecurityCamera.currentScript.MoveTowards(new Vector3(0, 40, -10), 2.0f);
         return;
     }
@@ -916,21 +916,21 @@ public partial class UI : GameContraler
     {
         // The warning is raised once. Later calls are ignored until FreeWarning clears the flag.
         if (me.isWarning) return;
-        indexs[4] = new Index(0f, 5f, 0f);
-        indexs[4].SetLastDirection(true);
+        indexs[Play_BossWaring] = new Index(0f, 5f, 0f);
+        indexs[Play_BossWaring].SetLastDirection(true);
         Player.IsControl = false;
         me.isWarning = true;
         Sound.PlaySound(Sound.WARING);
     }
     public static bool IsWaringEnd()
     {
-        return indexs[1] != null && indexs[1].IsEnd();
+        return indexs[Play_BossIcon] != null && indexs[Play_BossIcon].IsEnd();
     }
     public static void SetWaringEnd()
     {
         FreeWarning();
-        // indexs[1] must already exist here, or End is called on null.
-        indexs[1].End();
+        // indexs[Play_BossIcon] must already exist here, or End is called on null.
+        indexs[Play_BossIcon].End();
     }
     public static void FreeWarning()
     {

@@ -374,10 +374,10 @@ public partial class UI : GameContraler
                 // Index 13 is the animation the choose screen uses; the plane step starts while it
                 // runs, and the wing step also waits until the main camera has no iTween moving
                 // it.
-                Index i = indexs[13];
+                Index i = indexs[UI_Stage];
                 return i.IsBusy();
             case Course.CourseName.ChooseWing:
-                return indexs[13].IsBusy() && !Camera.main.GetComponent<iTween>();
+                return indexs[UI_Stage].IsBusy() && !Camera.main.GetComponent<iTween>();
 			case Course.CourseName.UpgradeFrame:
 				return true;
             case Course.CourseName.Wing2Rank:
@@ -700,7 +700,7 @@ public partial class UI : GameContraler
 			FreePaypoint();
 			// indexs must have room for 13 or more entries here; the new timer at slot 13 restarts
 			// the choose screen animation.
-			indexs[13] = new Index(0,0.5f);
+			indexs[UI_Stage] = new Index(0,0.5f);
 			AndroidLinker.me.SendFaild(AndroidLinker.thisMsgId);
         }
         Texture2D t;
@@ -715,7 +715,7 @@ public partial class UI : GameContraler
         if (GUI.Button(tempRect, "", "None"))
         {
 			FreePaypoint();
-			indexs[13] = new Index(0, 0.5f);
+			indexs[UI_Stage] = new Index(0, 0.5f);
 			AndroidLinker.me.SendMessage(AndroidLinker.thisMsgId);
         }
         if (drawButtons)

@@ -537,7 +537,7 @@ public partial class UI : GameContraler
     #region 统计界面新手指导
     void InitStatisticsUnlocks()
     {
-        indexs[11] = new Index(0, 0, 3, 0, 0.5f);
+        indexs[Play_Unlock] = new Index(0, 0, 3, 0, 0.5f);
     }
 
     void FreeStatisticsUnlocks()
@@ -547,7 +547,7 @@ public partial class UI : GameContraler
 
     void DrawStatisticsUnlocks()
     {
-        Index index = indexs[11];
+        Index index = indexs[Play_Unlock];
 
         if (index == null) return;
         // LackTime drives the horizontal offset, so the image slides in and out as the index
@@ -574,7 +574,7 @@ public partial class UI : GameContraler
             // stops drawing, and the state moves on.
             if (++index.focus >= tutorialImgs.Length)
             {
-                indexs[11] = null;
+                indexs[Play_Unlock] = null;
                 Scene.SetNextState(Scene.ST_STATISTICS);
             }
             else index.SetDirection(true);

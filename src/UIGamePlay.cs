@@ -6,7 +6,7 @@ public partial class UI : GameContraler
     {
         if (!isWarning)
             return;
-        Index index = indexs[4];
+        Index index = indexs[Play_BossWaring];
         float waringTime = index.LackTime();
         // The flashing warning shows only while time remains and the index is not busy; PingPong
         // over 0.5 makes alpha go 0 to 0.5 and back every second.
@@ -66,8 +66,8 @@ public partial class UI : GameContraler
     }
     private void DrawBossName()
     {
-        Index innerIndex = indexs[1];
-        Index outerIndex = indexs[3];
+        Index innerIndex = indexs[Play_BossIcon];
+        Index outerIndex = indexs[Play_BossStay];
         if (innerIndex == null)
             return;
         float innerLack = innerIndex.LackTime();
@@ -296,8 +296,8 @@ public partial class UI : GameContraler
     }
     private void InitEvementtip()
     {
-        indexs[13] = new Index(0, 0.5f);
-        indexs[11] = new Index(0, 0, 3, 0, 0.5f);
+        indexs[UI_Stage] = new Index(0, 0.5f);
+        indexs[Play_Unlock] = new Index(0, 0, 3, 0, 0.5f);
         tempCurve = resourceLoader.Load<GameObject>("Prefabs/UI/Tip/", "EvementCurve").GetComponent<Curve>().animationCurve;
     }
     private void FreeEvementtip()
@@ -306,7 +306,7 @@ public partial class UI : GameContraler
     }
     private void DrawEvementtip()
     {
-        Index indexTip = indexs[13];
+        Index indexTip = indexs[UI_Stage];
         float yTip = tempCurve.Evaluate(indexTip.LackTime());
         GUI.BeginGroup(Element.GetRect(0, planHeight * yTip - planHeight, planWidth, planHeight));
         Texture temp = resourceLoader.Load<Texture>("Prefabs/UI/Tip/", "cb");
@@ -572,8 +572,8 @@ public partial class UI : GameContraler
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
         GameObject.Find(OBJ_WIN).SetActiveRecursively(true);
         // The victory screen holds for four seconds and then moves on to state 5.
-        indexs[12] = new Index(0f, 4f);
-        indexs[12].SetLast();
+        indexs[Play_Win] = new Index(0f, 4f);
+        indexs[Play_Win].SetLast();
         TweenPosition tween = GameObject.Find(OBJ_WIN_CENTER).GetComponent<TweenPosition>();
         EventDelegate.Add(tween.onFinished, () => 
         {
@@ -582,7 +582,7 @@ public partial class UI : GameContraler
     }
     private void UpdateWin()
     {
-        Index index = indexs[12];
+        Index index = indexs[Play_Win];
         if (index.IsEnd())
         {
             index.End();
@@ -594,9 +594,9 @@ public partial class UI : GameContraler
     }
     private void InitTreasure()
     {
-        indexs[13] = new Index(0, 0.5f);
-        indexs[0] = new Index(0, 0.5f);
-        indexs[0].SetDirection(false);
+        indexs[UI_Stage] = new Index(0, 0.5f);
+        indexs[Trea_Click] = new Index(0, 0.5f);
+        indexs[Trea_Click].SetDirection(false);
         // On rank 23 the gold count is cleared before the chest screen opens.
         if (MainScript.gameRank == 23)
             MainScript.ThisRank.GoldCount = 0;
@@ -622,8 +622,8 @@ public partial class UI : GameContraler
 
     private void DrawTreasure()
     {
-        Index indexT = indexs[13];
-        Index indexBg = indexs[0];
+        Index indexT = indexs[UI_Stage];
+        Index indexBg = indexs[Trea_Click];
         DrawColor(Color.black * 0.5f);
         GUI.BeginGroup(Element.GetRect(0, -1280 + planHeight * indexT.LackTime(), planWidth, planHeight));
         GUI.skin = resourceLoader.Load<GUISkin>("Prefabs/Skin/", "treasure");
