@@ -624,7 +624,7 @@ public class FixedTip : Tip
         switch (style)
         {
             case NumberSytle.Number:
-                tempNumber = AddUINumber((string)name, sourceName);
+                tempNumber = AddUINumber(name, sourceName);
 
                 // Offset, Zero2ten and the formatter that maps "x" to "101" depend on the frame
                 // layout of the number atlas.
@@ -635,7 +635,7 @@ public class FixedTip : Tip
                 tempNumber.SetCustomFormater("x", "101");
                 break;
             case NumberSytle.Price:
-                tempNumber = AddUINumber((string)name, sourceName);
+                tempNumber = AddUINumber(name, sourceName);
                 tempNumber.Offset = 13;
                 tempNumber.Zero2ten = true;
                 tempNumber.width = 21;

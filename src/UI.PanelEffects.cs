@@ -599,7 +599,7 @@ public partial class UI : GameContraler
 
 		if (!uiobj)
 		{
-			return (T)(System.Object)null;
+			return null;
 		}
 
 		return uiobj.GetComponent<T>();

@@ -167,7 +167,7 @@ public partial class UI : GameContraler
                     GameObject planeGroups = GameObject.Find(OBJ_PLANE_GROUPS);
                     // While the plane group still has an iTween running, the press is dropped. The
                     // early return also skips the break, which has no effect here.
-                    if ((bool)planeGroups.GetComponent<iTween>())
+                    if (planeGroups.GetComponent<iTween>())
                     {
                         return;
                     }
@@ -177,7 +177,7 @@ public partial class UI : GameContraler
             case "Right":
                 {
                     GameObject planeGroups = GameObject.Find(OBJ_PLANE_GROUPS);
-                    if ((bool)planeGroups.GetComponent<iTween>())
+                    if (planeGroups.GetComponent<iTween>())
                     {
                         return;
                     }
@@ -756,7 +756,7 @@ public partial class UI : GameContraler
                     // played.
                     if (tempRank.UnlockAnmt)
                     {
-                        ((UISprite)bottom.GetComponent<UISprite>()).spriteName = "anmt_unlock_65";
+                        bottom.GetComponent<UISprite>().spriteName = "anmt_unlock_65";
                     }
                     else
                     {

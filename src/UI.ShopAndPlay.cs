@@ -415,7 +415,7 @@ public partial class UI : GameContraler
                     // Each tick moves ActionR toward rateOffset * comboRate * (KillCount -
                     // killcnt), closing the whole gap in one step. At rank 0 with comboRate 1 and
                     // 3 new kills, ActionR goes from 0 to 5 * 3 * 1 = 15 in one tick.
-                    MainScript.ActionR += rateOffset * (MainScript.ThisRank.KillCount - killcnt - (float)MainScript.ActionR / (rateOffset * comboRate)) * comboRate;
+                    MainScript.ActionR += rateOffset * (MainScript.ThisRank.KillCount - killcnt - MainScript.ActionR / (rateOffset * comboRate)) * comboRate;
                 }
                 else if (!isBoom && MainScript.ActionR >= 10000)
                 {
@@ -849,7 +849,7 @@ public partial class UI : GameContraler
 
         // The hurt overlay scales with the remaining time, from 1.5 at the start down to 1.
         tempRect = Element.GetScaleRect(index.SurplusTime() * 0.5f + 1, 0, 0, planWidth, planHeight);
-        GUI.Box(tempRect, string.Empty, (GUIStyle)"Hurt");
+        GUI.Box(tempRect, string.Empty, "Hurt");
         
         if (index.IsBusy() && !index.IsLast)
         {

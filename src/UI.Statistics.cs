@@ -710,7 +710,7 @@ public partial class UI : GameContraler
             }
             // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
             // Extra old children beyond the length are left as they were.
-            num_9.transform.localPosition = (float)((i * x) - ((length - 1) * x / 2)) * Vector3.right;
+            num_9.transform.localPosition = ((i * x) - ((length - 1) * x / 2)) * Vector3.right;
         }
     }
 

@@ -351,8 +351,8 @@ public partial class UI : GameContraler
     }
     private void initMask()
     {
-        // Integer division runs before the cast, so any remainder below 32 pixels is dropped.
-        v_fill = new Vector3((float)(Screen.width / 32), (float)(Screen.height / 32), 1);
+        // Integer division drops any remainder below 32 pixels.
+        v_fill = new Vector3(Screen.width / 32, Screen.height / 32, 1);
         hideMask();
     }
     private void showMask()
