@@ -14,7 +14,7 @@ public partial class UI : GameContraler
         // The loop stops at the first pack with GOLDS[i] >= needGold. If no pack is large enough,
         // buyIndex is left on the last pack. For example, with packs of 10000, 30000 and 60000, a
         // needGold of 25000 picks index 1. A GOLDS array with no entries leaves buyIndex at 0, and
-        // line 48 then indexes past the end.
+        // tip.Number then indexes past the end.
         for (int i = 0; i < Android.GOLDS.Length; i++)
         {
             buyIndex = i;

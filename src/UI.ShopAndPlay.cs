@@ -696,7 +696,7 @@ public partial class UI : GameContraler
         {
             if (MainScript.me.boss.Count > 0)
             {
-                // Kept: the bar is hidden when a limb empties, and Find does not return a hidden object.
+                // Found once, as the bar is hidden when a limb empties and Find skips hidden objects.
                 if (!bossHpGo) bossHpGo = GameObject.Find(OBJ_BOSSHP);
                 Limb limb = MainScript.me.boss[0].GetEnabledLimbScript();
                 if (limb)
