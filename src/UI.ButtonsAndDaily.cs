@@ -75,7 +75,7 @@ public partial class UI : GameContraler
         // Touches are ignored while a payment is pending.
         if (AndroidLinker.me.isPay) return;
 
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         switch (buttonName)
         {
             case "Confirm":
@@ -149,14 +149,14 @@ public partial class UI : GameContraler
                 Tip.RootCamera.depth = 0;
                 break;
             case "X":
-                // Closing with X gives control back to the player. Game speed is reset to 1 only
+                // Closing with X gives control back to the player. Game speed is reset to normal only
                 // during play, so menus keep their own speed.
                 Player.CanControl = true;
                 Player.IsControl = true;
                 FreeTip(FixedTip.TipType.BuyGold);
                 Tip.RootCamera.depth = 0;
                 if (Scene.IsState(Scene.ST_PLAY))
-                    MainScript.SetGameSpeed(1);
+                    MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                 break;
         }
     }
@@ -254,7 +254,7 @@ public partial class UI : GameContraler
                 AndroidLinker.me.onSuccess += () =>
                 {
                     FreeTipRelive(FixedTip.TipType.BuyRelivePackage);
-                    MainScript.SetGameSpeed(1);
+                    MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                     SetPlaySkill(Player.skillNum);
                     SetPlayShield(Player.shieldNum);
                     // isPay is cleared last, after the revive UI has been refreshed with the new
@@ -289,7 +289,7 @@ public partial class UI : GameContraler
     {
         FreeTipRelive(FixedTip.TipType.BuyRelive);
         MainScript.me.role.Bring();
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         AndroidLinker.me.isPay = false;
     }
 
@@ -317,9 +317,9 @@ public partial class UI : GameContraler
                 FreeTipRelive(FixedTip.TipType.BuyRelive);
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
                 // Declining the revive ends the run. Play fades out, the next state is Statistics,
-                // and speed 3 hurries out whatever is still on screen.
+                // and the game is paused behind it.
                 Scene.SetNextState(Scene.ST_STATISTICS);
-                MainScript.SetGameSpeed(3);
+                MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                 break;
         }
     }

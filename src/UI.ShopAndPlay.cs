@@ -531,14 +531,14 @@ public partial class UI : GameContraler
                     }
                     else
                     {
-                        MainScript.SetGameSpeed(3);
+                        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                         Player.CanControl = false;
                         Player.IsControl = false;
                         InitGoldTip(requireGold, () =>
                         {
                             Player.CanControl = true;
                             Player.IsControl = true;
-                            MainScript.SetGameSpeed(1);
+                            MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                             Record.Save();
                             AndroidLinker.me.isPay = false;
                             TouchPlay(buttonName);
@@ -614,14 +614,14 @@ public partial class UI : GameContraler
                     }
                     else
                     {
-                        MainScript.SetGameSpeed(3);
+                        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                         Player.CanControl = false;
                         Player.IsControl = false;
                         InitGoldTip(requireGold, () =>
                         {
                             Player.CanControl = true;
                             Player.IsControl = true;
-                            MainScript.SetGameSpeed(1);
+                            MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                             TouchPlay(buttonName);
                             AndroidLinker.me.isPay = false;
                             Record.Save();

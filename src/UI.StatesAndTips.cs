@@ -676,9 +676,9 @@ public partial class UI : GameContraler
 			Scene.state = Scene.LastState;
 		}
 		// Game speed goes back to normal unless the pause menu is showing.
-		if (MainScript.speedLevel != 1 && Scene.state != Scene.ST_MIDMENU)
+		if (MainScript.speedLevel != MainScript.GS_NORMAL && Scene.state != Scene.ST_MIDMENU)
 		{
-			MainScript.SetGameSpeed(1);
+			MainScript.SetGameSpeed(MainScript.GS_NORMAL);
 		}
 		resourceLoader.Free("Prefabs/UI/Tip/");
 	}
@@ -868,11 +868,11 @@ public partial class UI : GameContraler
     internal static void FreeTip()
     {
         if (player == null) { return; }
-        // Speed is reset only from level 3, and not while paused or counting down, where speed is
+        // Speed is reset only from GS_PAUSE, and not in the mid menu or the countdown, where speed is
         // set elsewhere.
-        if (MainScript.speedLevel == 3 && !Scene.IsState(Scene.ST_MIDMENU) && !Scene.IsState(Scene.ST_321GO))
+        if (MainScript.speedLevel == MainScript.GS_PAUSE && !Scene.IsState(Scene.ST_MIDMENU) && !Scene.IsState(Scene.ST_321GO))
         {
-            MainScript.SetGameSpeed(1);
+            MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         }
         // During the countdown control stays off until the game starts.
         if (!Scene.IsState(Scene.ST_321GO))

@@ -22,7 +22,7 @@ public partial class UI : GameContraler
                 GameObject ui_ = LoadUI("Statistics");
                 UIEffect(ui_, PanelEffectType.InStage4, true);
                 Scene.SetNextState(Scene.ST_STATISTICS);
-                MainScript.SetGameSpeed(3);
+                MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                 clickScreen = false;
                 keyBack = false;
                 break;
@@ -37,7 +37,7 @@ public partial class UI : GameContraler
         GameObject ui_ = LoadUI("Statistics");
         UIEffect(ui_, PanelEffectType.InStage4, true);
         Scene.SetNextState(Scene.ST_STATISTICS);
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
     }
     
     int GetStatisticsScore(int source)

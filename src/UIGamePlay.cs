@@ -174,14 +174,14 @@ public partial class UI : GameContraler
     
     public static void SetTestDriveOver()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Sound.Pause();
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeIn, true);
         Scene.SetNextState(Scene.ST_TESTDRIVEOVER);
     }
     private void closeTestDriveOver()
     {
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         Sound.PlaySound(Sound.SWISHOUT);
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeOut, false);
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
@@ -235,7 +235,7 @@ public partial class UI : GameContraler
 
     public static void SetTestdrive()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Sound.Pause();
         UIEffect(GameObject.Find(OBJ_TESTDRIVE), PanelEffectType.FadeIn, true);
         Scene.SetNextState(Scene.ST_TESTDRIVE);
@@ -254,11 +254,11 @@ public partial class UI : GameContraler
         {
             case "Button":
                 Sound.PlaySound(Sound.BUTTON);
-                MainScript.SetGameSpeed(1);
+                MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                 Sound.PlaySound(Sound.SWISHOUT);
                 UIEffect(GameObject.Find(OBJ_TESTDRIVE), PanelEffectType.FadeOut, false);
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
-                MainScript.SetGameSpeed(1);
+                MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                 Sound.Continue();
                 Scene.SetNextState(Scene.ST_PLAY);
                 // The current plane is stored first, so leaving the test drive can put it back.
@@ -321,7 +321,7 @@ public partial class UI : GameContraler
     }
     private void InitMidmenu()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Sound.Pause();
         GameObject.Find(OBJ_MIDMENU).SetActiveRecursively(true);
         GameObject.Find(OBJ_MIDMENU_BOTTOM).SetActiveRecursively(false);
@@ -347,7 +347,7 @@ public partial class UI : GameContraler
     private void FreeMidmenu()
     {
         GameObject.Find(OBJ_MIDMENU_PANEL).SetActiveRecursively(false);
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
     }
     private void initMask()
     {
@@ -504,7 +504,7 @@ public partial class UI : GameContraler
     }
     private void Init321Go()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Player.CanControl = false;
         GameObject go = LoadUI("Countdown");
         UISpriteAnimation uisa = NGUITools.AddMissingComponent<UISpriteAnimation>(GameObject.Find("UI Root (3D)/Global/Countdown/Panel/Frame"));
@@ -549,7 +549,7 @@ public partial class UI : GameContraler
         tempSprite = null;
         tempInt = 0;
         Player.CanControl = true;
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
     }
 
     public void Free321Go()
@@ -562,7 +562,7 @@ public partial class UI : GameContraler
         Player.CanControl = true;
         SetPlaySkill(Player.skillNum);
         SetPlayShield(Player.shieldNum);
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         Sound.Continue();
         Scene.state=Scene.ST_PLAY;
         disRingHalo();
@@ -588,7 +588,7 @@ public partial class UI : GameContraler
             index.End();
             UIEffect(GameObject.Find(OBJ_WIN), PanelEffectType.OutStage3, false);
             Scene.SetNextState(Scene.ST_STATISTICS);
-            MainScript.SetGameSpeed(3);
+            MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         }
         index.ToChange(Time.deltaTime);
     }
