@@ -302,7 +302,7 @@ public partial class UI : GameContraler
 
         // Planes that are not focused slide back to z 5, stop spinning and turn to a fixed pose.
         // The focused plane comes forward to z 13.15 and spins.
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < MainScript.PLANEMAX; ++i)
         {
             if (i == nextIndex)
             {
@@ -319,7 +319,7 @@ public partial class UI : GameContraler
         g.GetComponent<Rotate>().enabled = true;
 
         this.UpdatePlaneInfo(nextIndex);
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < MainScript.PLANEMAX; ++i)
         {
             if (i == nextIndex)
             {

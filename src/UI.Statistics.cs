@@ -137,7 +137,7 @@ public partial class UI : GameContraler
     /// </summary>
     public bool getWings()
     {
-        for (int i = 1; i < 5; i++)
+        for (int i = 1; i < MainScript.WINGMAX; i++)
         {
             if (Data.WingDatas[i].Unlock)
                 return false;
@@ -152,7 +152,7 @@ public partial class UI : GameContraler
     public bool getPlanes()
     {
         bool result = false;
-        for (int i = 1; i < 3; i++)
+        for (int i = 1; i < MainScript.PLANEMAX; i++)
         {
             if (MainScript.IsUnlockPlane(i))
             {
@@ -231,7 +231,7 @@ public partial class UI : GameContraler
         UIEffect(ui, PanelEffectType.InStage4, true);
         Sound.Pause();
 
-        if (MainScript.gameRank == 23)
+        if (MainScript.gameRank == Rank.TEACH_RANK)
         {
             InitStatisticsUnlocks();
 
@@ -288,7 +288,7 @@ public partial class UI : GameContraler
 
         // Unlocks reach two ranks past the one just played, clamped to 1..25. Math.Max keeps
         // replaying an early rank from lowering progress already made.
-        MainScript.unlockRank = Math.Max(MainScript.unlockRank, Mathf.Clamp(MainScript.gameRank + 2, 1, 25));
+        MainScript.unlockRank = Math.Max(MainScript.unlockRank, Mathf.Clamp(MainScript.gameRank + 2, 1, Rank.RANKMAX));
         int score = GetStatisticsScore(rank.Score);
         int gold = GetGoldFromScore(score);
         Debug.Log("(MainScript.Score:" + MainScript.Score + "  >>>>>>>>>>>>>>>>>>>>>>>>><<<<<<<<<<<<<<<<<<<<<<<<<  rank.Score:" + rank.Score);

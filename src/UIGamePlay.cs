@@ -598,7 +598,7 @@ public partial class UI : GameContraler
         indexs[Trea_Click] = new Index(0, 0.5f);
         indexs[Trea_Click].SetDirection(false);
         // On rank 23 the gold count is cleared before the chest screen opens.
-        if (MainScript.gameRank == 23)
+        if (MainScript.gameRank == Rank.TEACH_RANK)
             MainScript.ThisRank.GoldCount = 0;
         UIEffect(GameObject.Find(OBJ_TREASURE), PanelEffectType.InStage4, true);
     }
