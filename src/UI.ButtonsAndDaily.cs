@@ -501,7 +501,7 @@ public partial class UI : GameContraler
     /// This routes a touch to the current scene state in the same way as OnButtonClick, but it
     /// skips the click-lock check.
     /// </summary>
-    private void obc(GameObject button)
+    private void RouteButtonClick(GameObject button)
     {
         if (AndroidLinker.me.isPay) return;
 

@@ -229,7 +229,7 @@ public partial class UI : GameContraler
                 }
                 else if(xbt.Count > 0)
                 {
-                    obc(xbt[0].gameObject);
+                    RouteButtonClick(xbt[0].gameObject);
                 }
             }
         }
