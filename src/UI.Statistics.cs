@@ -694,23 +694,23 @@ public partial class UI : GameContraler
         int childs = go.transform.childCount;
         for (int i = 0; i < length; ++i)
         {
-            UISprite num_9 = null;
-            string index = text.Substring(i, 1);
+            UISprite digitSprite = null;
+            string digit = text.Substring(i, 1);
             if (i >= childs)
             {
-                num_9 = NGUITools.AddSprite(go, atlas,
-                    name + index + "l");
-                num_9.width = x;
-                num_9.height = y;
+                digitSprite = NGUITools.AddSprite(go, atlas,
+                    name + digit + "l");
+                digitSprite.width = x;
+                digitSprite.height = y;
             }
             else
             {
-                num_9 = go.transform.GetChild(i).GetComponent<UISprite>();
-                num_9.spriteName = name + index + "l";
+                digitSprite = go.transform.GetChild(i).GetComponent<UISprite>();
+                digitSprite.spriteName = name + digit + "l";
             }
             // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
             // Extra old children beyond the length are left as they were.
-            num_9.transform.localPosition = ((i * x) - ((length - 1) * x / 2)) * Vector3.right;
+            digitSprite.transform.localPosition = ((i * x) - ((length - 1) * x / 2)) * Vector3.right;
         }
     }
 
