@@ -1288,7 +1288,7 @@ public partial class Player : MonoBehaviour
 			angerClock = float.NaN;
 			MainScript.ActionR = 0.0f;
 			UI.isBoom = false;
-			UI.isKb = false;
+			UI.isAngerOn = false;
 			UI.killcnt = MainScript.ThisRank.KillCount;
 			OnEvent(UI.onRUpdate);
 			GameObject tmp = GameObject.Find("UI Root (3D)/Global/Play/Panel/Button 狂暴/Sprite");
@@ -2571,7 +2571,7 @@ public partial class Player : MonoBehaviour
 			angerClock = float.NaN;
 			MainScript.ActionR = 0.0f;
 			UI.isBoom = false;
-			UI.isKb = false;
+			UI.isAngerOn = false;
 			UI.killcnt = MainScript.ThisRank.KillCount;
 			OnEvent(UI.onRUpdate);
 			GameObject tmp = GameObject.Find("UI Root (3D)/Global/Play/Panel/Button 狂暴/Sprite");

@@ -327,7 +327,7 @@ public partial class UI : GameContraler
         Player.timeCombo = 0;
         MainScript.ActionR = 0;
         isBoom = false;
-        isKb = false;
+        isAngerOn = false;
         killcnt = 0;
     }
 
@@ -484,8 +484,8 @@ public partial class UI : GameContraler
                 // Rage can be used only after the meter has armed it, and only once until the
                 // state is reset.
                 if (!isBoom) return;
-                if (isKb) return;
-                isKb = true;
+                if (isAngerOn) return;
+                isAngerOn = true;
 
                 Sound.PlayLooper(Sound.ANGER1 + Player.planeType);
 

@@ -225,7 +225,7 @@ public partial class UI : GameContraler
 
         MainScript.ActionR = 0;
         isBoom = false;
-        isKb = false;
+        isAngerOn = false;
         GameObject background = LoadUI("Statistics", "UI Root (3D)/Global/Back Ground", "NGUI/Back Ground/");
         UIEffect(background, PanelEffectType.BackgroundFadeIn, true);
         UIEffect(ui, PanelEffectType.InStage4, true);

@@ -272,7 +272,7 @@ public partial class UI : GameContraler {
 
     public static int killcnt = 0;
     public static bool isBoom = false;
-    public static bool isKb = false;
+    public static bool isAngerOn = false;
 
     const byte Pay_Stage = 0;
 
