@@ -135,7 +135,7 @@ public partial class UI : GameContraler
     /// <summary>
     /// Returns true only when none of wings 1-4 is unlocked. Wing 0 is not checked.
     /// </summary>
-    public bool getWings()
+    public bool NeedsWingWizard()
     {
         for (int i = 1; i < MainScript.WINGMAX; i++)
         {
@@ -149,7 +149,7 @@ public partial class UI : GameContraler
     /// Returns true only when planes 1 and 2 are both locked and the current plane has no upgrade.
     /// That state is the condition for showing the plane tutorial.
     /// </summary>
-    public bool getPlanes()
+    public bool NeedsPlaneWizard()
     {
         bool result = false;
         for (int i = 1; i < MainScript.PLANEMAX; i++)
@@ -174,7 +174,7 @@ public partial class UI : GameContraler
         {
             if (!MainScript.playerWizardPlane)
             {
-                if (!getPlanes())
+                if (!NeedsPlaneWizard())
                 {
                     MainScript.playerWizardPlane = true;
                     MainScript.playerWizardPlaneToggle = false;
@@ -197,7 +197,7 @@ public partial class UI : GameContraler
         {
             if (!MainScript.playerWizardWing)
             {
-                if (!getWings())
+                if (!NeedsWingWizard())
                 {
                     MainScript.playerWizardWing = true;
                     MainScript.playerWizardWingToggle = false;
