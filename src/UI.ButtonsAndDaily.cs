@@ -276,7 +276,7 @@ public partial class UI : GameContraler
                 // The single-revive tip replaces the package tip. Its icon index is planeType + 1.
                 FixedTip tip = InitTipRelive(FixedTip.TipType.BuyRelive, TouchTipOfBuyRelive);
                 tip.Info = gameText["立即复活", 2];
-                tip.Icon = tip.Icon = "icon" + (Player.planeType + 1);
+                tip.Icon = "icon" + (Player.planeType + 1);
                 break;
         }
     }

@@ -701,15 +701,13 @@ public partial class UI : GameContraler
                 break;
         }
 
-        string extraText = string.Empty;
-
         if (isFree)
         {
             // Free spins are used up only once the spin has finished, and only when the spin was
             // started through the free button.
             MainScript.FreeLottery--;
         }
-        InitTextTip(2, extraText + prompt);
+        InitTextTip(2, prompt);
         Record.Save();
     }
 

@@ -110,7 +110,7 @@ public partial class UI : GameContraler
     {
         // Both locks must be clear. They are set below and cleared only by resetLock, by a closing
         // tip, or in the Daily branch, so a second back press during a transition is ignored.
-        if (!keyBack && !clickScreen && keyBack == false)
+        if (!keyBack && !clickScreen)
         {
             List<UIEventListener> xbt = new List<UIEventListener>();
             GameObject obj = GameObject.Find("UI Root (3D)");
@@ -355,7 +355,6 @@ public partial class UI : GameContraler
     /// </summary>
     bool CheckTeachStart(Course.CourseName courseName)
     {
-        bool rt = false;
         switch (courseName)
         {
             case Course.CourseName.Anger:
@@ -374,8 +373,7 @@ public partial class UI : GameContraler
                 // Index 13 is the animation the choose screen uses; the plane step starts while it
                 // runs, and the wing step also waits until the main camera has no iTween moving
                 // it.
-                Index i = indexs[UI_Stage];
-                return i.IsBusy();
+                return indexs[UI_Stage].IsBusy();
             case Course.CourseName.ChooseWing:
                 return indexs[UI_Stage].IsBusy() && !Camera.main.GetComponent<iTween>();
 			case Course.CourseName.UpgradeFrame:
@@ -396,7 +394,7 @@ public partial class UI : GameContraler
                 return dragWindow != null && dragWindow.Index.focus == 1;
             
         }
-        return rt;
+        return false;
     }
     void TeachGUI(Course course) 
     {

@@ -688,8 +688,6 @@ public partial class UI : GameContraler
         // reused, and a missing child is added as a new sprite.
         string text = num + string.Empty;
         int length = text.Length;
-        int x = imgWidth;
-        int y = imgHeight;
 
         int childs = go.transform.childCount;
         for (int i = 0; i < length; ++i)
@@ -700,8 +698,8 @@ public partial class UI : GameContraler
             {
                 digitSprite = NGUITools.AddSprite(go, atlas,
                     name + digit + "l");
-                digitSprite.width = x;
-                digitSprite.height = y;
+                digitSprite.width = imgWidth;
+                digitSprite.height = imgHeight;
             }
             else
             {
@@ -710,7 +708,7 @@ public partial class UI : GameContraler
             }
             // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
             // Extra old children beyond the length are left as they were.
-            digitSprite.transform.localPosition = ((i * x) - ((length - 1) * x / 2)) * Vector3.right;
+            digitSprite.transform.localPosition = ((i * imgWidth) - ((length - 1) * imgWidth / 2)) * Vector3.right;
         }
     }
 
