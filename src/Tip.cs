@@ -350,7 +350,7 @@ public class Tip {
 		}
 	}
 
-	public void SetListener (Action <GameObject> action) {;
+	public void SetListener (Action <GameObject> action) {
 		if (action == null) {
 			return;
 		}

@@ -937,7 +937,7 @@ public partial class UI : GameContraler
         DateTime yesterday = DateTime.Today;
         int comboDay = GetReceiveComboDay(yesterday);
 
-        string str = string.Empty; ;
+        string str = string.Empty;
         switch (comboDay)
         {
             case 0:
@@ -989,7 +989,7 @@ public partial class UI : GameContraler
     /// </summary>
     bool IsReceive(DateTime dateTime)
     {
-        return !string.IsNullOrEmpty(PlayerPrefs.GetString("Daily|" + dateTime, null)); ;
+        return !string.IsNullOrEmpty(PlayerPrefs.GetString("Daily|" + dateTime, null));
     }
 
     /// <summary>

@@ -185,7 +185,7 @@ public class UINumber : UIWidget
             case UIWidget.Pivot.Center:
                 // Integer halving, so an odd span leaves the row one unit off centre.
                 pos.x -= totalWidth / 2;
-                break; ;
+                break;
             default:
                 break;
         }
