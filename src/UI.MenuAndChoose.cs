@@ -259,23 +259,23 @@ public partial class UI : GameContraler {
         GameObject temp = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Atk");
         // Base fill is 0.368 plus up to 0.632 scaled by the stat, so a stat of 0 still shows a
         // partial bar and the cap reaches a full bar. Atk 70 gives 70/140*0.632+0.368 = 0.684.
-        temp.GetComponent<UISprite>().fillAmount = planeDat.Atk * 1f / 140 * 0.632f + 0.368f;
+        temp.GetComponent<UISprite>().fillAmount = planeDat.Atk * 1f / PlaneData.ATK_MAX * 0.632f + 0.368f;
         GameObject temp2 = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Atk/Add");
         // The overlay bar uses half the scale of the base bar. Atk 140 with AtkRatio 0.2 gives
         // 140*1.2*0.5/140 = 0.6.
-        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Atk * (1 + wingDat.AtkRatio)) * 0.5f / 140;
+        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Atk * (1 + wingDat.AtkRatio)) * 0.5f / PlaneData.ATK_MAX;
 
         temp = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Def");
-        temp.GetComponent<UISprite>().fillAmount = planeDat.Dep * 1f / 60 * 0.632f + 0.368f;
+        temp.GetComponent<UISprite>().fillAmount = planeDat.Dep * 1f / PlaneData.DEP_MAX * 0.632f + 0.368f;
         temp2 = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Def/Add");
         // This multiplies by the wing's AtkRatio for defence as well, so Def and Hp bonuses follow
         // the attack ratio.
-        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Dep * (1 + wingDat.AtkRatio)) * 0.5f / 60;
+        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Dep * (1 + wingDat.AtkRatio)) * 0.5f / PlaneData.DEP_MAX;
 
         temp = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Hp");
-        temp.GetComponent<UISprite>().fillAmount = planeDat.Hp * 1f / 545 * 0.632f + 0.368f;
+        temp.GetComponent<UISprite>().fillAmount = planeDat.Hp * 1f / PlaneData.HP_MAX * 0.632f + 0.368f;
         temp2 = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Hp/Add");
-        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Hp * (1 + wingDat.AtkRatio)) * 0.5f / 545;
+        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Hp * (1 + wingDat.AtkRatio)) * 0.5f / PlaneData.HP_MAX;
     }
 
     void SetChooseWingIconUnlock(int wingId, bool unlock, bool anmt) {
@@ -735,7 +735,7 @@ public partial class UI : GameContraler {
 
         // This sets the level bar instantly without a tween. It is also called after an animated
         // upgrade to settle the final value.
-        float amount = level / 5;
+        float amount = level / PlaneData.UPGRADE_MAX;
         UISprite sprite = bar.GetComponent<UISprite>();
         sprite.fillAmount = amount;
         haloBar.GetComponent<UISprite>().fillAmount = amount;

@@ -59,7 +59,7 @@ public partial class UI : GameContraler
                 {
                     // Upgrade level 5 is the cap; UpdatePlaneInfo uses the same value to show the
                     // max-level info.
-                    if (Player.PlaneDat.Upgrade >= 5)
+                    if (Player.PlaneDat.Upgrade >= PlaneData.UPGRADE_MAX)
                     {
                         break;
                     }
@@ -107,7 +107,7 @@ public partial class UI : GameContraler
                 }
             case "Full":
                 {
-                    if (Player.PlaneDat.Upgrade < 5)
+                    if (Player.PlaneDat.Upgrade < PlaneData.UPGRADE_MAX)
                     {
                         dragWindow.islock = true;
                         Tip.RootCamera.depth = 100;
@@ -358,7 +358,7 @@ public partial class UI : GameContraler
     private void UpdatePlaneInfo(int focus)
     {
         PlaneData data = Player.PlaneDat;
-        bool maxLevel = data.Upgrade == 5;
+        bool maxLevel = data.Upgrade == PlaneData.UPGRADE_MAX;
 
         GameObject info = GameObject.Find(OBJ_PLANE_INFO);
         UILabel infoLable = info.GetComponent<UILabel>();

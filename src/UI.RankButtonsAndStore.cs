@@ -199,19 +199,19 @@ public partial class UI : GameContraler
         SetUISprite(OBJ_EQUIP_NAME, planeName[Player.planeType]);
         UISprite uispr = GameObject.Find(OBJ_EQUIP_LEVEL).GetComponent<UISprite>();
         // Upgrade is shown out of 5 steps. Level 3 gives a fill of 0.6.
-        uispr.fillAmount = Player.PlaneDat.Upgrade * 1f / 5f;
+        uispr.fillAmount = Player.PlaneDat.Upgrade * 1f / PlaneData.UPGRADE_MAX;
         uispr = GameObject.Find("UI Root (3D)/Global/Equipment/Panel/Frame/Property/Atk").GetComponent<UISprite>();
         // Maps Atk from 0..140 onto a fill of 0.256..1, so the bar never looks empty. For example,
         // Atk 70 gives 0.5 * 0.744 + 0.256 = 0.628.
-        uispr.fillAmount = Player.PlaneDat.Atk * 1f / 140f * 0.744f + 0.256f;
+        uispr.fillAmount = Player.PlaneDat.Atk * 1f / PlaneData.ATK_MAX * 0.744f + 0.256f;
         GameObject.Find("UI Root (3D)/Global/Equipment/Panel/Frame/Property/Atk/Label").GetComponent<UILabel>().text = Player.PlaneDat.Atk + "/" + Player.PlaneDat.AtkMax;
         uispr = GameObject.Find("UI Root (3D)/Global/Equipment/Panel/Frame/Property/Def").GetComponent<UISprite>();
         // Same mapping with 60 as the full Def value. Dep 30 gives a fill of 0.628.
-        uispr.fillAmount = Player.PlaneDat.Dep * 1f / 60f * 0.744f + 0.256f;
+        uispr.fillAmount = Player.PlaneDat.Dep * 1f / PlaneData.DEP_MAX * 0.744f + 0.256f;
         GameObject.Find("UI Root (3D)/Global/Equipment/Panel/Frame/Property/Def/Label").GetComponent<UILabel>().text = Player.PlaneDat.Dep + "/" + Player.PlaneDat.DepMax;
         uispr = GameObject.Find("UI Root (3D)/Global/Equipment/Panel/Frame/Property/Hp").GetComponent<UISprite>();
         // Same mapping with 545 as the full Hp value.
-        uispr.fillAmount = Player.PlaneDat.Hp * 1f / 545f * 0.744f + 0.256f;
+        uispr.fillAmount = Player.PlaneDat.Hp * 1f / PlaneData.HP_MAX * 0.744f + 0.256f;
         GameObject.Find("UI Root (3D)/Global/Equipment/Panel/Frame/Property/Hp/Label").GetComponent<UILabel>().text = Player.PlaneDat.Hp + "/" + Player.PlaneDat.HpMax;
 
         //-----Wing
