@@ -271,7 +271,7 @@ public class MainScript : GameContraler
 
 	private void PreheatItem ()
 	{
-		Destroy (Item.AddItem (1, preheatPoint));
+		Destroy (Item.AddItem (Item.UPGRADER, preheatPoint));
 	}
 
 	private void PreheatEffect ()

@@ -231,10 +231,10 @@ public partial class UI : GameContraler {
     float shockRange = 0;//抖动范围
     Vector2 shockOffset = new Vector2(0, 0);//抖动偏移
     /// <summary>
-    /// The shake rectangle starts at the full 720 by 1280 design resolution, the same as planWidth
-    /// and planHeight below. Change them together or the shaken area will not cover the screen.
+    /// The shake rectangle starts at the full planWidth by planHeight design resolution, so the
+    /// shaken area covers the screen.
     /// </summary>
-    Rect shockRect = new Rect(0f, 0f, 720f, 1280f);
+    Rect shockRect = new Rect(0f, 0f, planWidth, planHeight);
 
     static Texture2D colorTexture;
     static Tip tip;

@@ -625,7 +625,7 @@ public partial class UI : GameContraler
         Index indexT = indexs[UI_Stage];
         Index indexBg = indexs[Trea_Click];
         DrawColor(Color.black * 0.5f);
-        GUI.BeginGroup(Element.GetRect(0, -1280 + planHeight * indexT.LackTime(), planWidth, planHeight));
+        GUI.BeginGroup(Element.GetRect(0, -planHeight + planHeight * indexT.LackTime(), planWidth, planHeight));
         GUI.skin = resourceLoader.Load<GUISkin>("Prefabs/Skin/", "treasure");
         GUI.Box(Element.GetRect(14, 382, 695, 473), string.Empty, "BG");
         GUI.Box(Element.GetRect(173, 309, 376, 125), string.Empty, "Frame");
