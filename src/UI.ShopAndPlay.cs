@@ -163,14 +163,14 @@ public partial class UI : GameContraler
     {
         // State 23 means the first gift (free) panel is open, and any other state means the paid
         // gift panel.
-        bool fg = Scene.state == Scene.ST_GIFT_FIRST;
-        string root = fg ? OBJ_FG : OBJ_GIFT;
+        bool isFirstGift = Scene.state == Scene.ST_GIFT_FIRST;
+        string root = isFirstGift ? OBJ_FG : OBJ_GIFT;
         UITweener tt = null;
         isTip = false;
         switch (button.name)
         {
             case "Button":
-                if (fg)
+                if (isFirstGift)
                 {
                     // The free first gift grants 10000 gold, two skills and two shields once, and
                     // GiftReceive records that it has been claimed.
