@@ -882,7 +882,7 @@ public partial class UI : GameContraler
     /// <summary>
     /// 若系统自动调用 则是不可点击 !only 6x
     /// </summary>
-    public static FixedTip InitMoumentTip(FixedTip.TipType type, System.Action<GameObject> listener, float time)
+    public static FixedTip InitTimedTip(FixedTip.TipType type, System.Action<GameObject> listener, float time)
     {
         FixedTip tip = FixedTip.AddFixedTip(type, listener);
         UITweener uie = UI.UIEffect(tip.GO, PanelEffectType.NumFadeIn, true, true);
@@ -932,7 +932,7 @@ public partial class UI : GameContraler
         me.isTextTip = true;
 		// The time passed in is not used; text tips always last 1.5 seconds.
 		time = 1.5f;
-		FixedTip tip = InitMoumentTip(type, null, time); 
+		FixedTip tip = InitTimedTip(type, null, time); 
         tip[FixedTip.TextStyle.Info].text = text;
     }
 
