@@ -99,8 +99,7 @@ public class UINumber : UIWidget
                 tempOffset += 10;
             }
         }
-        string numStr = prefix + (num + tempOffset) + postfix;
-        return numStr;
+        return prefix + (num + tempOffset) + postfix;
     }
 
     public string GetFormatNumber(string num)
