@@ -6,7 +6,7 @@ public partial class UI : GameContraler
     {
         if (!isWarning)
             return;
-        Index index = indexs[4];
+        Index index = indexs[Play_BossWaring];
         float waringTime = index.LackTime();
         // The flashing warning shows only while time remains and the index is not busy; PingPong
         // over 0.5 makes alpha go 0 to 0.5 and back every second.
@@ -66,8 +66,8 @@ public partial class UI : GameContraler
     }
     private void DrawBossName()
     {
-        Index innerIndex = indexs[1];
-        Index outerIndex = indexs[3];
+        Index innerIndex = indexs[Play_BossIcon];
+        Index outerIndex = indexs[Play_BossStay];
         if (innerIndex == null)
             return;
         float innerLack = innerIndex.LackTime();
@@ -174,19 +174,19 @@ public partial class UI : GameContraler
     
     public static void SetTestDriveOver()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Sound.Pause();
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeIn, true);
-        Scene.SetNextState(40);
+        Scene.SetNextState(Scene.ST_TESTDRIVEOVER);
     }
     private void closeTestDriveOver()
     {
-        MainScript.SetGameSpeed(1);
-        Sound.PlaySound((byte)7);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
+        Sound.PlaySound(Sound.SWISHOUT);
         UIEffect(GameObject.Find(OBJ_TESTDRIVEOVER), PanelEffectType.FadeOut, false);
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
         Sound.Continue();
-        Scene.SetNextState(3);
+        Scene.SetNextState(Scene.ST_PLAY);
     }
     private void TouchTestDriveOver(GameObject button)
     {
@@ -196,7 +196,7 @@ public partial class UI : GameContraler
                 MainScript.isTestDriving = false;
                 isShowTestDriveOver = false;
                 LvDecrease();
-                Sound.PlaySound((byte)0);
+                Sound.PlaySound(Sound.BUTTON);
                 closeTestDriveOver();
                 break;
             case "Button":
@@ -207,7 +207,7 @@ public partial class UI : GameContraler
                 // here, so each new press adds another set of callbacks on the shared linker.
                 AndroidLinker.me.onSuccess += () => 
                 {
-                    Sound.PlaySound((byte)(20));
+                    Sound.PlaySound(Sound.UNLOCK);
                     MonoBehaviour.print(">>>>>>>>>>>>>>>>>>>>>>=============================== testdriveover");
                     InitTextTip(FixedTip.TipType.TextTip, 2f, "解锁飞机 - 雷霄战神。");
                     closeTestDriveOver();
@@ -235,10 +235,10 @@ public partial class UI : GameContraler
 
     public static void SetTestdrive()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Sound.Pause();
         UIEffect(GameObject.Find(OBJ_TESTDRIVE), PanelEffectType.FadeIn, true);
-        Scene.SetNextState(25);
+        Scene.SetNextState(Scene.ST_TESTDRIVE);
         PlaneData data = Player.PlaneDat;
         GameObject atk = GameObject.Find("UI Root (3D)/Global/TestDrive/Panel/ProOld/Atk");
         atk.GetComponent<UILabel>().text = data.Atk.ToString();
@@ -253,14 +253,14 @@ public partial class UI : GameContraler
         switch (button.name)
         {
             case "Button":
-                Sound.PlaySound((byte)0);
-                MainScript.SetGameSpeed(1);
-                Sound.PlaySound((byte)7);
+                Sound.PlaySound(Sound.BUTTON);
+                MainScript.SetGameSpeed(MainScript.GS_NORMAL);
+                Sound.PlaySound(Sound.SWISHOUT);
                 UIEffect(GameObject.Find(OBJ_TESTDRIVE), PanelEffectType.FadeOut, false);
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeIn, true);
-                MainScript.SetGameSpeed(1);
+                MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                 Sound.Continue();
-                Scene.SetNextState(3);
+                Scene.SetNextState(Scene.ST_PLAY);
                 // The current plane is stored first, so leaving the test drive can put it back.
                 prePlaneType = Player.planeType;
                 Player.Instance.ChangeBody(2);
@@ -296,8 +296,8 @@ public partial class UI : GameContraler
     }
     private void InitEvementtip()
     {
-        indexs[13] = new Index(0, 0.5f);
-        indexs[11] = new Index(0, 0, 3, 0, 0.5f);
+        indexs[UI_Stage] = new Index(0, 0.5f);
+        indexs[Play_Unlock] = new Index(0, 0, 3, 0, 0.5f);
         tempCurve = resourceLoader.Load<GameObject>("Prefabs/UI/Tip/", "EvementCurve").GetComponent<Curve>().animationCurve;
     }
     private void FreeEvementtip()
@@ -306,7 +306,7 @@ public partial class UI : GameContraler
     }
     private void DrawEvementtip()
     {
-        Index indexTip = indexs[13];
+        Index indexTip = indexs[UI_Stage];
         float yTip = tempCurve.Evaluate(indexTip.LackTime());
         GUI.BeginGroup(Element.GetRect(0, planHeight * yTip - planHeight, planWidth, planHeight));
         Texture temp = resourceLoader.Load<Texture>("Prefabs/UI/Tip/", "cb");
@@ -321,13 +321,13 @@ public partial class UI : GameContraler
     }
     private void InitMidmenu()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Sound.Pause();
         GameObject.Find(OBJ_MIDMENU).SetActiveRecursively(true);
         GameObject.Find(OBJ_MIDMENU_BOTTOM).SetActiveRecursively(false);
         // Every tweener under the panel plays forward so the menu parts slide in together.
         Tools.CallAllCompenent<UITweener>(GameObject.Find(OBJ_MIDMENU_PANEL), (tweener) => { tweener.PlayForward(); });
-        Sound.PlaySound((byte)6);
+        Sound.PlaySound(Sound.SWISHIN);
         UpdateMidmenuButton(Sound.openMusic, Sound.openSound);
         UpdateMidmenuGift();
     }
@@ -347,12 +347,12 @@ public partial class UI : GameContraler
     private void FreeMidmenu()
     {
         GameObject.Find(OBJ_MIDMENU_PANEL).SetActiveRecursively(false);
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
     }
     private void initMask()
     {
-        // Integer division runs before the cast, so any remainder below 32 pixels is dropped.
-        v_fill = new Vector3((float)(Screen.width / 32), (float)(Screen.height / 32), 1);
+        // Integer division drops any remainder below 32 pixels.
+        v_fill = new Vector3(Screen.width / 32, Screen.height / 32, 1);
         hideMask();
     }
     private void showMask()
@@ -374,7 +374,7 @@ public partial class UI : GameContraler
         {
             GameObject.Find(OBJ_ABOUT).transform.localScale = Vector3.zero;
         }
-        Scene.SetState((byte)1);
+        Scene.SetState(Scene.ST_MENU);
         resetLock();
     }
     private void showAbout()
@@ -407,7 +407,7 @@ public partial class UI : GameContraler
                 gft = LoadUI("Gift");
                 UIEffect(gft, PanelEffectType.FadeIn, true);
                 isTip = true;
-                Scene.SetNextState(22);
+                Scene.SetNextState(Scene.ST_GIFT);
                 break;
             case "Icon2":
                 tipBase = InitTip(FixedTip.TipType.BuyShield, TouchTipOfBuyShield);
@@ -426,7 +426,7 @@ public partial class UI : GameContraler
                 {
                     FreeMidmenu();
                     Player.IsControl = true;
-                    Scene.SetNextState(18);
+                    Scene.SetNextState(Scene.ST_321GO);
                 }, true);
                 break;
             case "3":
@@ -442,7 +442,7 @@ public partial class UI : GameContraler
                 LeaveMidmenu(() =>
                 {
                     Record.Save();
-                    Scene.SetNextStateAfterLoading(2);
+                    Scene.SetNextStateAfterLoading(Scene.ST_RANK);
                     MainScript.me.Free(true);
                     FreeMidmenu();
                 });
@@ -458,7 +458,7 @@ public partial class UI : GameContraler
                 resetValueR();
                 LeaveMidmenu(() =>
                 {
-                    Scene.SetNextStateWithCloseEyes(3);
+                    Scene.SetNextStateWithCloseEyes(Scene.ST_PLAY);
                     MainScript.me.Restart();
                     FreeMidmenu();
                     Sound.Continue();
@@ -477,7 +477,7 @@ public partial class UI : GameContraler
                 clickScreen = false;
                 break;
         }
-        Sound.PlaySound((byte)(0));
+        Sound.PlaySound(Sound.BUTTON);
     }
     private void TouchMidmenuBottom(GameObject button)
     {
@@ -488,7 +488,7 @@ public partial class UI : GameContraler
 
     private void LeaveMidmenu(Action action)
     {
-        Sound.PlaySound((byte)7);
+        Sound.PlaySound(Sound.SWISHOUT);
         GameObject left = GameObject.Find(OBJ_MIDMENU_LEFT);
         left.GetComponent<UITweener>().PlayReverse();
         GameObject bg = GameObject.Find(OBJ_MIDMENU_BG);
@@ -504,7 +504,7 @@ public partial class UI : GameContraler
     }
     private void Init321Go()
     {
-        MainScript.SetGameSpeed(3);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         Player.CanControl = false;
         GameObject go = LoadUI("Countdown");
         UISpriteAnimation uisa = NGUITools.AddMissingComponent<UISpriteAnimation>(GameObject.Find("UI Root (3D)/Global/Countdown/Panel/Frame"));
@@ -549,7 +549,7 @@ public partial class UI : GameContraler
         tempSprite = null;
         tempInt = 0;
         Player.CanControl = true;
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
     }
 
     public void Free321Go()
@@ -562,9 +562,9 @@ public partial class UI : GameContraler
         Player.CanControl = true;
         SetPlaySkill(Player.skillNum);
         SetPlayShield(Player.shieldNum);
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         Sound.Continue();
-        Scene.state=(byte)3;
+        Scene.state=Scene.ST_PLAY;
         disRingHalo();
     }
     private void InitWin()
@@ -572,33 +572,33 @@ public partial class UI : GameContraler
         UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
         GameObject.Find(OBJ_WIN).SetActiveRecursively(true);
         // The victory screen holds for four seconds and then moves on to state 5.
-        indexs[12] = new Index(0f, 4f);
-        indexs[12].SetLast();
+        indexs[Play_Win] = new Index(0f, 4f);
+        indexs[Play_Win].SetLast();
         TweenPosition tween = GameObject.Find(OBJ_WIN_CENTER).GetComponent<TweenPosition>();
         EventDelegate.Add(tween.onFinished, () => 
         {
-            Sound.PlaySound((byte)13);
+            Sound.PlaySound(Sound.WIN);
         });
     }
     private void UpdateWin()
     {
-        Index index = indexs[12];
+        Index index = indexs[Play_Win];
         if (index.IsEnd())
         {
             index.End();
             UIEffect(GameObject.Find(OBJ_WIN), PanelEffectType.OutStage3, false);
-            Scene.SetNextState(5);
-            MainScript.SetGameSpeed(3);
+            Scene.SetNextState(Scene.ST_STATISTICS);
+            MainScript.SetGameSpeed(MainScript.GS_PAUSE);
         }
         index.ToChange(Time.deltaTime);
     }
     private void InitTreasure()
     {
-        indexs[13] = new Index(0, 0.5f);
-        indexs[0] = new Index(0, 0.5f);
-        indexs[0].SetDirection(false);
+        indexs[UI_Stage] = new Index(0, 0.5f);
+        indexs[Trea_Click] = new Index(0, 0.5f);
+        indexs[Trea_Click].SetDirection(false);
         // On rank 23 the gold count is cleared before the chest screen opens.
-        if (MainScript.gameRank == 23)
+        if (MainScript.gameRank == Rank.TEACH_RANK)
             MainScript.ThisRank.GoldCount = 0;
         UIEffect(GameObject.Find(OBJ_TREASURE), PanelEffectType.InStage4, true);
     }
@@ -610,7 +610,7 @@ public partial class UI : GameContraler
                 UITweener tween = UIEffect(GameObject.Find(OBJ_TREASURE), PanelEffectType.OutStage4, false);
                 EventDelegate.Add(tween.onFinished, () =>
                 {
-                    Scene.SetNextState(5);
+                    Scene.SetNextState(Scene.ST_STATISTICS);
                     GameObject.Destroy(GameObject.Find(OBJ_TREASURE));
                 });
                 break;
@@ -622,10 +622,10 @@ public partial class UI : GameContraler
 
     private void DrawTreasure()
     {
-        Index indexT = indexs[13];
-        Index indexBg = indexs[0];
+        Index indexT = indexs[UI_Stage];
+        Index indexBg = indexs[Trea_Click];
         DrawColor(Color.black * 0.5f);
-        GUI.BeginGroup(Element.GetRect(0, -1280 + planHeight * indexT.LackTime(), planWidth, planHeight));
+        GUI.BeginGroup(Element.GetRect(0, -planHeight + planHeight * indexT.LackTime(), planWidth, planHeight));
         GUI.skin = resourceLoader.Load<GUISkin>("Prefabs/Skin/", "treasure");
         GUI.Box(Element.GetRect(14, 382, 695, 473), string.Empty, "BG");
         GUI.Box(Element.GetRect(173, 309, 376, 125), string.Empty, "Frame");
@@ -634,7 +634,7 @@ public partial class UI : GameContraler
         {
             GUI.Box(Element.GetRect(173, 896, 376, -125), string.Empty, "Frame");
             if (GUI.Button(Element.GetRect(173, 771, 376, 125), string.Empty, "None"))
-                Scene.SetNextState(5);
+                Scene.SetNextState(Scene.ST_STATISTICS);
             GUI.Box(Element.GetRect(254, 816, 203, 60), string.Empty, "Button");
         }
         for (int i = 0; i < 6; i++)
@@ -719,9 +719,9 @@ public partial class UI : GameContraler
                     string temp;
                     // The sale button to turn on depends on which screen is open: state 12, state
                     // 11 or otherwise the rank screen.
-                    if (Scene.IsState(12))
+                    if (Scene.IsState(Scene.ST_CHOOSEWING))
                         temp = OBJ_WING_PUBLIC_TOP_FLASHSALE;
-                    else if (Scene.IsState(11))
+                    else if (Scene.IsState(Scene.ST_CHOOSEPLANE))
                         temp = OBJ_PLANE_PUBLIC_TOP_FLASHSALE;
                     else
                         temp = OBJ_RANK_PUBLIC_TOP_FLASHSALE;
@@ -770,7 +770,7 @@ public partial class UI : GameContraler
         if (sc)
             sc.Number = pre;
         Debug.Log("Upload success");
-        Scene.SetNextState(28);
+        Scene.SetNextState(Scene.ST_RANKUP);
     }
     public void UploadFail()
     {
@@ -780,7 +780,7 @@ public partial class UI : GameContraler
         // opens.
         GameObject go = LoadUI("Record");
         UIEffect(go, PanelEffectType.OutStage4, false);
-        Scene.SetState((byte)5);
+        Scene.SetState(Scene.ST_STATISTICS);
         Android.ShowRank();
         Debug.Log("Upload failed");
     }

@@ -99,8 +99,7 @@ public class UINumber : UIWidget
                 tempOffset += 10;
             }
         }
-        string numStr = prefix + (num + tempOffset) + postfix;
-        return numStr;
+        return prefix + (num + tempOffset) + postfix;
     }
 
     public string GetFormatNumber(string num)
@@ -185,7 +184,7 @@ public class UINumber : UIWidget
             case UIWidget.Pivot.Center:
                 // Integer halving, so an odd span leaves the row one unit off centre.
                 pos.x -= totalWidth / 2;
-                break; ;
+                break;
             default:
                 break;
         }

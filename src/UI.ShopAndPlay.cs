@@ -16,27 +16,27 @@ public partial class UI : GameContraler
                     UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                     UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                    Scene.SetNextState(24);
+                    Scene.SetNextState(Scene.ST_FLASHSALE);
                 }
                 break;
             case "Gift Left":
                 GameObject go = LoadUI("First Gift");
                 isTip = true;
                 UIEffect(go, PanelEffectType.FadeIn, true);
-                Scene.SetNextState(23);
+                Scene.SetNextState(Scene.ST_GIFT_FIRST);
                 break;
             case "Gift Right":
                 go = LoadUI("Gift");
                 isTip = true;
                 UIEffect(go, PanelEffectType.FadeIn, true);
-                Scene.SetNextState(22);
+                Scene.SetNextState(Scene.ST_GIFT);
                 break;
             case "X":
                 // The close button goes back to whichever screen opened the shop, using
                 // Scene.LastState.
                 switch (Scene.LastState)
                 {
-                    case 11:
+                    case Scene.ST_CHOOSEPLANE:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_PLANE), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
@@ -45,28 +45,28 @@ public partial class UI : GameContraler
                         if (dragWindow != null && keyBack)
                             OnReleasedPlaneWindow(dragWindow);
                         break;
-                    case 2:
+                    case Scene.ST_RANK:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_RANK), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                        Scene.SetNextState(2);
+                        Scene.SetNextState(Scene.ST_RANK);
                         break;
-                    case 21:
+                    case Scene.ST_LOTTERY:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                        Scene.SetNextState(21);
+                        Scene.SetNextState(Scene.ST_LOTTERY);
                         break;
-                    case 24:
+                    case Scene.ST_FLASHSALE:
                         UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
                         UIEffect(GameObject.Find(OBJ_FLASHSALE), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                         UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                        Scene.SetNextState(24);
+                        Scene.SetNextState(Scene.ST_FLASHSALE);
                         break;
-                    case 12:
+                    case Scene.ST_CHOOSEWING:
 					UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.OutStage3, false);
 					// Going back to the wing screen raises the tip camera depth so that screen
 					// draws above the rest.
@@ -84,7 +84,7 @@ public partial class UI : GameContraler
                 UIEffect(GameObject.Find(OBJ_LOTTERY), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                Scene.SetNextState(21);
+                Scene.SetNextState(Scene.ST_LOTTERY);
                 break;
             case "BuySkill":
                 // Buying a skill from the shop costs 10000 gold and a shield costs 8000. The same
@@ -163,14 +163,14 @@ public partial class UI : GameContraler
     {
         // State 23 means the first gift (free) panel is open, and any other state means the paid
         // gift panel.
-        bool fg = Scene.state == 23;
-        string root = fg ? OBJ_FG : OBJ_GIFT;
+        bool isFirstGift = Scene.state == Scene.ST_GIFT_FIRST;
+        string root = isFirstGift ? OBJ_FG : OBJ_GIFT;
         UITweener tt = null;
         isTip = false;
         switch (button.name)
         {
             case "Button":
-                if (fg)
+                if (isFirstGift)
                 {
                     // The free first gift grants 10000 gold, two skills and two shields once, and
                     // GiftReceive records that it has been claimed.
@@ -196,14 +196,14 @@ public partial class UI : GameContraler
                             // What gets refreshed after a purchase depends on the screen the gift
                             // was opened from: the shop (16), the rank screen (2) or the mid menu
                             // (4).
-                            if (Scene.IsState(16))
+                            if (Scene.IsState(Scene.ST_SHOP))
                                 UpdateShopGift();
-                            else if (Scene.IsState(2))
+                            else if (Scene.IsState(Scene.ST_RANK))
                             {
                                 if (!HasGift())
                                     Destroy(GameObject.Find(OBJ_RANK_GIFT));
                             }
-                            else if (Scene.IsState(4))
+                            else if (Scene.IsState(Scene.ST_MIDMENU))
                                 UpdateMidmenuGift();
                             InitTextTip(FixedTip.TipType.TextTip, 2.0f, "购买成功！");
                             Record.Gift2Visible = false;
@@ -267,13 +267,13 @@ public partial class UI : GameContraler
     {
         // The timer runs from 0 to 3 seconds with focus -1 and is marked last, so UpdateReady
         // begins at focus -1 when it ends.
-        indexs[0] = new Index(0f, 3f);
-        indexs[0].SetLast();
+        indexs[Play_Ready] = new Index(0f, 3f);
+        indexs[Play_Ready].SetLast();
         UIEffect(GameObject.Find(OBJ_READY), PanelEffectType.InStage4, true);
     }
     void UpdateReady()
     {
-        Index index = indexs[0];
+        Index index = indexs[Play_Ready];
         if (index.IsEnd())
         {
             switch (index.focus)
@@ -298,7 +298,7 @@ public partial class UI : GameContraler
                     {
                         Destroy(GameObject.Find(OBJ_GO));
                     }, true);
-                    Scene.state = 3;
+                    Scene.state = Scene.ST_PLAY;
                     index.End();
                     break;
             }
@@ -327,7 +327,7 @@ public partial class UI : GameContraler
         Player.timeCombo = 0;
         MainScript.ActionR = 0;
         isBoom = false;
-        isKb = false;
+        isAngerOn = false;
         killcnt = 0;
     }
 
@@ -365,9 +365,9 @@ public partial class UI : GameContraler
 
     void InitPlay()
     {
-        indexs = new Index[16];
-        indexs[13] = new Index(0, 0.5f);
-        indexs[12] = new Index(0f, 2f);
+        indexs = new Index[UI_Max];
+        indexs[UI_Stage] = new Index(0, 0.5f);
+        indexs[Play_Win] = new Index(0f, 2f);
 
         GameObject.Find(OBJ_PLAY).SetActiveRecursively(true);
         SetUISprite(OBJ_PLAY_ICON, "5-" + (Player.planeType + 1));
@@ -415,11 +415,11 @@ public partial class UI : GameContraler
                     // Each tick moves ActionR toward rateOffset * comboRate * (KillCount -
                     // killcnt), closing the whole gap in one step. At rank 0 with comboRate 1 and
                     // 3 new kills, ActionR goes from 0 to 5 * 3 * 1 = 15 in one tick.
-                    MainScript.ActionR += rateOffset * (MainScript.ThisRank.KillCount - killcnt - (float)MainScript.ActionR / (rateOffset * comboRate)) * comboRate;
+                    MainScript.ActionR += rateOffset * (MainScript.ThisRank.KillCount - killcnt - MainScript.ActionR / (rateOffset * comboRate)) * comboRate;
                 }
                 else if (!isBoom && MainScript.ActionR >= 10000)
                 {
-                    Sound.PlaySound((byte)20);
+                    Sound.PlaySound(Sound.UNLOCK);
                     isBoom = true;
                     haloRing.SetActiveRecursively(true);
                 }
@@ -464,7 +464,7 @@ public partial class UI : GameContraler
     }
     void TouchPlay(GameObject button)
     {
-        Sound.PlaySound((byte)0);
+        Sound.PlaySound(Sound.BUTTON);
         TouchPlay(button.name);
     }
 
@@ -484,10 +484,10 @@ public partial class UI : GameContraler
                 // Rage can be used only after the meter has armed it, and only once until the
                 // state is reset.
                 if (!isBoom) return;
-                if (isKb) return;
-                isKb = true;
+                if (isAngerOn) return;
+                isAngerOn = true;
 
-                Sound.PlayLooper(15 + Player.planeType);
+                Sound.PlayLooper(Sound.ANGER1 + Player.planeType);
 
                 UITweener tr;
                 GameObject go = GameObject.Find(OBJ_ANGERINTO);
@@ -531,14 +531,14 @@ public partial class UI : GameContraler
                     }
                     else
                     {
-                        MainScript.SetGameSpeed(3);
+                        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                         Player.CanControl = false;
                         Player.IsControl = false;
                         InitGoldTip(requireGold, () =>
                         {
                             Player.CanControl = true;
                             Player.IsControl = true;
-                            MainScript.SetGameSpeed(1);
+                            MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                             Record.Save();
                             AndroidLinker.me.isPay = false;
                             TouchPlay(buttonName);
@@ -614,14 +614,14 @@ public partial class UI : GameContraler
                     }
                     else
                     {
-                        MainScript.SetGameSpeed(3);
+                        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                         Player.CanControl = false;
                         Player.IsControl = false;
                         InitGoldTip(requireGold, () =>
                         {
                             Player.CanControl = true;
                             Player.IsControl = true;
-                            MainScript.SetGameSpeed(1);
+                            MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                             TouchPlay(buttonName);
                             AndroidLinker.me.isPay = false;
                             Record.Save();
@@ -665,7 +665,7 @@ public partial class UI : GameContraler
                         }
                     };
                     
-                    Sound.PlaySound((byte)18);
+                    Sound.PlaySound(Sound.SHIELD);
                     MainScript.me.role.SetShield(true);
                 }
                 Record.Save();
@@ -673,30 +673,30 @@ public partial class UI : GameContraler
                 break;
             case "Button Stop":
                 // Pausing is allowed only during play state 3 with stagePhase 3.
-                if (Player.stagePhase == 3 && Scene.IsState(3))
+                if (Player.stagePhase == 3 && Scene.IsState(Scene.ST_PLAY))
                     showGameMenu();
                 break;
         }
     }
 	void showGameMenu() {
-	    Sound.PlaySound((byte)7);
-	    Sound.PlaySound((byte)6);
+	    Sound.PlaySound(Sound.SWISHOUT);
+	    Sound.PlaySound(Sound.SWISHIN);
 	    Player.IsControl = false;
 	    UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
-	    Scene.SetNextState(4);
+	    Scene.SetNextState(Scene.ST_MIDMENU);
 	}
 
     void DrawPlay()
     {
         Player player = Player.Instance;
         // Nothing is drawn outside play or before the player has a life.
-        if (!Scene.IsState(3) || !player || player.life == null) return;
+        if (!Scene.IsState(Scene.ST_PLAY) || !player || player.life == null) return;
         DrawPlayerHurt();
         if (!IsChangeBoss)
         {
             if (MainScript.me.boss.Count > 0)
             {
-                // Kept: the bar is hidden when a limb empties, and Find does not return a hidden object.
+                // Found once, as the bar is hidden when a limb empties and Find skips hidden objects.
                 if (!bossHpGo) bossHpGo = GameObject.Find(OBJ_BOSSHP);
                 Limb limb = MainScript.me.boss[0].GetEnabledLimbScript();
                 if (limb)
@@ -809,9 +809,9 @@ public partial class UI : GameContraler
     {
         // A new hurt flash starts only when none is running or the current one is on its last leg,
         // so repeated hits do not restart it.
-        if (indexs[9] == null || indexs[9].IsLast)
+        if (indexs[Play_PlayerHurt] == null || indexs[Play_PlayerHurt].IsLast)
         {
-            indexs[9] = new Index(0f, 1f);
+            indexs[Play_PlayerHurt] = new Index(0f, 1f);
         }
     }
 
@@ -839,17 +839,17 @@ public partial class UI : GameContraler
 
     void FreePlayerHurt()
     {
-        indexs[9] = null;
+        indexs[Play_PlayerHurt] = null;
     }
 
     void DrawPlayerHurt()
     {
-        Index index = indexs[9];
+        Index index = indexs[Play_PlayerHurt];
         if (index == null) return;
 
         // The hurt overlay scales with the remaining time, from 1.5 at the start down to 1.
         tempRect = Element.GetScaleRect(index.SurplusTime() * 0.5f + 1, 0, 0, planWidth, planHeight);
-        GUI.Box(tempRect, string.Empty, (GUIStyle)"Hurt");
+        GUI.Box(tempRect, string.Empty, "Hurt");
         
         if (index.IsBusy() && !index.IsLast)
         {
@@ -875,7 +875,7 @@ public partial class UI : GameContraler
 
     void FreeChallengePhaseInfo()
     {
-        indexs[8] = null;
+        indexs[Play_Challenge_Phase] = null;
         InitBossName();
     }
     public bool IsChangeBoss
@@ -896,9 +896,9 @@ public partial class UI : GameContraler
         Player.CanControl = false;
         player.MoveToMiddle();
         IsChangeBoss = true;
-        indexs[5] = new Index(0, 0.5f);
-        indexs[6] = new Index(0f, 6f, 1f);
-        indexs[6].SetLast();
+        indexs[Play_CB_Mask] = new Index(0, 0.5f);
+        indexs[Play_CB_Clock] = new Index(0f, 6f, 1f);
+        indexs[Play_CB_Clock].SetLast();
         SecurityCamera.currentScript.MoveTowards(new Vector3(0, 40, -10), 2.0f);
         return;
     }
@@ -916,21 +916,21 @@ public partial class UI : GameContraler
     {
         // The warning is raised once. Later calls are ignored until FreeWarning clears the flag.
         if (me.isWarning) return;
-        indexs[4] = new Index(0f, 5f, 0f);
-        indexs[4].SetLastDirection(true);
+        indexs[Play_BossWaring] = new Index(0f, 5f, 0f);
+        indexs[Play_BossWaring].SetLastDirection(true);
         Player.IsControl = false;
         me.isWarning = true;
-        Sound.PlaySound((byte)9);
+        Sound.PlaySound(Sound.WARING);
     }
     public static bool IsWaringEnd()
     {
-        return indexs[1] != null && indexs[1].IsEnd();
+        return indexs[Play_BossIcon] != null && indexs[Play_BossIcon].IsEnd();
     }
     public static void SetWaringEnd()
     {
         FreeWarning();
-        // indexs[1] must already exist here, or End is called on null.
-        indexs[1].End();
+        // indexs[Play_BossIcon] must already exist here, or End is called on null.
+        indexs[Play_BossIcon].End();
     }
     public static void FreeWarning()
     {

@@ -14,7 +14,7 @@ public partial class UI : GameContraler
         // The loop stops at the first pack with GOLDS[i] >= needGold. If no pack is large enough,
         // buyIndex is left on the last pack. For example, with packs of 10000, 30000 and 60000, a
         // needGold of 25000 picks index 1. A GOLDS array with no entries leaves buyIndex at 0, and
-        // line 48 then indexes past the end.
+        // tip.Number then indexes past the end.
         for (int i = 0; i < Android.GOLDS.Length; i++)
         {
             buyIndex = i;
@@ -75,7 +75,7 @@ public partial class UI : GameContraler
         // Touches are ignored while a payment is pending.
         if (AndroidLinker.me.isPay) return;
 
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         switch (buttonName)
         {
             case "Confirm":
@@ -149,14 +149,14 @@ public partial class UI : GameContraler
                 Tip.RootCamera.depth = 0;
                 break;
             case "X":
-                // Closing with X gives control back to the player. Game speed is reset to 1 only
+                // Closing with X gives control back to the player. Game speed is reset to normal only
                 // during play, so menus keep their own speed.
                 Player.CanControl = true;
                 Player.IsControl = true;
                 FreeTip(FixedTip.TipType.BuyGold);
                 Tip.RootCamera.depth = 0;
                 if (Scene.IsState(Scene.ST_PLAY))
-                    MainScript.SetGameSpeed(1);
+                    MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                 break;
         }
     }
@@ -254,7 +254,7 @@ public partial class UI : GameContraler
                 AndroidLinker.me.onSuccess += () =>
                 {
                     FreeTipRelive(FixedTip.TipType.BuyRelivePackage);
-                    MainScript.SetGameSpeed(1);
+                    MainScript.SetGameSpeed(MainScript.GS_NORMAL);
                     SetPlaySkill(Player.skillNum);
                     SetPlayShield(Player.shieldNum);
                     // isPay is cleared last, after the revive UI has been refreshed with the new
@@ -276,7 +276,7 @@ public partial class UI : GameContraler
                 // The single-revive tip replaces the package tip. Its icon index is planeType + 1.
                 FixedTip tip = InitTipRelive(FixedTip.TipType.BuyRelive, TouchTipOfBuyRelive);
                 tip.Info = gameText["立即复活", 2];
-                tip.Icon = tip.Icon = "icon" + (Player.planeType + 1);
+                tip.Icon = "icon" + (Player.planeType + 1);
                 break;
         }
     }
@@ -289,7 +289,7 @@ public partial class UI : GameContraler
     {
         FreeTipRelive(FixedTip.TipType.BuyRelive);
         MainScript.me.role.Bring();
-        MainScript.SetGameSpeed(1);
+        MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         AndroidLinker.me.isPay = false;
     }
 
@@ -317,9 +317,9 @@ public partial class UI : GameContraler
                 FreeTipRelive(FixedTip.TipType.BuyRelive);
                 UIEffect(GameObject.Find(OBJ_PLAY), PanelEffectType.FadeOut, false);
                 // Declining the revive ends the run. Play fades out, the next state is Statistics,
-                // and speed 3 hurries out whatever is still on screen.
+                // and the game is paused behind it.
                 Scene.SetNextState(Scene.ST_STATISTICS);
-                MainScript.SetGameSpeed(3);
+                MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                 break;
         }
     }
@@ -501,7 +501,7 @@ public partial class UI : GameContraler
     /// This routes a touch to the current scene state in the same way as OnButtonClick, but it
     /// skips the click-lock check.
     /// </summary>
-    private void obc(GameObject button)
+    private void RouteButtonClick(GameObject button)
     {
         if (AndroidLinker.me.isPay) return;
 
@@ -825,9 +825,9 @@ public partial class UI : GameContraler
     {
         GUI.skin = skin[2];
 
-        Index dialog = indexs[13];
-        Index back = indexs[0];
-        Index gift = indexs[1];
+        Index dialog = indexs[UI_Stage];
+        Index back = indexs[Daily_Frame];
+        Index gift = indexs[Daily_RewardGold];
 
         tempRect = Element.GetRect(659 * dialog.LackTime(), 464 * dialog.LackTime(), 30, 444, 659, 464);
         GUI.Box(tempRect, string.Empty, "BG");
@@ -836,7 +836,7 @@ public partial class UI : GameContraler
         if (dialog.IsEnd())
         {
             dialog.End();
-            Scene.SetNextState(1);
+            Scene.SetNextState(Scene.ST_MENU);
         }
 
         if (!dialog.IsBusy()) return;
@@ -937,7 +937,7 @@ public partial class UI : GameContraler
         DateTime yesterday = DateTime.Today;
         int comboDay = GetReceiveComboDay(yesterday);
 
-        string str = string.Empty; ;
+        string str = string.Empty;
         switch (comboDay)
         {
             case 0:
@@ -989,7 +989,7 @@ public partial class UI : GameContraler
     /// </summary>
     bool IsReceive(DateTime dateTime)
     {
-        return !string.IsNullOrEmpty(PlayerPrefs.GetString("Daily|" + dateTime, null)); ;
+        return !string.IsNullOrEmpty(PlayerPrefs.GetString("Daily|" + dateTime, null));
     }
 
     /// <summary>

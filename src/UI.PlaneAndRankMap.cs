@@ -11,7 +11,7 @@ public partial class UI : GameContraler
     /// </summary>
     private void TouchPlane(string buttonName)
     {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         switch (buttonName)
         {
             case "X":
@@ -59,7 +59,7 @@ public partial class UI : GameContraler
                 {
                     // Upgrade level 5 is the cap; UpdatePlaneInfo uses the same value to show the
                     // max-level info.
-                    if (Player.PlaneDat.Upgrade >= 5)
+                    if (Player.PlaneDat.Upgrade >= PlaneData.UPGRADE_MAX)
                     {
                         break;
                     }
@@ -75,7 +75,7 @@ public partial class UI : GameContraler
                         closePlaneWizard();
                         dragWindow.islock = true;
                         tempButton.collider.enabled = false;
-                        Sound.PlaySound(19);
+                        Sound.PlaySound(Sound.UPGRADE);
                         // During a level the upgrade is applied directly through Player. Elsewhere
                         // it is animated, and isUpgrade stays set until that animation ends.
                         if (Scene.IsState(Scene.ST_PLAY))
@@ -107,7 +107,7 @@ public partial class UI : GameContraler
                 }
             case "Full":
                 {
-                    if (Player.PlaneDat.Upgrade < 5)
+                    if (Player.PlaneDat.Upgrade < PlaneData.UPGRADE_MAX)
                     {
                         dragWindow.islock = true;
                         Tip.RootCamera.depth = 100;
@@ -167,7 +167,7 @@ public partial class UI : GameContraler
                     GameObject planeGroups = GameObject.Find(OBJ_PLANE_GROUPS);
                     // While the plane group still has an iTween running, the press is dropped. The
                     // early return also skips the break, which has no effect here.
-                    if ((bool)planeGroups.GetComponent<iTween>())
+                    if (planeGroups.GetComponent<iTween>())
                     {
                         return;
                     }
@@ -177,7 +177,7 @@ public partial class UI : GameContraler
             case "Right":
                 {
                     GameObject planeGroups = GameObject.Find(OBJ_PLANE_GROUPS);
-                    if ((bool)planeGroups.GetComponent<iTween>())
+                    if (planeGroups.GetComponent<iTween>())
                     {
                         return;
                     }
@@ -251,7 +251,7 @@ public partial class UI : GameContraler
         }
         if (MainScript.playerWizardPlaneToggle)
             showOnce = true;
-        Sound.PlaySound(22);
+        Sound.PlaySound(Sound.SELECT);
         int nextIndex = window.Index.next;
 
         int offset = GetIndexWithMiddle(nextIndex, 3) * this.planeOffAngle;
@@ -302,7 +302,7 @@ public partial class UI : GameContraler
 
         // Planes that are not focused slide back to z 5, stop spinning and turn to a fixed pose.
         // The focused plane comes forward to z 13.15 and spins.
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < MainScript.PLANEMAX; ++i)
         {
             if (i == nextIndex)
             {
@@ -319,7 +319,7 @@ public partial class UI : GameContraler
         g.GetComponent<Rotate>().enabled = true;
 
         this.UpdatePlaneInfo(nextIndex);
-        for (int i = 0; i < 3; ++i)
+        for (int i = 0; i < MainScript.PLANEMAX; ++i)
         {
             if (i == nextIndex)
             {
@@ -358,7 +358,7 @@ public partial class UI : GameContraler
     private void UpdatePlaneInfo(int focus)
     {
         PlaneData data = Player.PlaneDat;
-        bool maxLevel = data.Upgrade == 5;
+        bool maxLevel = data.Upgrade == PlaneData.UPGRADE_MAX;
 
         GameObject info = GameObject.Find(OBJ_PLANE_INFO);
         UILabel infoLable = info.GetComponent<UILabel>();
@@ -433,8 +433,8 @@ public partial class UI : GameContraler
     /// </summary>
     internal void ClickChooseButton(byte nextState, bool lastDirection)
     {
-        Sound.PlaySound(0);
-        Index index = indexs[13];
+        Sound.PlaySound(Sound.BUTTON);
+        Index index = indexs[UI_Stage];
         index.focus = nextState;
         if (lastDirection)
         {
@@ -756,7 +756,7 @@ public partial class UI : GameContraler
                     // played.
                     if (tempRank.UnlockAnmt)
                     {
-                        ((UISprite)bottom.GetComponent<UISprite>()).spriteName = "anmt_unlock_65";
+                        bottom.GetComponent<UISprite>().spriteName = "anmt_unlock_65";
                     }
                     else
                     {

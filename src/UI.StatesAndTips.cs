@@ -110,7 +110,7 @@ public partial class UI : GameContraler
     {
         // Both locks must be clear. They are set below and cleared only by resetLock, by a closing
         // tip, or in the Daily branch, so a second back press during a transition is ignored.
-        if (!keyBack && !clickScreen && keyBack == false)
+        if (!keyBack && !clickScreen)
         {
             List<UIEventListener> xbt = new List<UIEventListener>();
             GameObject obj = GameObject.Find("UI Root (3D)");
@@ -229,7 +229,7 @@ public partial class UI : GameContraler
                 }
                 else if(xbt.Count > 0)
                 {
-                    obc(xbt[0].gameObject);
+                    RouteButtonClick(xbt[0].gameObject);
                 }
             }
         }
@@ -355,7 +355,6 @@ public partial class UI : GameContraler
     /// </summary>
     bool CheckTeachStart(Course.CourseName courseName)
     {
-        bool rt = false;
         switch (courseName)
         {
             case Course.CourseName.Anger:
@@ -374,10 +373,9 @@ public partial class UI : GameContraler
                 // Index 13 is the animation the choose screen uses; the plane step starts while it
                 // runs, and the wing step also waits until the main camera has no iTween moving
                 // it.
-                Index i = indexs[13];
-                return i.IsBusy();
+                return indexs[UI_Stage].IsBusy();
             case Course.CourseName.ChooseWing:
-                return indexs[13].IsBusy() && !Camera.main.GetComponent<iTween>();
+                return indexs[UI_Stage].IsBusy() && !Camera.main.GetComponent<iTween>();
 			case Course.CourseName.UpgradeFrame:
 				return true;
             case Course.CourseName.Wing2Rank:
@@ -396,7 +394,7 @@ public partial class UI : GameContraler
                 return dragWindow != null && dragWindow.Index.focus == 1;
             
         }
-        return rt;
+        return false;
     }
     void TeachGUI(Course course) 
     {
@@ -676,9 +674,9 @@ public partial class UI : GameContraler
 			Scene.state = Scene.LastState;
 		}
 		// Game speed goes back to normal unless the pause menu is showing.
-		if (MainScript.speedLevel != 1 && Scene.state != Scene.ST_MIDMENU)
+		if (MainScript.speedLevel != MainScript.GS_NORMAL && Scene.state != Scene.ST_MIDMENU)
 		{
-			MainScript.SetGameSpeed(1);
+			MainScript.SetGameSpeed(MainScript.GS_NORMAL);
 		}
 		resourceLoader.Free("Prefabs/UI/Tip/");
 	}
@@ -700,7 +698,7 @@ public partial class UI : GameContraler
 			FreePaypoint();
 			// indexs must have room for 13 or more entries here; the new timer at slot 13 restarts
 			// the choose screen animation.
-			indexs[13] = new Index(0,0.5f);
+			indexs[UI_Stage] = new Index(0,0.5f);
 			AndroidLinker.me.SendFaild(AndroidLinker.thisMsgId);
         }
         Texture2D t;
@@ -715,7 +713,7 @@ public partial class UI : GameContraler
         if (GUI.Button(tempRect, "", "None"))
         {
 			FreePaypoint();
-			indexs[13] = new Index(0, 0.5f);
+			indexs[UI_Stage] = new Index(0, 0.5f);
 			AndroidLinker.me.SendMessage(AndroidLinker.thisMsgId);
         }
         if (drawButtons)
@@ -764,7 +762,7 @@ public partial class UI : GameContraler
         tempRect = Element.GetRect(461, 1148, 239, 112);
         if (GUI.Button(tempRect, "", "Button"))
         {
-            Sound.PlaySound(0);
+            Sound.PlaySound(Sound.BUTTON);
             Scene.SetNextState(Scene.ST_MENU);
         }
         tempRect = Element.GetRect(211, 68, tempRect);
@@ -868,11 +866,11 @@ public partial class UI : GameContraler
     internal static void FreeTip()
     {
         if (player == null) { return; }
-        // Speed is reset only from level 3, and not while paused or counting down, where speed is
+        // Speed is reset only from GS_PAUSE, and not in the mid menu or the countdown, where speed is
         // set elsewhere.
-        if (MainScript.speedLevel == 3 && !Scene.IsState(Scene.ST_MIDMENU) && !Scene.IsState(Scene.ST_321GO))
+        if (MainScript.speedLevel == MainScript.GS_PAUSE && !Scene.IsState(Scene.ST_MIDMENU) && !Scene.IsState(Scene.ST_321GO))
         {
-            MainScript.SetGameSpeed(1);
+            MainScript.SetGameSpeed(MainScript.GS_NORMAL);
         }
         // During the countdown control stays off until the game starts.
         if (!Scene.IsState(Scene.ST_321GO))
@@ -884,7 +882,7 @@ public partial class UI : GameContraler
     /// <summary>
     /// 若系统自动调用 则是不可点击 !only 6x
     /// </summary>
-    public static FixedTip InitMoumentTip(FixedTip.TipType type, System.Action<GameObject> listener, float time)
+    public static FixedTip InitTimedTip(FixedTip.TipType type, System.Action<GameObject> listener, float time)
     {
         FixedTip tip = FixedTip.AddFixedTip(type, listener);
         UITweener uie = UI.UIEffect(tip.GO, PanelEffectType.NumFadeIn, true, true);
@@ -934,7 +932,7 @@ public partial class UI : GameContraler
         me.isTextTip = true;
 		// The time passed in is not used; text tips always last 1.5 seconds.
 		time = 1.5f;
-		FixedTip tip = InitMoumentTip(type, null, time); 
+		FixedTip tip = InitTimedTip(type, null, time); 
         tip[FixedTip.TextStyle.Info].text = text;
     }
 

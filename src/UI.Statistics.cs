@@ -9,7 +9,7 @@ public partial class UI : GameContraler
 {
     void TouchRecord(GameObject button)
     {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         switch(button.name)
         {
             case "Upload":
@@ -21,8 +21,8 @@ public partial class UI : GameContraler
                 UIEffect(uii, PanelEffectType.OutStage4, false);
                 GameObject ui_ = LoadUI("Statistics");
                 UIEffect(ui_, PanelEffectType.InStage4, true);
-                Scene.SetNextState(5);
-                MainScript.SetGameSpeed(3);
+                Scene.SetNextState(Scene.ST_STATISTICS);
+                MainScript.SetGameSpeed(MainScript.GS_PAUSE);
                 clickScreen = false;
                 keyBack = false;
                 break;
@@ -36,8 +36,8 @@ public partial class UI : GameContraler
         Android.ShowRank();
         GameObject ui_ = LoadUI("Statistics");
         UIEffect(ui_, PanelEffectType.InStage4, true);
-        Scene.SetNextState(5);
-        MainScript.SetGameSpeed(3);
+        Scene.SetNextState(Scene.ST_STATISTICS);
+        MainScript.SetGameSpeed(MainScript.GS_PAUSE);
     }
     
     int GetStatisticsScore(int source)
@@ -135,9 +135,9 @@ public partial class UI : GameContraler
     /// <summary>
     /// Returns true only when none of wings 1-4 is unlocked. Wing 0 is not checked.
     /// </summary>
-    public bool getWings()
+    public bool NeedsWingWizard()
     {
-        for (int i = 1; i < 5; i++)
+        for (int i = 1; i < MainScript.WINGMAX; i++)
         {
             if (Data.WingDatas[i].Unlock)
                 return false;
@@ -149,10 +149,10 @@ public partial class UI : GameContraler
     /// Returns true only when planes 1 and 2 are both locked and the current plane has no upgrade.
     /// That state is the condition for showing the plane tutorial.
     /// </summary>
-    public bool getPlanes()
+    public bool NeedsPlaneWizard()
     {
         bool result = false;
-        for (int i = 1; i < 3; i++)
+        for (int i = 1; i < MainScript.PLANEMAX; i++)
         {
             if (MainScript.IsUnlockPlane(i))
             {
@@ -174,7 +174,7 @@ public partial class UI : GameContraler
         {
             if (!MainScript.playerWizardPlane)
             {
-                if (!getPlanes())
+                if (!NeedsPlaneWizard())
                 {
                     MainScript.playerWizardPlane = true;
                     MainScript.playerWizardPlaneToggle = false;
@@ -197,7 +197,7 @@ public partial class UI : GameContraler
         {
             if (!MainScript.playerWizardWing)
             {
-                if (!getWings())
+                if (!NeedsWingWizard())
                 {
                     MainScript.playerWizardWing = true;
                     MainScript.playerWizardWingToggle = false;
@@ -225,13 +225,13 @@ public partial class UI : GameContraler
 
         MainScript.ActionR = 0;
         isBoom = false;
-        isKb = false;
+        isAngerOn = false;
         GameObject background = LoadUI("Statistics", "UI Root (3D)/Global/Back Ground", "NGUI/Back Ground/");
         UIEffect(background, PanelEffectType.BackgroundFadeIn, true);
         UIEffect(ui, PanelEffectType.InStage4, true);
         Sound.Pause();
 
-        if (MainScript.gameRank == 23)
+        if (MainScript.gameRank == Rank.TEACH_RANK)
         {
             InitStatisticsUnlocks();
 
@@ -284,11 +284,11 @@ public partial class UI : GameContraler
             Record.SaveGiftWizard();
         }
         initWizard(rank);
-        Sound.PlaySound(6);
+        Sound.PlaySound(Sound.SWISHIN);
 
         // Unlocks reach two ranks past the one just played, clamped to 1..25. Math.Max keeps
         // replaying an early rank from lowering progress already made.
-        MainScript.unlockRank = Math.Max(MainScript.unlockRank, Mathf.Clamp(MainScript.gameRank + 2, 1, 25));
+        MainScript.unlockRank = Math.Max(MainScript.unlockRank, Mathf.Clamp(MainScript.gameRank + 2, 1, Rank.RANKMAX));
         int score = GetStatisticsScore(rank.Score);
         int gold = GetGoldFromScore(score);
         Debug.Log("(MainScript.Score:" + MainScript.Score + "  >>>>>>>>>>>>>>>>>>>>>>>>><<<<<<<<<<<<<<<<<<<<<<<<<  rank.Score:" + rank.Score);
@@ -330,7 +330,7 @@ public partial class UI : GameContraler
                     UIEffect(ui, PanelEffectType.OutStage4, false);
                     GameObject newrecord = LoadUI("Record");
                     UIEffect(newrecord, PanelEffectType.InStage4, true);
-                    Scene.SetNextState(27);
+                    Scene.SetNextState(Scene.ST_RECORD);
                     moneyShow = true;
                 }
             }, true);
@@ -349,7 +349,7 @@ public partial class UI : GameContraler
         TweenTime tweener = label.GetComponent<TweenTime>();
         if (!tweener)
         {
-            Sound.PlaySound(21);
+            Sound.PlaySound(Sound.STATISTICS);
             tweener = label.gameObject.AddComponent<TweenTime>();
         }
         tweener.duration = 1.5f;
@@ -482,7 +482,7 @@ public partial class UI : GameContraler
                         Player.planeType = prePlaneType;
                     }
                     Debug.Log("#############################################  to rank money:" + MainScript.money);
-                    StatisticsToOther(2);
+                    StatisticsToOther(Scene.ST_RANK);
                     break;
                 case "Plane":
                     if (!MainScript.IsUnlockPlane(2) && Player.planeType == 2)
@@ -490,7 +490,7 @@ public partial class UI : GameContraler
                         Player.planeType = prePlaneType;
                     }
                     isStartPlane = true;
-                    StatisticsToOther(11);
+                    StatisticsToOther(Scene.ST_CHOOSEPLANE);
                     break;
                 case "Restart":
                     if (!MainScript.IsUnlockPlane(2) && Player.planeType == 2)
@@ -508,7 +508,7 @@ public partial class UI : GameContraler
                     GameObject ui = LoadUI("Gift");
                     UIEffect(ui, PanelEffectType.FadeIn, true);
                     UIEffect(GameObject.Find(OBJ_MASK), PanelEffectType.FadeIn, true);
-                    Scene.SetNextState(22);
+                    Scene.SetNextState(Scene.ST_GIFT);
                     break;
                 case "Button Forward":
                     int focus;
@@ -537,7 +537,7 @@ public partial class UI : GameContraler
     #region 统计界面新手指导
     void InitStatisticsUnlocks()
     {
-        indexs[11] = new Index(0, 0, 3, 0, 0.5f);
+        indexs[Play_Unlock] = new Index(0, 0, 3, 0, 0.5f);
     }
 
     void FreeStatisticsUnlocks()
@@ -547,7 +547,7 @@ public partial class UI : GameContraler
 
     void DrawStatisticsUnlocks()
     {
-        Index index = indexs[11];
+        Index index = indexs[Play_Unlock];
 
         if (index == null) return;
         // LackTime drives the horizontal offset, so the image slides in and out as the index
@@ -574,8 +574,8 @@ public partial class UI : GameContraler
             // stops drawing, and the state moves on.
             if (++index.focus >= tutorialImgs.Length)
             {
-                indexs[11] = null;
-                Scene.SetNextState(5);
+                indexs[Play_Unlock] = null;
+                Scene.SetNextState(Scene.ST_STATISTICS);
             }
             else index.SetDirection(true);
         }
@@ -592,25 +592,25 @@ public partial class UI : GameContraler
             case 1:
                 // Clamped so the next rank never passes the last story rank.
                 MainScript.gameRank = Mathf.Clamp(MainScript.gameRank + 1, 0, Rank.STORY_RANKMAX - 1);
-                Scene.SetNextStateWithCloseEyes(3);
+                Scene.SetNextStateWithCloseEyes(Scene.ST_PLAY);
                 MainScript.me.Restart();
                 FreeStatistics();
                 break;
             case 2:
-                Scene.SetNextStateWithCloseEyes(3);
+                Scene.SetNextStateWithCloseEyes(Scene.ST_PLAY);
                 MainScript.me.Restart();
                 FreeStatistics();
                 Sound.Continue();
                 break;
 
             case 3:
-                StatisticsToOther(2);
+                StatisticsToOther(Scene.ST_RANK);
                 break;
             case 4:
-                StatisticsToOther(11);
+                StatisticsToOther(Scene.ST_CHOOSEPLANE);
                 break;
             case 5:
-                StatisticsToOther(1);
+                StatisticsToOther(Scene.ST_MENU);
                 break;
         }
     }
@@ -678,7 +678,7 @@ public partial class UI : GameContraler
     {
         if (dragWindow != null && dragWindow.Released())
         {
-            Sound.PlaySound(7);
+            Sound.PlaySound(Sound.SWISHOUT);
         }
     }
 
@@ -688,29 +688,27 @@ public partial class UI : GameContraler
         // reused, and a missing child is added as a new sprite.
         string text = num + string.Empty;
         int length = text.Length;
-        int x = imgWidth;
-        int y = imgHeight;
 
         int childs = go.transform.childCount;
         for (int i = 0; i < length; ++i)
         {
-            UISprite num_9 = null;
-            string index = text.Substring(i, 1);
+            UISprite digitSprite = null;
+            string digit = text.Substring(i, 1);
             if (i >= childs)
             {
-                num_9 = NGUITools.AddSprite(go, atlas,
-                    name + index + "l");
-                num_9.width = x;
-                num_9.height = y;
+                digitSprite = NGUITools.AddSprite(go, atlas,
+                    name + digit + "l");
+                digitSprite.width = imgWidth;
+                digitSprite.height = imgHeight;
             }
             else
             {
-                num_9 = go.transform.GetChild(i).GetComponent<UISprite>();
-                num_9.spriteName = name + index + "l";
+                digitSprite = go.transform.GetChild(i).GetComponent<UISprite>();
+                digitSprite.spriteName = name + digit + "l";
             }
             // Centres the digits around 0. Example: 3 digits at width 20 sit at -20, 0 and 20.
             // Extra old children beyond the length are left as they were.
-            num_9.transform.localPosition = (float)((i * x) - ((length - 1) * x / 2)) * Vector3.right;
+            digitSprite.transform.localPosition = ((i * imgWidth) - ((length - 1) * imgWidth / 2)) * Vector3.right;
         }
     }
 

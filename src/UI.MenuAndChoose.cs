@@ -8,10 +8,10 @@ public partial class UI : GameContraler {
 
     //菜单触摸事件
     void TouchMenu(GameObject gameObject) {
-        Sound.PlaySound(0);
+        Sound.PlaySound(Sound.BUTTON);
         switch (gameObject.name) {
             case "Start":
-                Sound.PlaySound(7);
+                Sound.PlaySound(Sound.SWISHOUT);
                 ChangeScreenBackground(UI.ScreenBackground.Rank, PanelEffectType.BackgroundFadeIn, PanelEffectType.BackgroundFadeOut);
                 UIEffect(GameObject.Find(OBJ_MENU), PanelEffectType.OutStage3, false);
                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
@@ -23,10 +23,10 @@ public partial class UI : GameContraler {
                 if (Teach.IsFirstTeaching()) {
                     MainScript.gameRank = 0;
                     Player.planeType = 0;
-                    Scene.SetNextState(3);
+                    Scene.SetNextState(Scene.ST_PLAY);
                 }
                 else {
-                    Scene.SetNextState(2);
+                    Scene.SetNextState(Scene.ST_RANK);
                 }
                 FreeMenu();
                 break;
@@ -41,7 +41,7 @@ public partial class UI : GameContraler {
                 break;
             case "About":
                 showAbout();
-                Scene.SetState(8);
+                Scene.SetState(Scene.ST_ABOUT);
                 resetLock();
                 break;
             case "More":
@@ -100,10 +100,10 @@ public partial class UI : GameContraler {
                 if (Teach.IsFirstTeaching()) {
                     MainScript.gameRank = 0;
                     Player.planeType = 0;
-                    Scene.SetNextState(3);
+                    Scene.SetNextState(Scene.ST_PLAY);
                 }
                 else {
-                    Scene.SetNextState(11);
+                    Scene.SetNextState(Scene.ST_CHOOSEPLANE);
                 }
                 FreeMenu();
                 break;
@@ -117,19 +117,19 @@ public partial class UI : GameContraler {
                     Record.Load();
                     guiTxs["Title"].gameObject.active = false;
                     Game.GameMode = Game.GameModeEnum.ChallengeMode;
-                    Scene.SetNextState(11);
+                    Scene.SetNextState(Scene.ST_CHOOSEPLANE);
                     FreeMenu();
                 }
                 break;
             case 1:
-                Scene.SetNextState(6);
+                Scene.SetNextState(Scene.ST_SETUP);
                 FreeMenu();
                 break;
             case 2:
                 InitMenu();
                 break;
             case 3:
-                Scene.SetNextState(9);
+                Scene.SetNextState(Scene.ST_HELP);
                 FreeMenu();
                 break;
             case 5:
@@ -153,7 +153,7 @@ public partial class UI : GameContraler {
         GUI.Box(new Rect(106, 450, 520, 59), string.Empty, "SliderBG");
         Sound.volumeSound = GUI.HorizontalSlider(new Rect(106, 450, 520, 59), Sound.volumeSound, 0, 100, "SliderBG", "Thumb");
         if (GUI.Button(new Rect(185, 675, 271, 82), string.Empty, "Confirm")) {
-            Scene.SetNextState(1);
+            Scene.SetNextState(Scene.ST_MENU);
         }
         GUI.EndGroup();
 
@@ -166,13 +166,13 @@ public partial class UI : GameContraler {
         Sound.PlayMusic(1);
 
         switch (Scene.state) {
-            case 11:
+            case Scene.ST_CHOOSEPLANE:
                 InitPlane();
                 break;
-            case 12:
+            case Scene.ST_CHOOSEWING:
                 InitWing();
                 break;
-            case 2:
+            case Scene.ST_RANK:
                 InitRank();
                 break;
         }
@@ -259,23 +259,23 @@ public partial class UI : GameContraler {
         GameObject temp = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Atk");
         // Base fill is 0.368 plus up to 0.632 scaled by the stat, so a stat of 0 still shows a
         // partial bar and the cap reaches a full bar. Atk 70 gives 70/140*0.632+0.368 = 0.684.
-        temp.GetComponent<UISprite>().fillAmount = planeDat.Atk * 1f / 140 * 0.632f + 0.368f;
+        temp.GetComponent<UISprite>().fillAmount = planeDat.Atk * 1f / PlaneData.ATK_MAX * 0.632f + 0.368f;
         GameObject temp2 = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Atk/Add");
         // The overlay bar uses half the scale of the base bar. Atk 140 with AtkRatio 0.2 gives
         // 140*1.2*0.5/140 = 0.6.
-        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Atk * (1 + wingDat.AtkRatio)) * 0.5f / 140;
+        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Atk * (1 + wingDat.AtkRatio)) * 0.5f / PlaneData.ATK_MAX;
 
         temp = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Def");
-        temp.GetComponent<UISprite>().fillAmount = planeDat.Dep * 1f / 60 * 0.632f + 0.368f;
+        temp.GetComponent<UISprite>().fillAmount = planeDat.Dep * 1f / PlaneData.DEP_MAX * 0.632f + 0.368f;
         temp2 = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Def/Add");
         // This multiplies by the wing's AtkRatio for defence as well, so Def and Hp bonuses follow
         // the attack ratio.
-        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Dep * (1 + wingDat.AtkRatio)) * 0.5f / 60;
+        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Dep * (1 + wingDat.AtkRatio)) * 0.5f / PlaneData.DEP_MAX;
 
         temp = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Hp");
-        temp.GetComponent<UISprite>().fillAmount = planeDat.Hp * 1f / 545 * 0.632f + 0.368f;
+        temp.GetComponent<UISprite>().fillAmount = planeDat.Hp * 1f / PlaneData.HP_MAX * 0.632f + 0.368f;
         temp2 = GameObject.Find("UI Root (3D)/Global Panel/Choose Wing/Panel/Property/Hp/Add");
-        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Hp * (1 + wingDat.AtkRatio)) * 0.5f / 545;
+        temp2.GetComponent<UISprite>().fillAmount = (planeDat.Hp * (1 + wingDat.AtkRatio)) * 0.5f / PlaneData.HP_MAX;
     }
 
     void SetChooseWingIconUnlock(int wingId, bool unlock, bool anmt) {
@@ -371,7 +371,7 @@ public partial class UI : GameContraler {
 
     void TouchWing(GameObject button) {
         if (wingWizardTouch(button.name)) {
-            Sound.PlaySound(0);
+            Sound.PlaySound(Sound.BUTTON);
             TouchWing(button.name);
         }
     }
@@ -404,7 +404,7 @@ public partial class UI : GameContraler {
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                 DisablePlayer();
 
-                Scene.SetNextState(24);
+                Scene.SetNextState(Scene.ST_FLASHSALE);
                 break;
             case "Shop":
                 if (!Player.WingDat.Unlock) {
@@ -424,7 +424,7 @@ public partial class UI : GameContraler {
                 UIEffect(GameObject.Find(OBJ_SHOP), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_COUNTDOWN_MINI), PanelEffectType.InStage3, true);
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
-                Scene.SetNextState(16);
+                Scene.SetNextState(Scene.ST_SHOP);
                 break;
             case "X":
                 if (!Player.WingDat.Unlock) {
@@ -445,7 +445,7 @@ public partial class UI : GameContraler {
                 UIEffect(GameObject.Find(OBJ_GOLD), PanelEffectType.InStage3, true);
                 DisablePlayer();
                 Record.Save();
-                Scene.SetNextState(2);
+                Scene.SetNextState(Scene.ST_RANK);
                 break;
 
             // Next does not re-check the unlock, unlike X, Shop and Flash Sale. It leaves with
@@ -465,7 +465,7 @@ public partial class UI : GameContraler {
                 DisablePlayer();
                 Record.Save();
 
-                Scene.SetNextState(2);
+                Scene.SetNextState(Scene.ST_RANK);
                 break;
             case "Unlock":
                 // This reads the wing entry directly by wingType, so wingType must be a valid
@@ -572,7 +572,7 @@ public partial class UI : GameContraler {
 
         // When coming back from the stage list (state 2), the window is not force-released, so the
         // selection is not re-applied on return.
-        if (Scene.LastState != 2) {
+        if (Scene.LastState != Scene.ST_RANK) {
             OnReleasedPlaneWindow(dragWindow);
         }
 
@@ -735,7 +735,7 @@ public partial class UI : GameContraler {
 
         // This sets the level bar instantly without a tween. It is also called after an animated
         // upgrade to settle the final value.
-        float amount = level / 5;
+        float amount = level / PlaneData.UPGRADE_MAX;
         UISprite sprite = bar.GetComponent<UISprite>();
         sprite.fillAmount = amount;
         haloBar.GetComponent<UISprite>().fillAmount = amount;
