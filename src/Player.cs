@@ -1051,15 +1051,15 @@ public partial class Player : MonoBehaviour
 		// the last horizontal direction.
 		if (ox < 0f)
 		{
-			SetNextState(1);
+			SetNextState(ST_LEFT);
 		}
 		else if (ox > 0f)
 		{
-			SetNextState(2);
+			SetNextState(ST_RIGHT);
 		}
 		else
 		{
-			SetNextState(0);
+			SetNextState(ST_STOP);
 		}
 
 		ox = 0f;
