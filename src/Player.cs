@@ -696,11 +696,11 @@ public partial class Player : MonoBehaviour
 		this.weaponType = weaponType;
 		switch (weaponType)
 		{
-		case 1:
+		case PlaneData.WT_LASER:
 			bulletBranch = laserMng.GetBranch(BRANCH_LASER);
 			break;
 
-		case 5:
+		case PlaneData.WT_LASER_LOCK:
 			bulletBranch = laserMng.GetBranch(BRANCH_LASER);
 			// The lock arrays get one slot per weapon point, so weaponCount must be computed
 			// before this runs.
@@ -708,11 +708,11 @@ public partial class Player : MonoBehaviour
 			lockedOffsetArray = new Vector3[weaponCount];
 			break;
 
-		case 3:
+		case PlaneData.WT_CURVE:
 			bulletBranch = laserMng.GetBranch(BRANCH_CURVE);
 			break;
 
-		case 7:
+		case PlaneData.WT_CURVE_ROCK:
 			bulletBranch = laserMng.GetBranch(BRANCH_CURVE_ROCK);
 			break;
 		}
@@ -722,7 +722,7 @@ public partial class Player : MonoBehaviour
 	{
 		switch (weaponType)
 		{
-		case 1:
+		case PlaneData.WT_LASER:
 			var laserBranch = laserMng.GetBranch(BRANCH_LASER);
 			for (int i = 0; i < laserBranch.childCount; i++)
 			{
@@ -878,34 +878,34 @@ public partial class Player : MonoBehaviour
 		if (!weaponGroupsFather) return;
 		switch (weaponType)
 		{
-		case 0:
+		case PlaneData.WT_SHOT:
 			Shot(weaponGroupsFather, isControl);
 			break;
 
-		case 6:
+		case PlaneData.WT_SHOT_ROTATION:
 			ShotOfRotation(weaponGroupsFather, isControl);
 			break;
 
-		case 1:
+		case PlaneData.WT_LASER:
 			Laser(weaponGroupsFather, isControl);
 			break;
 
-		case 5:
+		case PlaneData.WT_LASER_LOCK:
 			LaserLocked(weaponGroupsFather, isControl);
 			break;
 
-		case 4:
+		case PlaneData.WT_TRAIL:
 			Trail(weaponGroupsFather, isControl);
 			break;
 
-		case 3:
+		case PlaneData.WT_CURVE:
 			if (Curve(weaponGroupsFather, isControl))
 			{
 				UpdateCurveHandRocker();
 			}
 			break;
 
-		case 7:
+		case PlaneData.WT_CURVE_ROCK:
 			if (Curve(weaponGroupsFather, isControl)) 
 			{
 				AutoRockCurveMottion(1f, 0.5f);
@@ -1847,16 +1847,16 @@ public partial class Player : MonoBehaviour
 
 		switch (weaponType)
 		{
-		case 1:
-		case 5:
+		case PlaneData.WT_LASER:
+		case PlaneData.WT_LASER_LOCK:
 			weaponGroup = laserMng.GetBranch(BRANCH_LASER);
 			break;
 
-		case 3:
+		case PlaneData.WT_CURVE:
 			weaponGroup = laserMng.GetBranch(BRANCH_CURVE);
 			break;
 
-		case 7:
+		case PlaneData.WT_CURVE_ROCK:
 			weaponGroup = laserMng.GetBranch(BRANCH_CURVE_ROCK);
 			break;
 
@@ -1961,14 +1961,14 @@ public partial class Player : MonoBehaviour
 	{
 		switch (weaponType)
 		{
-		case 8:
+		case PlaneData.WT_SUPER:
 			return 1.3f;
-		case 1:
+		case PlaneData.WT_LASER:
 			// The laser widens by 0.2 per main level, for example 1.6 at level 3. Curves widen by
 			// 0.3 from 2, for example 2.9 at level 3.
 			return 1 + 0.2f * mainWeaponLevel;
-		case 3:
-		case 7:
+		case PlaneData.WT_CURVE:
+		case PlaneData.WT_CURVE_ROCK:
 			return 2 + 0.3f * mainWeaponLevel;
 		default:
 			return 1;
@@ -2128,7 +2128,7 @@ public partial class Player : MonoBehaviour
 
 	bool IsLaser(int weaponType)
 	{
-		return weaponType == 1 || weaponType == 3 || weaponType == 7;
+		return weaponType == PlaneData.WT_LASER || weaponType == PlaneData.WT_CURVE || weaponType == PlaneData.WT_CURVE_ROCK;
 	}
 
 	#region Teach
@@ -2177,7 +2177,7 @@ public partial class Player : MonoBehaviour
 	{
 		switch (weaponType)
 		{
-		case 1:
+		case PlaneData.WT_LASER:
 			return .2f;
 		}
 
