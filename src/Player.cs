@@ -227,7 +227,7 @@ public partial class Player : MonoBehaviour
 		{
 			// In scene states 11, 12 and 13 the player counts as in control whatever isControl
 			// holds.
-			return isControl || Scene.IsState(11) || Scene.IsState(12) || Scene.IsState(13);
+			return isControl || Scene.IsState(Scene.ST_CHOOSEPLANE) || Scene.IsState(Scene.ST_CHOOSEWING) || Scene.IsState(Scene.ST_UPGRADE);
 		}
 
 		set
@@ -604,7 +604,7 @@ public partial class Player : MonoBehaviour
 	void Start()
 	{
 		ChangeBody(planeType);
-		if (Scene.IsState(13) || Scene.IsState(12))
+		if (Scene.IsState(Scene.ST_UPGRADE) || Scene.IsState(Scene.ST_CHOOSEWING))
 		{
 			ChangeWings(wingType);
 		}
@@ -802,7 +802,7 @@ public partial class Player : MonoBehaviour
 			resetCombo();
 			return;
 		}
-		else if (Scene.IsState(3) && CanAttack)
+		else if (Scene.IsState(Scene.ST_PLAY) && CanAttack)
 		{
 			// The first wing's skill 1 pauses the main guns. Without wings the guns always fire.
 			if (wingPlanes == null || !wingPlanes[0].IsSkill(1))
