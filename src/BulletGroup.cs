@@ -13,10 +13,10 @@ public class BulletGroup {
 
 	public float GetStartPoint (byte anchor) {
 		switch (anchor) {
-		case 0:
+		case BA_MIDDLE:
 			// 发射出点与子弹数量相关
 			return (1 - num) / 2F;
-		case 2:
+		case BA_UNCLOCKWISE:
 			// Counter-clockwise runs from 1 - num up to 0, e.g. 3 bullets use -2, -1, 0.
 			return 1F - num;
 		default:

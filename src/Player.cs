@@ -805,7 +805,7 @@ public partial class Player : MonoBehaviour
 		else if (Scene.IsState(Scene.ST_PLAY) && CanAttack)
 		{
 			// The first wing's skill 1 pauses the main guns. Without wings the guns always fire.
-			if (wingPlanes == null || !wingPlanes[0].IsSkill(1))
+			if (wingPlanes == null || !wingPlanes[0].IsSkill(WingPlane.SKILL_1))
 			{
 				Attack(IsAttack);
 			}

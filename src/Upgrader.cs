@@ -104,7 +104,7 @@ public class Upgrader : MonoBehaviour {
             // The pickup only deactivates itself, so OnEnable can reset its look and timer when it
             // is reused.
             gameObject.SetActiveRecursively(false);
-            Sound.PlaySound(11);
+            Sound.PlaySound(Sound.ANGER_ADD);
         }
     }
 }
