@@ -42,7 +42,7 @@ public class TrailSkill : MonoBehaviour
 		GameObject[] targets = MainScript.GetActiveEnemy(count + 2);
 		GameObject trailSource = Player.BulletMng.GetMemberPrefabs("bullet_skill0_trail");
 		int id = 0;
-		Action<Transform> ass = new Action<Transform>(
+		Action<Transform> shootAt = new Action<Transform>(
 		delegate(Transform trans){
 			Enemy.HurtEnemy(MainScript.enemys.kind, MainScript.bossFather.transform, 1000);
 			GameObject go = Player.Instance.AddBullet("bullet_skill0", Vector3.one, trans.position, trans.rotation);
@@ -51,8 +51,8 @@ public class TrailSkill : MonoBehaviour
 			go.GetComponent<Bullet>().SetAtk(1000);
 			id ++;
 		});
-		Tools.CallAllCompenent(l.gameObject, ass);
-		Tools.CallAllCompenent(r.gameObject, ass);
+		Tools.CallAllCompenent(l.gameObject, shootAt);
+		Tools.CallAllCompenent(r.gameObject, shootAt);
 	}
 
 }
