@@ -20,20 +20,20 @@ public class AuraFlash : MonoBehaviour {
 	void FixedUpdate() {
 		switch(state) {
 		case 0:
-			float right = enableIndex.LackTime();
+			float progress = enableIndex.LackTime();
 			// LackTime serves as progress here. The aura makes one full turn and grows to 3x scale
 			// across enableTime.
-			transform.eulerAngles = Vector3.up * right * 360f;
-			transform.localScale = Vector3.one * right * 3f;
+			transform.eulerAngles = Vector3.up * progress * 360f;
+			transform.localScale = Vector3.one * progress * 3f;
 			if(enableIndex.IsBusy()) {
 				state = 1;
 			}
 			enableIndex.ToChange(Time.deltaTime);
 			break;
 		case 1:
-			right = stayIndex.LackTime();
+			progress = stayIndex.LackTime();
 			// The tint pulses between half and full white as the stay phase runs.
-			Color color = Color.white * (right * 0.5f + 0.5f);
+			Color color = Color.white * (progress * 0.5f + 0.5f);
 			renderer.material.SetColor("_TintColor", color);
 			if(stayIndex.IsBusy()) {
 				state = 2;
