@@ -2700,11 +2700,11 @@ public partial class Player : MonoBehaviour
 			"time", 2f,
 			"oncomplete", "ComeStageEnd"));
 
-		AddEeliveEffect();
+		AddReliveEffect();
 		Disable(false, true, true);
 	}
 
-	internal void AddEeliveEffect()
+	internal void AddReliveEffect()
 	{
 		var effect = MainScript.effects.AddMember("relive", transform, transform.position).GetComponent<Effecter>();
 	}
