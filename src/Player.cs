@@ -1296,8 +1296,7 @@ public partial class Player : MonoBehaviour
 				tmp.SetActiveRecursively(false);
 			}
 			ChangeWeapon(0);
-			int assistWeaponLevel = GetAssistWeaponLevel(WeaponLevel);
-			UpdateAssistWeapon(assistWeaponLevel);
+			UpdateAssistWeapon(GetAssistWeaponLevel(WeaponLevel));
 			FreeAngerEffect();
 			OnEvent(OnAngerFinish);
 		}
@@ -2196,8 +2195,7 @@ public partial class Player : MonoBehaviour
 		switch (other.tag)
 		{
 			case "EnemyBullet":
-				float Atk = other.gameObject.GetComponent<Bullet>().atk;
-				Hurt (Atk);
+				Hurt (other.gameObject.GetComponent<Bullet>().atk);
 			break;
 
 			case "Enemy":
@@ -2579,8 +2577,7 @@ public partial class Player : MonoBehaviour
 				tmp.SetActiveRecursively(false);
 			}
 			ChangeWeapon(0);
-			int assistWeaponLevel = GetAssistWeaponLevel(WeaponLevel);
-			UpdateAssistWeapon(assistWeaponLevel);
+			UpdateAssistWeapon(GetAssistWeaponLevel(WeaponLevel));
 			FreeAngerEffect();
 			OnEvent(OnAngerFinish);
 			UI.setUseActionR();

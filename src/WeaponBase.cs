@@ -459,8 +459,7 @@ public abstract class WeaponBase : AMonoBase
     int GetBulletGroupType(int shootIndex)
     {
         // Group types cycle, so with 3 types shot 4 uses index 1.
-        var bulletGroupType = bulletGroupTypes[shootIndex % bulletGroupTypes.Length];    
-        return bulletGroupType;
+        return bulletGroupTypes[shootIndex % bulletGroupTypes.Length];
     }
 
     internal void Print()

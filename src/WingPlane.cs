@@ -297,8 +297,7 @@ public class WingPlane : MonoBehaviour {
 			skill2Point = hitInfo.point;
 		else
 		{
-			Vector3 a = GMath.RandomVector3(10, 0, 10);
-			skill2Point = Player.Instance.transform.position + a;
+			skill2Point = Player.Instance.transform.position + GMath.RandomVector3(10, 0, 10);
 		}
 	}
 
