@@ -38,7 +38,7 @@ public static class Prefabs
 			for (int level = 0; level <= global::Player.WS_LEVEL_ANGER; level++)
 				Resources.RegisterPrefab("Prefabs/Player/AssistWeapon/Plane" + p + "Level" + level, Assist);
 		}
-		foreach (PlaneData.Weapon w in PlaneData.pws)
+		foreach (PlaneData.Weapon w in PlaneData.weapons)
 			if (w.Type == 0 || w.Type == 6) PlayerBullet("" + w.Id);
 		// Wing shots (13; 14 while wing 3's second skill lasts) and the first plane's skill shot with its trail.
 		foreach (string shot in new[] { "13", "14", "bullet_skill0" }) PlayerBullet(shot);

@@ -69,7 +69,7 @@ public static class Data
 	{
 		// Weapon types (PlaneData.WT_*) by weapon id; plane p has ids 4p..4p+3, the last is anger.
 		int[] types = new int[] { 0, 1, 4, 0, 6, 5, 3, 6, 0, 7, 1, 6 };
-		PlaneData.pws = new PlaneData.Weapon[types.Length];
+		PlaneData.weapons = new PlaneData.Weapon[types.Length];
 		for (int i = 0; i < types.Length; i++)
 		{
 			PlaneData.Weapon w = new PlaneData.Weapon();
@@ -78,7 +78,7 @@ public static class Data
 			w.AtkRatio = i % 4 == PlaneData.WEAPON_MAX - 1 ? 2f : 1f;
 			// Shots wait twice the base delay, beams and trails once.
 			w.Delay = (types[i] == 0 || types[i] == 6 ? 2 : 1) * PlaneData.Weapon.DELAY;
-			PlaneData.pws[i] = w;
+			PlaneData.weapons[i] = w;
 		}
 
 		// Stats at upgrade 5 reach PlaneData.ATK_MAX, DEP_MAX and HP_MAX for the last plane.

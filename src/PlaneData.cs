@@ -63,7 +63,7 @@ public class PlaneData
     public const byte WT_CURVE_ROCK = 7;
     public const byte WT_SUPER = 8;
     private static PlaneData[] planes = new PlaneData[MAX];
-    public static PlaneData.Weapon[] pws;
+    public static PlaneData.Weapon[] weapons;
 
     private int id;
     private int atk;
@@ -299,7 +299,7 @@ public class PlaneData
             // Only logs; the array access below still throws for an index past the end.
             Debug.Log("out range weaponIndex = " + weaponIndex);
         }
-        return pws[weaponIds[weaponIndex]];
+        return weapons[weaponIds[weaponIndex]];
     }
 
     public static PlaneData GetInstance(int planeType)

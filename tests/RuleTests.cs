@@ -419,7 +419,7 @@ public class RuleTests
 	{
 		Play.Start(0, () =>
 		{
-			PlaneData.pws[0].Type = 3;		// plane 0's main weapon as a curve beam (weapon type 3)
+			PlaneData.weapons[0].Type = 3;		// plane 0's main weapon as a curve beam (weapon type 3)
 			GameObject beam = (GameObject)Resources.Load("Prefabs/Bullet/Player/0");
 			beam.GetComponent<AI>().enabled = false;		// a beam hits by rays: no mover, no trigger
 			beam.GetComponent<BoxCollider>().enabled = false;

@@ -20,7 +20,7 @@ public static class Run
 			if (!t.IsGenericTypeDefinition)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-		// Data's initializer fills other classes' tables (PlaneData.pws), so it runs after their own initializers, as
+		// Data's initializer fills other classes' tables (PlaneData.weapons), so it runs after their own initializers, as
 		// on its first use in a new process. ConstructorInfo.Invoke skips a static constructor that already ran; a call
 		// through its pointer runs it again.
 		foreach (Type t in types)
