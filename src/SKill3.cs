@@ -5,7 +5,7 @@ public class SKill3 : MonoBehaviour {
 	public float waitTime;
 	public float delay;
 	public iTweenPath path;
-	public AnimationCurve delayDurve = new AnimationCurve(new Keyframe(0,1,0,0), new Keyframe(1,0,-4,-4));
+	public AnimationCurve delayCurve = new AnimationCurve(new Keyframe(0,1,0,0), new Keyframe(1,0,-4,-4));
 
 	public int loopCount = 1;
 	int loopIndex;
@@ -56,7 +56,7 @@ public class SKill3 : MonoBehaviour {
 			return;
 		}
 		float lerp = (float)(index + loopIndex * prefabs.Length) / (float)(loopCount * prefabs.Length);
-		clock = delayDurve.Evaluate(lerp) * delay;
+		clock = delayCurve.Evaluate(lerp) * delay;
 		if(!path)
 			return;
 		int childIndex = index;
