@@ -233,7 +233,7 @@ public abstract class WeaponBase : AMonoBase
 
         // While the enemy is out of space, a boss warning is up, or a phase change is running,
         // firing stops and no clock advances.
-        if(IsUtil()) return;
+        if(IsHoldingFire()) return;
 
         deltaTime = Time.deltaTime * timeScale;
         if (waitClock > 0)
@@ -267,7 +267,7 @@ public abstract class WeaponBase : AMonoBase
             RunBulletShoot();
 	}
 	
-	protected bool IsUtil()
+	protected bool IsHoldingFire()
 	{
 		if(!enemy) return false;
 
