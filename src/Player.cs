@@ -380,9 +380,9 @@ public partial class Player : MonoBehaviour
 		canAttack = true;
 	}
 
-	public void changeP(bool des)
+	public void ReloadBody(bool destroyOld)
 	{
-		if (body && des)
+		if (body && destroyOld)
 		{
 			Destroy(body);
 		}

@@ -193,7 +193,7 @@ public partial class UI : GameContraler {
             player.enabled = true;
         }
         // True is passed only when the previewed plane differs from the selected one.
-        player.changeP(!(selectedPlane == previewPlane));
+        player.ReloadBody(!(selectedPlane == previewPlane));
         Player.IsAttack = true;
     }
 
