@@ -391,7 +391,6 @@ public partial class Player : MonoBehaviour
 		body.transform.position = transform.position - Vector3.up * 0.5f;
 		body.transform.parent = transform;
 		body.name = "Flyer";
-		planeType = planeType;
 
 		if (weaponsPositioner)
 		{
