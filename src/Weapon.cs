@@ -69,11 +69,11 @@ public class Weapon : WeaponBase {
 
 	private void AddTrailWithPlayer(GameObject bullet)
 	{
-		var bj = bullet.GetComponent<Bullet>();
+		var bulletScript = bullet.GetComponent<Bullet>();
 		
-		if(!bj) return;
+		if(!bulletScript) return;
 		
-		var trailstr = bj.trailName;
+		var trailstr = bulletScript.trailName;
 		
 		// An empty trailName means the bullet gets no trail.
 		if(trailstr == string.Empty) return;
