@@ -59,15 +59,14 @@ public class SKill3 : MonoBehaviour {
 		clock = delayCurve.Evaluate(lerp) * delay;
 		if(!path)
 			return;
-		int childIndex = index;
-		Vector3 pathPosition = path.nodes[childIndex] + transform.position;
+		Vector3 pathPosition = path.nodes[index] + transform.position;
 
 		if(Application.isPlaying)
 		{
 			Enemy.HideBullet();
 			Enemy.HurtEnemy(MainScript.enemys.kind, MainScript.bossFather.transform, 5000);
 		}
-		temp = Instantiate(prefabs[childIndex]) as GameObject;
+		temp = Instantiate(prefabs[index]) as GameObject;
 		index ++;
 		temp.transform.position = pathPosition;
 	}
