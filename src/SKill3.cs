@@ -55,7 +55,7 @@ public class SKill3 : MonoBehaviour {
 			}
 			return;
 		}
-		float lerp = (float)(index + loopIndex * prefabs.Length) / (float)(loopCount * prefabs.Length);
+		float lerp = (float)(index + loopIndex * prefabs.Length) / (loopCount * prefabs.Length);
 		clock = delayCurve.Evaluate(lerp) * delay;
 		if(!path)
 			return;
