@@ -2254,11 +2254,11 @@ public partial class Player : MonoBehaviour
 			// the current time scale, then the speed from before the hit comes back (not level 0).
 			hurtTime = 0.5f;
 
-			MainScript.SetGameSpeed(0);
+			MainScript.SetGameSpeed(MainScript.GS_SLOW);
 			byte speedLevel = MainScript.lastSpeedLevel;
 			Clocker.Begin(0.3f * Time.timeScale, null, () =>
 			{
-				if (speedLevel != 0)
+				if (speedLevel != MainScript.GS_SLOW)
 				{
 					MainScript.SetGameSpeed(speedLevel);
 				}
@@ -2446,7 +2446,7 @@ public partial class Player : MonoBehaviour
 		{
 			AddDeathEffect(new System.Action(() =>
 			{
-				MainScript.SetGameSpeed(3);
+				MainScript.SetGameSpeed(MainScript.GS_PAUSE);
 				bool tespan = isTestDrive();
 				// The trial offer needs plane 2 locked, a rank above 5, an unfinished rank and a
 				// yes from isTestDrive. Otherwise the revive purchase tip is shown.

@@ -39,7 +39,7 @@ public class Skill : MonoBehaviour
 	
 	public static void SetSkill()
 	{
-		MainScript.SetGameSpeed(1);
+		MainScript.SetGameSpeed(MainScript.GS_NORMAL);
 		time = 5;
 		Skill.outStage = new Index(0f,1f);
 		Skill.castSkill = new Index(0f,4f);

@@ -10,13 +10,13 @@ public class TrailSkill : MonoBehaviour
 	
 	void OnDisable()
 	{
-		MainScript.SetGameSpeed(1);
+		MainScript.SetGameSpeed(MainScript.GS_NORMAL);
 	}
 	
 	void Begin()
 	{
 		Enemy.HideBullet();
-		MainScript.SetGameSpeed(4);
+		MainScript.SetGameSpeed(MainScript.GS_MEDIUM);
 		ShootTrail();
 		Transform wave = transform.FindChild("clear wave");
 		Clocker.Begin(0.75f, null,
