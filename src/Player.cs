@@ -1523,10 +1523,10 @@ public partial class Player : MonoBehaviour
 
 		if (!isControl) return;
 
-		GameObject target = null, fateTarget = null;
+		GameObject target = null, lastTarget = null;
 
 		target = MainScript.GetActiveEnemy(true);
-		fateTarget = MainScript.GetActiveEnemy(false);
+		lastTarget = MainScript.GetActiveEnemy(false);
 
 		Sound.PlaySound(Sound.TRAIL);
 		Transform tempPointerBranch;
@@ -1549,7 +1549,7 @@ public partial class Player : MonoBehaviour
 
 				// Pointers in the first three groups chase the first active enemy. Later groups
 				// take the second choice.
-				ai.target = i < 3 ? target : fateTarget;
+				ai.target = i < 3 ? target : lastTarget;
 			}
 		}
 	}
