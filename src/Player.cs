@@ -227,7 +227,7 @@ public partial class Player : MonoBehaviour
 		{
 			// In scene states 11, 12 and 13 the player counts as in control whatever isControl
 			// holds.
-			return isControl || Scene.IsState(11) || Scene.IsState(12) || Scene.IsState(13);
+			return isControl || Scene.IsState(Scene.ST_CHOOSEPLANE) || Scene.IsState(Scene.ST_CHOOSEWING) || Scene.IsState(Scene.ST_UPGRADE);
 		}
 
 		set
@@ -380,9 +380,9 @@ public partial class Player : MonoBehaviour
 		canAttack = true;
 	}
 
-	public void changeP(bool des)
+	public void ReloadBody(bool destroyOld)
 	{
-		if (body && des)
+		if (body && destroyOld)
 		{
 			Destroy(body);
 		}
@@ -391,7 +391,6 @@ public partial class Player : MonoBehaviour
 		body.transform.position = transform.position - Vector3.up * 0.5f;
 		body.transform.parent = transform;
 		body.name = "Flyer";
-		planeType = planeType;
 
 		if (weaponsPositioner)
 		{
@@ -604,7 +603,7 @@ public partial class Player : MonoBehaviour
 	void Start()
 	{
 		ChangeBody(planeType);
-		if (Scene.IsState(13) || Scene.IsState(12))
+		if (Scene.IsState(Scene.ST_UPGRADE) || Scene.IsState(Scene.ST_CHOOSEWING))
 		{
 			ChangeWings(wingType);
 		}
@@ -696,11 +695,11 @@ public partial class Player : MonoBehaviour
 		this.weaponType = weaponType;
 		switch (weaponType)
 		{
-		case 1:
+		case PlaneData.WT_LASER:
 			bulletBranch = laserMng.GetBranch(BRANCH_LASER);
 			break;
 
-		case 5:
+		case PlaneData.WT_LASER_LOCK:
 			bulletBranch = laserMng.GetBranch(BRANCH_LASER);
 			// The lock arrays get one slot per weapon point, so weaponCount must be computed
 			// before this runs.
@@ -708,11 +707,11 @@ public partial class Player : MonoBehaviour
 			lockedOffsetArray = new Vector3[weaponCount];
 			break;
 
-		case 3:
+		case PlaneData.WT_CURVE:
 			bulletBranch = laserMng.GetBranch(BRANCH_CURVE);
 			break;
 
-		case 7:
+		case PlaneData.WT_CURVE_ROCK:
 			bulletBranch = laserMng.GetBranch(BRANCH_CURVE_ROCK);
 			break;
 		}
@@ -722,7 +721,7 @@ public partial class Player : MonoBehaviour
 	{
 		switch (weaponType)
 		{
-		case 1:
+		case PlaneData.WT_LASER:
 			var laserBranch = laserMng.GetBranch(BRANCH_LASER);
 			for (int i = 0; i < laserBranch.childCount; i++)
 			{
@@ -802,10 +801,10 @@ public partial class Player : MonoBehaviour
 			resetCombo();
 			return;
 		}
-		else if (Scene.IsState(3) && CanAttack)
+		else if (Scene.IsState(Scene.ST_PLAY) && CanAttack)
 		{
 			// The first wing's skill 1 pauses the main guns. Without wings the guns always fire.
-			if (wingPlanes == null || !wingPlanes[0].IsSkill(1))
+			if (wingPlanes == null || !wingPlanes[0].IsSkill(WingPlane.SKILL_1))
 			{
 				Attack(IsAttack);
 			}
@@ -878,34 +877,34 @@ public partial class Player : MonoBehaviour
 		if (!weaponGroupsFather) return;
 		switch (weaponType)
 		{
-		case 0:
+		case PlaneData.WT_SHOT:
 			Shot(weaponGroupsFather, isControl);
 			break;
 
-		case 6:
+		case PlaneData.WT_SHOT_ROTATION:
 			ShotOfRotation(weaponGroupsFather, isControl);
 			break;
 
-		case 1:
+		case PlaneData.WT_LASER:
 			Laser(weaponGroupsFather, isControl);
 			break;
 
-		case 5:
+		case PlaneData.WT_LASER_LOCK:
 			LaserLocked(weaponGroupsFather, isControl);
 			break;
 
-		case 4:
+		case PlaneData.WT_TRAIL:
 			Trail(weaponGroupsFather, isControl);
 			break;
 
-		case 3:
+		case PlaneData.WT_CURVE:
 			if (Curve(weaponGroupsFather, isControl))
 			{
 				UpdateCurveHandRocker();
 			}
 			break;
 
-		case 7:
+		case PlaneData.WT_CURVE_ROCK:
 			if (Curve(weaponGroupsFather, isControl)) 
 			{
 				AutoRockCurveMottion(1f, 0.5f);
@@ -1051,15 +1050,15 @@ public partial class Player : MonoBehaviour
 		// the last horizontal direction.
 		if (ox < 0f)
 		{
-			SetNextState(1);
+			SetNextState(ST_LEFT);
 		}
 		else if (ox > 0f)
 		{
-			SetNextState(2);
+			SetNextState(ST_RIGHT);
 		}
 		else
 		{
-			SetNextState(0);
+			SetNextState(ST_STOP);
 		}
 
 		ox = 0f;
@@ -1296,8 +1295,7 @@ public partial class Player : MonoBehaviour
 				tmp.SetActiveRecursively(false);
 			}
 			ChangeWeapon(0);
-			int assistWeaponLevel = GetAssistWeaponLevel(WeaponLevel);
-			UpdateAssistWeapon(assistWeaponLevel);
+			UpdateAssistWeapon(GetAssistWeaponLevel(WeaponLevel));
 			FreeAngerEffect();
 			OnEvent(OnAngerFinish);
 		}
@@ -1525,10 +1523,10 @@ public partial class Player : MonoBehaviour
 
 		if (!isControl) return;
 
-		GameObject target = null, fateTarget = null;
+		GameObject target = null, lastTarget = null;
 
 		target = MainScript.GetActiveEnemy(true);
-		fateTarget = MainScript.GetActiveEnemy(false);
+		lastTarget = MainScript.GetActiveEnemy(false);
 
 		Sound.PlaySound(Sound.TRAIL);
 		Transform tempPointerBranch;
@@ -1551,7 +1549,7 @@ public partial class Player : MonoBehaviour
 
 				// Pointers in the first three groups chase the first active enemy. Later groups
 				// take the second choice.
-				ai.target = i < 3 ? target : fateTarget;
+				ai.target = i < 3 ? target : lastTarget;
 			}
 		}
 	}
@@ -1847,16 +1845,16 @@ public partial class Player : MonoBehaviour
 
 		switch (weaponType)
 		{
-		case 1:
-		case 5:
+		case PlaneData.WT_LASER:
+		case PlaneData.WT_LASER_LOCK:
 			weaponGroup = laserMng.GetBranch(BRANCH_LASER);
 			break;
 
-		case 3:
+		case PlaneData.WT_CURVE:
 			weaponGroup = laserMng.GetBranch(BRANCH_CURVE);
 			break;
 
-		case 7:
+		case PlaneData.WT_CURVE_ROCK:
 			weaponGroup = laserMng.GetBranch(BRANCH_CURVE_ROCK);
 			break;
 
@@ -1961,14 +1959,14 @@ public partial class Player : MonoBehaviour
 	{
 		switch (weaponType)
 		{
-		case 8:
+		case PlaneData.WT_SUPER:
 			return 1.3f;
-		case 1:
+		case PlaneData.WT_LASER:
 			// The laser widens by 0.2 per main level, for example 1.6 at level 3. Curves widen by
 			// 0.3 from 2, for example 2.9 at level 3.
 			return 1 + 0.2f * mainWeaponLevel;
-		case 3:
-		case 7:
+		case PlaneData.WT_CURVE:
+		case PlaneData.WT_CURVE_ROCK:
 			return 2 + 0.3f * mainWeaponLevel;
 		default:
 			return 1;
@@ -2128,7 +2126,7 @@ public partial class Player : MonoBehaviour
 
 	bool IsLaser(int weaponType)
 	{
-		return weaponType == 1 || weaponType == 3 || weaponType == 7;
+		return weaponType == PlaneData.WT_LASER || weaponType == PlaneData.WT_CURVE || weaponType == PlaneData.WT_CURVE_ROCK;
 	}
 
 	#region Teach
@@ -2177,7 +2175,7 @@ public partial class Player : MonoBehaviour
 	{
 		switch (weaponType)
 		{
-		case 1:
+		case PlaneData.WT_LASER:
 			return .2f;
 		}
 
@@ -2196,8 +2194,7 @@ public partial class Player : MonoBehaviour
 		switch (other.tag)
 		{
 			case "EnemyBullet":
-				float Atk = other.gameObject.GetComponent<Bullet>().atk;
-				Hurt (Atk);
+				Hurt (other.gameObject.GetComponent<Bullet>().atk);
 			break;
 
 			case "Enemy":
@@ -2257,11 +2254,11 @@ public partial class Player : MonoBehaviour
 			// the current time scale, then the speed from before the hit comes back (not level 0).
 			hurtTime = 0.5f;
 
-			MainScript.SetGameSpeed(0);
+			MainScript.SetGameSpeed(MainScript.GS_SLOW);
 			byte speedLevel = MainScript.lastSpeedLevel;
 			Clocker.Begin(0.3f * Time.timeScale, null, () =>
 			{
-				if (speedLevel != 0)
+				if (speedLevel != MainScript.GS_SLOW)
 				{
 					MainScript.SetGameSpeed(speedLevel);
 				}
@@ -2449,7 +2446,7 @@ public partial class Player : MonoBehaviour
 		{
 			AddDeathEffect(new System.Action(() =>
 			{
-				MainScript.SetGameSpeed(3);
+				MainScript.SetGameSpeed(MainScript.GS_PAUSE);
 				bool tespan = isTestDrive();
 				// The trial offer needs plane 2 locked, a rank above 5, an unfinished rank and a
 				// yes from isTestDrive. Otherwise the revive purchase tip is shown.
@@ -2579,8 +2576,7 @@ public partial class Player : MonoBehaviour
 				tmp.SetActiveRecursively(false);
 			}
 			ChangeWeapon(0);
-			int assistWeaponLevel = GetAssistWeaponLevel(WeaponLevel);
-			UpdateAssistWeapon(assistWeaponLevel);
+			UpdateAssistWeapon(GetAssistWeaponLevel(WeaponLevel));
 			FreeAngerEffect();
 			OnEvent(OnAngerFinish);
 			UI.setUseActionR();
@@ -2700,11 +2696,11 @@ public partial class Player : MonoBehaviour
 			"time", 2f,
 			"oncomplete", "ComeStageEnd"));
 
-		AddEeliveEffect();
+		AddReliveEffect();
 		Disable(false, true, true);
 	}
 
-	internal void AddEeliveEffect()
+	internal void AddReliveEffect()
 	{
 		var effect = MainScript.effects.AddMember("relive", transform, transform.position).GetComponent<Effecter>();
 	}

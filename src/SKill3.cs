@@ -5,7 +5,7 @@ public class SKill3 : MonoBehaviour {
 	public float waitTime;
 	public float delay;
 	public iTweenPath path;
-	public AnimationCurve delayDurve = new AnimationCurve(new Keyframe(0,1,0,0), new Keyframe(1,0,-4,-4));
+	public AnimationCurve delayCurve = new AnimationCurve(new Keyframe(0,1,0,0), new Keyframe(1,0,-4,-4));
 
 	public int loopCount = 1;
 	int loopIndex;
@@ -55,19 +55,18 @@ public class SKill3 : MonoBehaviour {
 			}
 			return;
 		}
-		float lerp = (float)(index + loopIndex * prefabs.Length) / (float)(loopCount * prefabs.Length);
-		clock = delayDurve.Evaluate(lerp) * delay;
+		float lerp = (float)(index + loopIndex * prefabs.Length) / (loopCount * prefabs.Length);
+		clock = delayCurve.Evaluate(lerp) * delay;
 		if(!path)
 			return;
-		int childIndex = index;
-		Vector3 pathPosition = path.nodes[childIndex] + transform.position;
+		Vector3 pathPosition = path.nodes[index] + transform.position;
 
 		if(Application.isPlaying)
 		{
 			Enemy.HideBullet();
 			Enemy.HurtEnemy(MainScript.enemys.kind, MainScript.bossFather.transform, 5000);
 		}
-		temp = Instantiate(prefabs[childIndex]) as GameObject;
+		temp = Instantiate(prefabs[index]) as GameObject;
 		index ++;
 		temp.transform.position = pathPosition;
 	}

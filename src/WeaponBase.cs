@@ -233,7 +233,7 @@ public abstract class WeaponBase : AMonoBase
 
         // While the enemy is out of space, a boss warning is up, or a phase change is running,
         // firing stops and no clock advances.
-        if(IsUtil()) return;
+        if(IsHoldingFire()) return;
 
         deltaTime = Time.deltaTime * timeScale;
         if (waitClock > 0)
@@ -267,7 +267,7 @@ public abstract class WeaponBase : AMonoBase
             RunBulletShoot();
 	}
 	
-	protected bool IsUtil()
+	protected bool IsHoldingFire()
 	{
 		if(!enemy) return false;
 
@@ -459,8 +459,7 @@ public abstract class WeaponBase : AMonoBase
     int GetBulletGroupType(int shootIndex)
     {
         // Group types cycle, so with 3 types shot 4 uses index 1.
-        var bulletGroupType = bulletGroupTypes[shootIndex % bulletGroupTypes.Length];    
-        return bulletGroupType;
+        return bulletGroupTypes[shootIndex % bulletGroupTypes.Length];
     }
 
     internal void Print()
