@@ -18,7 +18,7 @@ public class Floter : MonoBehaviour
 		Vector3 from = this.from + Tools.Vector3xVector3(Random.insideUnitSphere, random);
 		Vector3 to = this.to + Tools.Vector3xVector3(Random.insideUnitSphere, random);
 
-		TweenPosition tweenPosition = (TweenPosition)Tools.AddComponent<TweenPosition>(gameObject);
+		TweenPosition tweenPosition = Tools.AddComponent<TweenPosition>(gameObject);
 		tweenPosition.from = from;
 		tweenPosition.to = to;
 		if(0 < duration)

@@ -146,7 +146,7 @@ public class Life  {
 	}
 	internal void ChangePhase( short changeValue , bool update )
 	{
-		phase +=(int) changeValue;
+		phase += changeValue;
 		if ( update )
 		{
 			UpdateProperty(formula);
