@@ -31,14 +31,14 @@ public class Life  {
 	internal Life(Life life){
 		Copy(life);
 		phase = 0;
-		Init (0);
+		Init (FORMULA_BASE);
 	}
 	
 	internal Life(Life life , int level){
 		Copy(life);
 		phase = 0;
 		this.level = level;
-		Init (0);
+		Init (FORMULA_BASE);
 	}
 
 	internal void Print() {
