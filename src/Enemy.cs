@@ -837,7 +837,7 @@ public class Enemy : MonoBehaviour {
         int item = team.dropItem;
         if (item != 0) return;
 
-        Item.AddItem(0, new Vector3(transform.position.x, Player.defaultPosition.y, transform.position.z));
+        Item.AddItem(Item.HEALTH, new Vector3(transform.position.x, Player.defaultPosition.y, transform.position.z));
 
         team.dropItem = -1;
     }

@@ -126,12 +126,12 @@ public class Team
 	{
 		if (IsDrop(dropUpgrader, wave))
 		{
-			return 1;
+			return Item.UPGRADER;
 		}
 		
 		if (IsDrop(dropCapsule, wave))
 		{
-			return 0;
+			return Item.HEALTH;
 		}
 		
 		// 255 means no drop.
