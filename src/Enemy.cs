@@ -820,7 +820,7 @@ public class Enemy : MonoBehaviour {
                 MainScript.me.boss.Remove(this);
             }
 
-            Sound.PlaySound(5);
+            Sound.PlaySound(Sound.BOMB);
             MainScript.effects.AddMember(bombType, "BombFather", position, transform.rotation);
         }
     }

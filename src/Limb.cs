@@ -269,7 +269,7 @@ public class Limb : MonoBehaviour
 
 	public void SetDead(bool isBoss, bool lastLimb)
 	{
-		SetDead(isBoss, lastLimb, 5);
+		SetDead(isBoss, lastLimb, Sound.BOMB);
 	}
 
 	public void SetDead(bool isBoss, bool lastLimb, byte bombType)
@@ -285,7 +285,7 @@ public class Limb : MonoBehaviour
 		enemy.LossLimb(this);
 		
 		Sound.PlaySound(bombType);
-		MainScript.effects.AddMember(5, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
+		MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
 		
 		if (isBoss)
 		{
@@ -302,8 +302,8 @@ public class Limb : MonoBehaviour
 	
 	public void SetDeadBeforeMoveToMiddle()
 	{
-		Sound.PlaySound(5);
-		MainScript.effects.AddMember(5, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
+		Sound.PlaySound(Sound.BOMB);
+		MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
 		DropGold(10);
 		
 		Renderer[] rs = GetComponentsInChildren<Renderer>();
@@ -351,12 +351,12 @@ public class Limb : MonoBehaviour
 		else
 		{
 			bombTime = -1;
-			MainScript.effects.AddMember(5, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
+			MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
 			UI.SetBossFlash(() =>
 			                {
 				// The final kill uses sound 105 instead of the default 5. Attacks are re-enabled
 				// only if more waves remain.
-				SetDead(true, true, 105);
+				SetDead(true, true, Sound.BOMB_BOSS);
 				
 				if (EnemyRunner.HasRunner)
 				{
@@ -369,9 +369,9 @@ public class Limb : MonoBehaviour
 		// step's time.
 		if (bombTime % bombDelay < Time.deltaTime)
 		{
-			Sound.PlaySound(5);
+			Sound.PlaySound(Sound.BOMB);
 			Vector3 v3 = Vector3.up * 3 + GMath.RandomVector3(4, 0, 5) + Vector3.back*2;
-			MainScript.effects.AddMember(5, "Bomb", transform.position + v3, Quaternion.identity);
+			MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + v3, Quaternion.identity);
 		}
 	}
 
