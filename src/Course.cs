@@ -346,12 +346,12 @@ public abstract class Course
         public Dialog(CourseName courseName, Teach teach, CourseContent args)
             : base(courseName, teach, args)
         {
-            dialogGroup = new Rect(0f, 0f, 720f, 1280f);
+            dialogGroup = Element.fullRect;
         }
         public Dialog(CourseName courseName, Teach teach, CourseContent args, bool pauseTime)
             : base(courseName, teach, args, pauseTime)
         {
-            dialogGroup = new Rect(0f, 0f, 720f, 1280f);
+            dialogGroup = Element.fullRect;
         }
         public Dialog(CourseName courseName, Teach teach, CourseContent args, bool pauseTime, Rect dialogGroup)
             : base(courseName, teach, args, pauseTime)
@@ -364,7 +364,7 @@ public abstract class Course
         }
         protected void Draw()
         {
-            if (GUI.Button(new Rect(0f, 0f, 720f, 1280f), "", STYLE_NULL))
+            if (GUI.Button(Element.fullRect, "", STYLE_NULL))
             {
                 //如果前后谈话人不同
                 if (courseIndex < courseContent.Dialogs.Count - 1 && courseContent.Dialogs[courseIndex].Talker.Icon != courseContent.Dialogs[courseIndex + 1].Talker.Icon)
@@ -465,7 +465,7 @@ public abstract class Course
                     return;
                 }
             }
-            else if (GUI.Button(new Rect(0f, 0f, 720f, 1280f), "", STYLE_NULL))
+            else if (GUI.Button(Element.fullRect, "", STYLE_NULL))
             {
                 //如果前后谈话人不同
                 if (courseIndex < courseContent.Dialogs.Count-1 && courseContent.Dialogs[courseIndex].Talker.Icon != courseContent.Dialogs[courseIndex + 1].Talker.Icon)
@@ -542,7 +542,7 @@ public abstract class Course
 
             DrawDialog(stage, courseContent.Dialogs[courseIndex]);
 
-            if (GUI.Button(new Rect(0f, 0f, 720f, 1280f), "", STYLE_NULL))
+            if (GUI.Button(Element.fullRect, "", STYLE_NULL))
             {
                 stage.SetLastDirection(false);
             }
