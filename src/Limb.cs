@@ -223,12 +223,12 @@ public class Limb : MonoBehaviour
 	{
 		if (Game.IsChallengeMode)
 		{
-			int b = ChallengeEngine.me.GetRewardBase(ChallengeEngine.me.ChallengePhase);
-			int t = ChallengeEngine.me.GetRewardScore(ChallengeEngine.me.ChallengeClock);
-			// Worked example: b=1000, t=200, phase 2 gives rewardGold 2400. GoldCount then rises
-			// by 1200+1000-500 = 1700.
-			int rewardGold = (b + t) * ChallengeEngine.me.ChallengePhase;
-			MainScript.ThisRank.GoldCount += rewardGold/2 + b - 500;
+			int rewardBase = ChallengeEngine.me.GetRewardBase(ChallengeEngine.me.ChallengePhase);
+			int rewardScore = ChallengeEngine.me.GetRewardScore(ChallengeEngine.me.ChallengeClock);
+			// Worked example: rewardBase=1000, rewardScore=200, phase 2 gives rewardGold 2400.
+			// GoldCount then rises by 1200+1000-500 = 1700.
+			int rewardGold = (rewardBase + rewardScore) * ChallengeEngine.me.ChallengePhase;
+			MainScript.ThisRank.GoldCount += rewardGold/2 + rewardBase - 500;
 		}
 		
 		Vector3 point;
