@@ -58,7 +58,7 @@ public class EnemyRunner
 		// The clock advances only when nothing is restricted, or when the next team still waiting
 		// would pass the current gate. Otherwise time freezes until the restricting enemies are
 		// cleared.
-		bool flag = IsThroughAll;
+		bool advanceClock = IsThroughAll;
 
 		Team item;
         for (int i = 0; i < allRunners.Count; i++)
@@ -68,9 +68,9 @@ public class EnemyRunner
             // Every later team starts no earlier, so the scan can stop here.
             if (! item.IsTimeToRun(runtime))
             {
-				if (! flag && IsThrough(item))
+				if (! advanceClock && IsThrough(item))
 				{
-					flag = true;
+					advanceClock = true;
 				}
 
                 break;
@@ -123,7 +123,7 @@ public class EnemyRunner
             }
         }
 
-        if (flag)
+        if (advanceClock)
         {
             runtime += Time.deltaTime;
         }
