@@ -222,13 +222,13 @@ public class Enemy : MonoBehaviour {
                     if (limb.activePhase != 1) continue;
                     limb.enableHanlder += delegate
                     {
-                        Rotate f =limb.GetComponent<Rotate>() ;
-                        f.enabled = true;
+                        Rotate rotate =limb.GetComponent<Rotate>() ;
+                        rotate.enabled = true;
                     };
                     limb.displayHanlder += delegate
                     {
-                        Rotate f = limb.GetComponent<Rotate>();
-                        f.enabled = false;
+                        Rotate rotate = limb.GetComponent<Rotate>();
+                        rotate.enabled = false;
                         limb.transform.localEulerAngles = Vector3.zero;
                     };
                 }
