@@ -526,19 +526,19 @@ public abstract class Course
         protected override void ShowView(Teach teach)
         {
             Rect rect;
-            Texture texture2 = textures["shouzhi"];
+            Texture texture = textures["shouzhi"];
             rect = Element.GetRect(317f, 321f, 0f + (shouzhi.PpTime - 0.5f) * 180f, 0f, 720f, 1280f);
-            GUI.DrawTexture(rect, texture2);
+            GUI.DrawTexture(rect, texture);
             shouzhi.PpTime = Mathf.PingPong(shouzhi.time, 1f);
             shouzhi.time += 0.005f;
 
-            texture2 = textures["zhishijiantou-1"];
+            texture = textures["zhishijiantou-1"];
             rect = Element.GetRect(50f, 600f, 83f, 50f);
-            GUI.DrawTexture(rect, texture2);
+            GUI.DrawTexture(rect, texture);
 
-            texture2 = textures["zhishijiantou-1"];
+            texture = textures["zhishijiantou-1"];
             rect = Element.GetRect(670f, 600f, -83f, 50f);
-            GUI.DrawTexture(rect, texture2);
+            GUI.DrawTexture(rect, texture);
 
             DrawDialog(stage, courseContent.Dialogs[courseIndex]);
 
