@@ -422,8 +422,7 @@ public class Enemy : MonoBehaviour {
         if (IsWeak(tag)) {
             UI.me.DrawEnemyHp(w2s.x, w2s.y, life.hp, life.HpMax);
         } else {
-            float hp_ = GetBossHpWithLimbs();
-            UI.me.DrawEnemyHp(w2s.x, w2s.y, hp_, life.hpMax[0]);
+            UI.me.DrawEnemyHp(w2s.x, w2s.y, GetBossHpWithLimbs(), life.hpMax[0]);
             
         }
     }
@@ -834,8 +833,7 @@ public class Enemy : MonoBehaviour {
         
         if (createIndex != team.num - 1) return;
 
-        int item = team.dropItem;
-        if (item != 0) return;
+        if (team.dropItem != 0) return;
 
         Item.AddItem(Item.HEALTH, new Vector3(transform.position.x, Player.defaultPosition.y, transform.position.z));
 
