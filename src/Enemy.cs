@@ -225,7 +225,7 @@ public class Enemy : MonoBehaviour {
                         Rotate rotate =limb.GetComponent<Rotate>() ;
                         rotate.enabled = true;
                     };
-                    limb.displayHanlder += delegate
+                    limb.disableHandler += delegate
                     {
                         Rotate rotate = limb.GetComponent<Rotate>();
                         rotate.enabled = false;

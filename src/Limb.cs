@@ -28,8 +28,8 @@ public class Limb : MonoBehaviour
 	public delegate void EnableHanlder();
 	public event EnableHanlder enableHanlder;
 	
-	public delegate void DisplayHanlder();
-	public event DisplayHanlder displayHanlder;
+	public delegate void DisableHandler();
+	public event DisableHandler disableHandler;
 	
 	public delegate void DestoryHanlder(Limb limb);
 	public event DestoryHanlder destoryHanlder;
@@ -69,7 +69,7 @@ public class Limb : MonoBehaviour
 
 	void OnDisable()
 	{
-		OnDisplayEvent();
+		OnDisableEvent();
 	}
 	
 	void OnBecameVisible()
@@ -116,7 +116,7 @@ public class Limb : MonoBehaviour
 		}
 		else if (! wasEnabled)
 		{
-			// Clearing enabled makes Unity call OnDisable, which fires the display event; a limb
+			// Clearing enabled makes Unity call OnDisable, which fires the disable event; a limb
 			// already disabled gets no OnDisable, so the event is fired directly.
 			OnDisable();
 		}
@@ -385,11 +385,11 @@ public class Limb : MonoBehaviour
 		}
 	}
 
-	private void OnDisplayEvent()
+	private void OnDisableEvent()
 	{
-		if (displayHanlder != null)
+		if (disableHandler != null)
 		{
-			displayHanlder();
+			disableHandler();
 		}
 	}
 

@@ -19,7 +19,7 @@ public class LimbBinder : MonoBehaviour
 			limb.enableHanlder += EnableBindObjects;
 		
 		if (displayEvent)
-			limb.displayHanlder += DisplayBindObjects;
+			limb.disableHandler += DisableBindObjects;
 		
 		if (destoryEvent)
 			limb.destoryHanlder += DestoryBindObjects;
@@ -46,7 +46,7 @@ public class LimbBinder : MonoBehaviour
 	/// <summary>
 	/// Runs when the limb is disabled, hiding every linked object. Null entries are skipped.
 	/// </summary>
-	public void DisplayBindObjects()
+	public void DisableBindObjects()
 	{
 		foreach (GameObject obj in gameObjects)
 		{
