@@ -346,12 +346,12 @@ public abstract class Course
         public Dialog(CourseName courseName, Teach teach, CourseContent args)
             : base(courseName, teach, args)
         {
-            dialogGroup = new Rect(0f, 0f, 720f, 1280f);
+            dialogGroup = Element.fullRect;
         }
         public Dialog(CourseName courseName, Teach teach, CourseContent args, bool pauseTime)
             : base(courseName, teach, args, pauseTime)
         {
-            dialogGroup = new Rect(0f, 0f, 720f, 1280f);
+            dialogGroup = Element.fullRect;
         }
         public Dialog(CourseName courseName, Teach teach, CourseContent args, bool pauseTime, Rect dialogGroup)
             : base(courseName, teach, args, pauseTime)
@@ -364,7 +364,7 @@ public abstract class Course
         }
         protected void Draw()
         {
-            if (GUI.Button(new Rect(0f, 0f, 720f, 1280f), "", STYLE_NULL))
+            if (GUI.Button(Element.fullRect, "", STYLE_NULL))
             {
                 //如果前后谈话人不同
                 if (courseIndex < courseContent.Dialogs.Count - 1 && courseContent.Dialogs[courseIndex].Talker.Icon != courseContent.Dialogs[courseIndex + 1].Talker.Icon)
@@ -465,7 +465,7 @@ public abstract class Course
                     return;
                 }
             }
-            else if (GUI.Button(new Rect(0f, 0f, 720f, 1280f), "", STYLE_NULL))
+            else if (GUI.Button(Element.fullRect, "", STYLE_NULL))
             {
                 //如果前后谈话人不同
                 if (courseIndex < courseContent.Dialogs.Count-1 && courseContent.Dialogs[courseIndex].Talker.Icon != courseContent.Dialogs[courseIndex + 1].Talker.Icon)
@@ -526,23 +526,23 @@ public abstract class Course
         protected override void ShowView(Teach teach)
         {
             Rect rect;
-            Texture texture2 = textures["shouzhi"];
+            Texture texture = textures["shouzhi"];
             rect = Element.GetRect(317f, 321f, 0f + (shouzhi.PpTime - 0.5f) * 180f, 0f, 720f, 1280f);
-            GUI.DrawTexture(rect, texture2);
+            GUI.DrawTexture(rect, texture);
             shouzhi.PpTime = Mathf.PingPong(shouzhi.time, 1f);
             shouzhi.time += 0.005f;
 
-            texture2 = textures["zhishijiantou-1"];
+            texture = textures["zhishijiantou-1"];
             rect = Element.GetRect(50f, 600f, 83f, 50f);
-            GUI.DrawTexture(rect, texture2);
+            GUI.DrawTexture(rect, texture);
 
-            texture2 = textures["zhishijiantou-1"];
+            texture = textures["zhishijiantou-1"];
             rect = Element.GetRect(670f, 600f, -83f, 50f);
-            GUI.DrawTexture(rect, texture2);
+            GUI.DrawTexture(rect, texture);
 
             DrawDialog(stage, courseContent.Dialogs[courseIndex]);
 
-            if (GUI.Button(new Rect(0f, 0f, 720f, 1280f), "", STYLE_NULL))
+            if (GUI.Button(Element.fullRect, "", STYLE_NULL))
             {
                 stage.SetLastDirection(false);
             }

@@ -222,13 +222,13 @@ public class Enemy : MonoBehaviour {
                     if (limb.activePhase != 1) continue;
                     limb.enableHanlder += delegate
                     {
-                        Rotate f =limb.GetComponent<Rotate>() ;
-                        f.enabled = true;
+                        Rotate rotate =limb.GetComponent<Rotate>() ;
+                        rotate.enabled = true;
                     };
-                    limb.displayHanlder += delegate
+                    limb.disableHandler += delegate
                     {
-                        Rotate f = limb.GetComponent<Rotate>();
-                        f.enabled = false;
+                        Rotate rotate = limb.GetComponent<Rotate>();
+                        rotate.enabled = false;
                         limb.transform.localEulerAngles = Vector3.zero;
                     };
                 }
@@ -422,8 +422,7 @@ public class Enemy : MonoBehaviour {
         if (IsWeak(tag)) {
             UI.me.DrawEnemyHp(w2s.x, w2s.y, life.hp, life.HpMax);
         } else {
-            float hp_ = GetBossHpWithLimbs();
-            UI.me.DrawEnemyHp(w2s.x, w2s.y, hp_, life.hpMax[0]);
+            UI.me.DrawEnemyHp(w2s.x, w2s.y, GetBossHpWithLimbs(), life.hpMax[0]);
             
         }
     }
@@ -820,7 +819,7 @@ public class Enemy : MonoBehaviour {
                 MainScript.me.boss.Remove(this);
             }
 
-            Sound.PlaySound(5);
+            Sound.PlaySound(Sound.BOMB);
             MainScript.effects.AddMember(bombType, "BombFather", position, transform.rotation);
         }
     }
@@ -834,10 +833,9 @@ public class Enemy : MonoBehaviour {
         
         if (createIndex != team.num - 1) return;
 
-        int item = team.dropItem;
-        if (item != 0) return;
+        if (team.dropItem != 0) return;
 
-        Item.AddItem(0, new Vector3(transform.position.x, Player.defaultPosition.y, transform.position.z));
+        Item.AddItem(Item.HEALTH, new Vector3(transform.position.x, Player.defaultPosition.y, transform.position.z));
 
         team.dropItem = -1;
     }

@@ -28,8 +28,8 @@ public class Limb : MonoBehaviour
 	public delegate void EnableHanlder();
 	public event EnableHanlder enableHanlder;
 	
-	public delegate void DisplayHanlder();
-	public event DisplayHanlder displayHanlder;
+	public delegate void DisableHandler();
+	public event DisableHandler disableHandler;
 	
 	public delegate void DestoryHanlder(Limb limb);
 	public event DestoryHanlder destoryHanlder;
@@ -69,7 +69,7 @@ public class Limb : MonoBehaviour
 
 	void OnDisable()
 	{
-		OnDisplayEvent();
+		OnDisableEvent();
 	}
 	
 	void OnBecameVisible()
@@ -116,7 +116,7 @@ public class Limb : MonoBehaviour
 		}
 		else if (! wasEnabled)
 		{
-			// Clearing enabled makes Unity call OnDisable, which fires the display event; a limb
+			// Clearing enabled makes Unity call OnDisable, which fires the disable event; a limb
 			// already disabled gets no OnDisable, so the event is fired directly.
 			OnDisable();
 		}
@@ -223,12 +223,12 @@ public class Limb : MonoBehaviour
 	{
 		if (Game.IsChallengeMode)
 		{
-			int b = ChallengeEngine.me.GetRewardBase(ChallengeEngine.me.ChallengePhase);
-			int t = ChallengeEngine.me.GetRewardScore(ChallengeEngine.me.ChallengeClock);
-			// Worked example: b=1000, t=200, phase 2 gives rewardGold 2400. GoldCount then rises
-			// by 1200+1000-500 = 1700.
-			int rewardGold = (b + t) * ChallengeEngine.me.ChallengePhase;
-			MainScript.ThisRank.GoldCount += rewardGold/2 + b - 500;
+			int rewardBase = ChallengeEngine.me.GetRewardBase(ChallengeEngine.me.ChallengePhase);
+			int rewardScore = ChallengeEngine.me.GetRewardScore(ChallengeEngine.me.ChallengeClock);
+			// Worked example: rewardBase=1000, rewardScore=200, phase 2 gives rewardGold 2400.
+			// GoldCount then rises by 1200+1000-500 = 1700.
+			int rewardGold = (rewardBase + rewardScore) * ChallengeEngine.me.ChallengePhase;
+			MainScript.ThisRank.GoldCount += rewardGold/2 + rewardBase - 500;
 		}
 		
 		Vector3 point;
@@ -269,7 +269,7 @@ public class Limb : MonoBehaviour
 
 	public void SetDead(bool isBoss, bool lastLimb)
 	{
-		SetDead(isBoss, lastLimb, 5);
+		SetDead(isBoss, lastLimb, Sound.BOMB);
 	}
 
 	public void SetDead(bool isBoss, bool lastLimb, byte bombType)
@@ -285,7 +285,7 @@ public class Limb : MonoBehaviour
 		enemy.LossLimb(this);
 		
 		Sound.PlaySound(bombType);
-		MainScript.effects.AddMember(5, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
+		MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
 		
 		if (isBoss)
 		{
@@ -302,8 +302,8 @@ public class Limb : MonoBehaviour
 	
 	public void SetDeadBeforeMoveToMiddle()
 	{
-		Sound.PlaySound(5);
-		MainScript.effects.AddMember(5, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
+		Sound.PlaySound(Sound.BOMB);
+		MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
 		DropGold(10);
 		
 		Renderer[] rs = GetComponentsInChildren<Renderer>();
@@ -351,12 +351,12 @@ public class Limb : MonoBehaviour
 		else
 		{
 			bombTime = -1;
-			MainScript.effects.AddMember(5, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
+			MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + Vector3.up * 3, Quaternion.identity);
 			UI.SetBossFlash(() =>
 			                {
 				// The final kill uses sound 105 instead of the default 5. Attacks are re-enabled
 				// only if more waves remain.
-				SetDead(true, true, 105);
+				SetDead(true, true, Sound.BOMB_BOSS);
 				
 				if (EnemyRunner.HasRunner)
 				{
@@ -369,9 +369,9 @@ public class Limb : MonoBehaviour
 		// step's time.
 		if (bombTime % bombDelay < Time.deltaTime)
 		{
-			Sound.PlaySound(5);
+			Sound.PlaySound(Sound.BOMB);
 			Vector3 v3 = Vector3.up * 3 + GMath.RandomVector3(4, 0, 5) + Vector3.back*2;
-			MainScript.effects.AddMember(5, "Bomb", transform.position + v3, Quaternion.identity);
+			MainScript.effects.AddMember(Effecter.BOMB, "Bomb", transform.position + v3, Quaternion.identity);
 		}
 	}
 
@@ -385,11 +385,11 @@ public class Limb : MonoBehaviour
 		}
 	}
 
-	private void OnDisplayEvent()
+	private void OnDisableEvent()
 	{
-		if (displayHanlder != null)
+		if (disableHandler != null)
 		{
-			displayHanlder();
+			disableHandler();
 		}
 	}
 
