@@ -13,8 +13,6 @@ public class Clocker : MonoBehaviour
 	/// </summary>
 	private static List<Timer> timers = new List<Timer>();
 
-	private static Timer tempTimer;
-
 	private static Action OnUpdate;
 
 	public class Timer
