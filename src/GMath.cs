@@ -31,8 +31,7 @@ public class GMath
 	{
 		// Random.value can be exactly 0.5, which gives 0. That component of RandomVector3 then
 		// comes out zero.
-		int result = (int)Math.Sign( UnityEngine.Random.value - 0.5f );
-		return result;
+		return Math.Sign( UnityEngine.Random.value - 0.5f );
 	}
 
 	/// <summary>
@@ -51,9 +50,7 @@ public class GMath
 		int signZ = PingPongSign( source.z , begin.z , end.z);
 		float speedZ = signZ == 0 ? speed.z : signZ * Mathf.Abs( speed.z );
 
-		Vector3 result = source + new Vector3( speedX , speedY , speedZ );
-
-		return result;
+		return source + new Vector3( speedX , speedY , speedZ );
 	}
 
 	static int PingPongSign( float source , float begin , float end )
