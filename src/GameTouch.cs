@@ -88,8 +88,7 @@ public class GameTouch {
 	}		
 	
 	public static bool IsTouch(){
-		byte p = platform;
-		switch(p){
+		switch(platform){
 		case COMPUTER:
 		case EDITOR:
 			return touchStates[0] != TS_FREE;
