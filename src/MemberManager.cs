@@ -680,7 +680,7 @@ public class MemberManager {
 	}
 	
 	GameObject CreateMember(GameObject source, Transform father, Vector3 position, Quaternion rotaion){
-		GameObject go = CreateMember((UnityEngine.Object)source, father);
+		GameObject go = CreateMember(source, father);
 		if(go){
 			go.transform.position = position;
 			go.transform.rotation = rotaion;
