@@ -632,7 +632,7 @@ public class MemberManager {
 		}
 		// Branch names carry the child count, so other code must find branches through the
 		// dictionary, not by name.
-		branch.name = name + "|" + branch.childCount;
+		branch.name = name + KEY + branch.childCount;
 	}
 	
 	public Transform GetBranch(string name){
@@ -649,7 +649,7 @@ public class MemberManager {
 		}
 		// A branch whose object was destroyed stays in the dictionary and shows as null here.
 		if(branch){
-			branch.name = name + "|" + branch.childCount;
+			branch.name = name + KEY + branch.childCount;
 		}else{
 			Debug.Log("GetBranch Error ! kind = " + kind + ", name = " + name);
 		}
