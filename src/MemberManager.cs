@@ -13,7 +13,7 @@ public class MemberManager {
 	/// Separator for keeper names (name|key) and branch names (name|count); names containing it
 	/// break those lookups.
 	/// </summary>
-	public static char KEY = '|';
+	public static char SEPARATOR = '|';
 
 	public Transform kind;
 	
@@ -264,7 +264,7 @@ public class MemberManager {
 	
 	public GameObject GetKeeper(string name, string key, string branchKey){
 		Transform branch = GetBranch(branchKey);
-		string memberName = name + KEY + key;
+		string memberName = name + SEPARATOR + key;
 		
 		if(!branch) return null;
 		foreach(Transform child in branch){
@@ -282,7 +282,7 @@ public class MemberManager {
 	
 	public GameObject GetKeeper(string name, Transform branch){
 		// Matches the first keeper of that name with any key.
-		string key = name + KEY;
+		string key = name + SEPARATOR;
 		if(!branch) return null;
 		foreach(Transform child in branch){
 			if(child.name.StartsWith(key)){
@@ -293,7 +293,7 @@ public class MemberManager {
 	}	
 	
 	public GameObject GetKeeper(string name, string key, Transform branch){
-		string memberName = name + KEY + key;
+		string memberName = name + SEPARATOR + key;
 		if(!branch) return null;
 		foreach(Transform child in branch){
 			if(child.name == memberName){
@@ -346,7 +346,7 @@ public class MemberManager {
 	public GameObject AddKeeper(string name, string key, Transform branch){
 	
 		// The keeper name is name|key; name "Coin" with key "3" gives "Coin|3".
-		GameObject go = ShowKeeper((name + KEY + key), branch);
+		GameObject go = ShowKeeper((name + SEPARATOR + key), branch);
 		if(!go){
 			go = CreateKeeper(name, key, branch);
 		}
@@ -362,7 +362,7 @@ public class MemberManager {
 		
 		try{
 			// Assigning a name on a null result throws; it is logged and the null is returned.
-			go.name = name + KEY + key;
+			go.name = name + SEPARATOR + key;
 		}catch(Exception ex){
 			Debug.Log(ex.ToString());
 		}
@@ -380,7 +380,7 @@ public class MemberManager {
 		GameObject go = CreateMember(prefabs, branch);
 		
 		try{
-			go.name = name + KEY + key;
+			go.name = name + SEPARATOR + key;
 		}catch(Exception ex){
 			Debug.Log(ex.ToString());
 		}
@@ -489,7 +489,7 @@ public class MemberManager {
 	}
 	
 	public bool ShowKeeper(string name, string key, Transform branch, out GameObject go){
-		return ShowKeeper((name + KEY + key), branch, out go);
+		return ShowKeeper((name + SEPARATOR + key), branch, out go);
 	}
 	
 	public bool ShowKeeper(string name, Transform branch, out GameObject go){
@@ -632,7 +632,7 @@ public class MemberManager {
 		}
 		// Branch names carry the child count, so other code must find branches through the
 		// dictionary, not by name.
-		branch.name = name + KEY + branch.childCount;
+		branch.name = name + SEPARATOR + branch.childCount;
 	}
 	
 	public Transform GetBranch(string name){
@@ -649,7 +649,7 @@ public class MemberManager {
 		}
 		// A branch whose object was destroyed stays in the dictionary and shows as null here.
 		if(branch){
-			branch.name = name + KEY + branch.childCount;
+			branch.name = name + SEPARATOR + branch.childCount;
 		}else{
 			Debug.Log("GetBranch Error ! kind = " + kind + ", name = " + name);
 		}
@@ -699,8 +699,8 @@ public class MemberManager {
 	
 	public static void UpdateChildCount(Transform self, int activeChildCount){
 		// Keeps the text before the first separator; "Enemy|7" with count 5 becomes "Enemy|5".
-		tempString = self.name.Split(KEY);
-		self.name = tempString[0] + KEY + activeChildCount;
+		tempString = self.name.Split(SEPARATOR);
+		self.name = tempString[0] + SEPARATOR + activeChildCount;
 	}
 	
 	string path;

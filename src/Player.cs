@@ -1628,7 +1628,7 @@ public partial class Player : MonoBehaviour
 			laserIndex = "" + i;
 			// Laser keepers are keyed by weapon name and index, so each point keeps a single beam
 			// that is re-shown each frame.
-			laserKeeper = laserMng.ShowKeeper(weaponName + MemberManager.KEY + laserIndex, bulletBranch);
+			laserKeeper = laserMng.ShowKeeper(weaponName + MemberManager.SEPARATOR + laserIndex, bulletBranch);
 			
 			if (!laserKeeper)
 			{
@@ -1803,7 +1803,7 @@ public partial class Player : MonoBehaviour
 				weapon.rotation =
 					Quaternion.LookRotation(GetLockedPosition(i, target.transform) - weapon.position);
 
-				laserKeeper = laserMng.ShowKeeper(weaponName + MemberManager.KEY + laserIndex, bulletBranch);
+				laserKeeper = laserMng.ShowKeeper(weaponName + MemberManager.SEPARATOR + laserIndex, bulletBranch);
 
 				if (!laserKeeper)
 				{
