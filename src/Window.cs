@@ -209,16 +209,16 @@ public class Window
 	{
 		// Past the threshold the swipe moves one slot against the drag direction: dragging right
 		// (positive x) selects the previous item.
-		bool isInvalid = Mathf.Abs(drag.x) > triggerOffset;
+		bool isValid = Mathf.Abs(drag.x) > triggerOffset;
 
-		if (isInvalid)
+		if (isValid)
 		{
 			int sign = Math.Sign(drag.x);
 			Next(-sign);
 
 			if (listener != null)
 			{
-				listener.Released(this, isInvalid);
+				listener.Released(this, isValid);
 			}
 		}
 		else
@@ -226,7 +226,7 @@ public class Window
 			OnChangeWindowEvent();
 		}
 
-		return isInvalid;
+		return isValid;
 	}
 
 	public void Next(int offset)
