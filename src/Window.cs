@@ -143,7 +143,7 @@ public class Window
 	{
 		// Touch position is scaled to a 720x1280 reference screen before the hit test against
 		// window.
-		Vector2 p = new Vector2(begin.x * 720f / Screen.width, begin.y * 1280f / Screen.height);
+		Vector2 p = new Vector2(begin.x * UI.planWidth / Screen.width, begin.y * UI.planHeight / Screen.height);
 		// Only horizontal drags that start inside the window count; a zero x delta falls through
 		// to Run.
 		return window.Contains(p) && drag.x != 0;
