@@ -119,7 +119,7 @@ public class Sound : MonoBehaviour {
 	}
 	public static void Create()
 	{
-		Create("Prefabs/Sound/");
+		Create(FilePath.sound);
 	}
 	public static void Create(string path)
 	{
