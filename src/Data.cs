@@ -68,7 +68,12 @@ public static class Data
 	static void LoadPlanes()
 	{
 		// Weapon types (PlaneData.WT_*) by weapon id; plane p has ids 4p..4p+3, the last is anger.
-		int[] types = new int[] { 0, 1, 4, 0, 6, 5, 3, 6, 0, 7, 1, 6 };
+		int[] types = new int[]
+		{
+			PlaneData.WT_SHOT, PlaneData.WT_LASER, PlaneData.WT_TRAIL, PlaneData.WT_SHOT,
+			PlaneData.WT_SHOT_ROTATION, PlaneData.WT_LASER_LOCK, PlaneData.WT_CURVE, PlaneData.WT_SHOT_ROTATION,
+			PlaneData.WT_SHOT, PlaneData.WT_CURVE_ROCK, PlaneData.WT_LASER, PlaneData.WT_SHOT_ROTATION
+		};
 		PlaneData.pws = new PlaneData.Weapon[types.Length];
 		for (int i = 0; i < types.Length; i++)
 		{
@@ -77,7 +82,7 @@ public static class Data
 			w.Type = types[i];
 			w.AtkRatio = i % 4 == PlaneData.WEAPON_MAX - 1 ? 2f : 1f;
 			// Shots wait twice the base delay, beams and trails once.
-			w.Delay = (types[i] == 0 || types[i] == 6 ? 2 : 1) * PlaneData.Weapon.DELAY;
+			w.Delay = (types[i] == PlaneData.WT_SHOT || types[i] == PlaneData.WT_SHOT_ROTATION ? 2 : 1) * PlaneData.Weapon.DELAY;
 			PlaneData.pws[i] = w;
 		}
 
