@@ -80,7 +80,7 @@ public static class Data
 			PlaneData.Weapon w = new PlaneData.Weapon();
 			w.Id = i;
 			w.Type = types[i];
-			w.AtkRatio = i % 4 == PlaneData.WEAPON_MAX - 1 ? 2f : 1f;
+			w.AtkRatio = i % PlaneData.WEAPON_MAX == PlaneData.WEAPON_MAX - 1 ? 2f : 1f;
 			// Shots wait twice the base delay, beams and trails once.
 			w.Delay = (types[i] == PlaneData.WT_SHOT || types[i] == PlaneData.WT_SHOT_ROTATION ? 2 : 1) * PlaneData.Weapon.DELAY;
 			PlaneData.pws[i] = w;
