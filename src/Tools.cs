@@ -142,14 +142,14 @@ public static T GetComponentInFathers<T> (Transform transform) where T : Compone
 	}
 	
 	public static T AddComponent<T>(GameObject obj) where T : Component{
-		T addAnimation = obj.GetComponent<T> ();
-		if(addAnimation){
+		T component = obj.GetComponent<T> ();
+		if(component){
 			// Destroyed at once, so the new component replaces the old one even for types that
 			// allow only one per object.
-			GameObject.DestroyImmediate(addAnimation);
+			GameObject.DestroyImmediate(component);
 		}
-		addAnimation = obj.AddComponent<T> ();
-		return addAnimation;
+		component = obj.AddComponent<T> ();
+		return component;
 	}
 	
 	public static T AddComponent<T>(Transform transform) where T : Component{
