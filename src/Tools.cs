@@ -72,8 +72,8 @@ public static T GetComponentInFathers<T> (Transform transform) where T : Compone
 	/// </summary>
 	/// <returns>The child.</returns>
 	/// <param name="name">Name.</param>
-	public static GameObject AddChild (this GameObject monoBehaviour, string name) {
-		return AddChild (monoBehaviour, name, monoBehaviour.transform);
+	public static GameObject AddChild (this GameObject gameObject, string name) {
+		return AddChild (gameObject, name, gameObject.transform);
 	}
 	
 	public static GameObject AddChild (this MonoBehaviour monoBehaviour, string name) {
