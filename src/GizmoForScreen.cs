@@ -10,7 +10,7 @@ public class GizmoForScreen : MonoBehaviour {
 	
 	public Vector3 gizmoSize = Vector3.zero;
 	
-	private Vector3 cameraPosition;
+	private Vector3 screenCenter;
 	
 	private Vector3 worldPosition_LeftTop;
 	
@@ -26,12 +26,12 @@ public class GizmoForScreen : MonoBehaviour {
 		
 		
 		
-		cameraPosition = cam.WorldToScreenPoint(CENTER);
+		screenCenter = cam.WorldToScreenPoint(CENTER);
 		
-		screenRect.x = cameraPosition.x - width / 2;
+		screenRect.x = screenCenter.x - width / 2;
 		// y is shifted by +height/2 because screen y grows upward, which puts this corner at the
 		// top.
-		screenRect.y = cameraPosition.y + height / 2;
+		screenRect.y = screenCenter.y + height / 2;
 		screenRect.width = width;
 		screenRect.height = height;
 		
