@@ -72,8 +72,8 @@ public static T GetComponentInFathers<T> (Transform transform) where T : Compone
 	/// </summary>
 	/// <returns>The child.</returns>
 	/// <param name="name">Name.</param>
-	public static GameObject AddChild (this GameObject monoBehaviour, string name) {
-		return AddChild (monoBehaviour, name, monoBehaviour.transform);
+	public static GameObject AddChild (this GameObject gameObject, string name) {
+		return AddChild (gameObject, name, gameObject.transform);
 	}
 	
 	public static GameObject AddChild (this MonoBehaviour monoBehaviour, string name) {
@@ -142,14 +142,14 @@ public static T GetComponentInFathers<T> (Transform transform) where T : Compone
 	}
 	
 	public static T AddComponent<T>(GameObject obj) where T : Component{
-		T addAnimation = obj.GetComponent<T> ();
-		if(addAnimation){
+		T component = obj.GetComponent<T> ();
+		if(component){
 			// Destroyed at once, so the new component replaces the old one even for types that
 			// allow only one per object.
-			GameObject.DestroyImmediate(addAnimation);
+			GameObject.DestroyImmediate(component);
 		}
-		addAnimation = obj.AddComponent<T> ();
-		return addAnimation;
+		component = obj.AddComponent<T> ();
+		return component;
 	}
 	
 	public static T AddComponent<T>(Transform transform) where T : Component{

@@ -143,7 +143,7 @@ public class Window
 	{
 		// Touch position is scaled to a 720x1280 reference screen before the hit test against
 		// window.
-		Vector2 p = new Vector2(begin.x * 720f / Screen.width, begin.y * 1280f / Screen.height);
+		Vector2 p = new Vector2(begin.x * UI.planWidth / Screen.width, begin.y * UI.planHeight / Screen.height);
 		// Only horizontal drags that start inside the window count; a zero x delta falls through
 		// to Run.
 		return window.Contains(p) && drag.x != 0;
@@ -209,16 +209,16 @@ public class Window
 	{
 		// Past the threshold the swipe moves one slot against the drag direction: dragging right
 		// (positive x) selects the previous item.
-		bool isInvalid = Mathf.Abs(drag.x) > triggerOffset;
+		bool isValid = Mathf.Abs(drag.x) > triggerOffset;
 
-		if (isInvalid)
+		if (isValid)
 		{
 			int sign = Math.Sign(drag.x);
 			Next(-sign);
 
 			if (listener != null)
 			{
-				listener.Released(this, isInvalid);
+				listener.Released(this, isValid);
 			}
 		}
 		else
@@ -226,7 +226,7 @@ public class Window
 			OnChangeWindowEvent();
 		}
 
-		return isInvalid;
+		return isValid;
 	}
 
 	public void Next(int offset)
