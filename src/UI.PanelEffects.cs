@@ -48,14 +48,14 @@ public partial class UI : GameContraler
 
 	private class PlaneWindowListener : Window.WindowListener
 	{
-		internal override void Released(Window window, bool isInvalid) { }
+		internal override void Released(Window window, bool isValid) { }
 	}
 
 	private class WingsWindowListener : Window.WindowListener
 	{
-		internal override void Released(Window window, bool isInvalid)
+		internal override void Released(Window window, bool isValid)
 		{
-			if (!isInvalid)
+			if (!isValid)
 			{
 				return;
 			}
