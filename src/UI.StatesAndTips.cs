@@ -112,63 +112,63 @@ public partial class UI : GameContraler
         // tip, or in the Daily branch, so a second back press during a transition is ignored.
         if (!keyBack && !clickScreen)
         {
-            List<UIEventListener> xbt = new List<UIEventListener>();
+            List<UIEventListener> closeButtons = new List<UIEventListener>();
             GameObject obj = GameObject.Find("UI Root (3D)");
 
             if (obj)
             {
                 // Close buttons are found by name; only enabled listeners named "X" or "Rank"
                 // count, in hierarchy order.
-                UIEventListener[] uels = obj.GetComponentsInChildren<UIEventListener>();
+                UIEventListener[] listeners = obj.GetComponentsInChildren<UIEventListener>();
                 //第一步, 判断关闭按钮
-                foreach (var item in uels)
+                foreach (var item in listeners)
                 {
                     if(item.enabled)
                     {
                         if(item.name == "X" || item.name == "Rank")
                         {
-                            xbt.Add(item);
+                            closeButtons.Add(item);
                         }
                     }
                 }
             }
 
             //优先级最高 tip 
-            if (stip != null && stip.Count > 0)
+            if (openTips != null && openTips.Count > 0)
             {
                 print(">>>> 多个X state:" + Scene.state + "   >>>> keyBack:" + keyBack + "  clickScreen:" + clickScreen + "  istip:" + isTip);
                 keyBack = true;
-                switch (stip[stip.Count - 1])
+                switch (openTips[openTips.Count - 1])
                 {
                     case FixedTip.TipType.BuyRelivePackage:
-                        TouchTipOfBuyRelivePackage(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfBuyRelivePackage(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.BuyRelive:
-                        TouchTipOfBuyRelive(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfBuyRelive(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.BuyGold:
-                        TouchTipOfBuyGold(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfBuyGold(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.UnlockWing:
-                        TouchTipOfUnlockWing(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfUnlockWing(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.FullUpgradePlane:
-                        TouchTipOfFullUpgrade(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfFullUpgrade(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.UnlockPlaneByRMB:
-                        TouchTipOfUnlockPlaneByRMB(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfUnlockPlaneByRMB(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.UnlockPlane:
-                        TouchTipOfUnlockPlane(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfUnlockPlane(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.Quit:
-                        TouchTipOfQuit(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfQuit(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.BuySkill:
-                        TouchTipOfBuySkill(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfBuySkill(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     case FixedTip.TipType.BuyShield:
-                        TouchTipOfBuyShield(xbt[xbt.Count - 1].gameObject);
+                        TouchTipOfBuyShield(closeButtons[closeButtons.Count - 1].gameObject);
                         break;
                     default:
                         break;
@@ -176,7 +176,7 @@ public partial class UI : GameContraler
             }
             else
             {
-                print(">>>>没有tip state:" + Scene.state + "   >>>> keyBack:" + keyBack + "  clickScreen:" + clickScreen + "  istip:" + isTip + "    xbt.Count:" + xbt.Count);
+                print(">>>>没有tip state:" + Scene.state + "   >>>> keyBack:" + keyBack + "  clickScreen:" + clickScreen + "  istip:" + isTip + "    xbt.Count:" + closeButtons.Count);
                 keyBack = true;
                 // With no tip open the back key depends on the state: it quits from the menu,
                 // opens the game menu while playing, resumes from the pause menu, and else presses
@@ -227,9 +227,9 @@ public partial class UI : GameContraler
                     // released.
                     resetLock();
                 }
-                else if(xbt.Count > 0)
+                else if(closeButtons.Count > 0)
                 {
-                    RouteButtonClick(xbt[0].gameObject);
+                    RouteButtonClick(closeButtons[0].gameObject);
                 }
             }
         }
@@ -340,8 +340,8 @@ public partial class UI : GameContraler
     {
         GameObject root = GameObject.Find("UI Root (3D)");
         if (!root) { return; }
-        UIEventListener[] uels = root.GetComponentsInChildren<UIEventListener>();
-        foreach (var item in uels)
+        UIEventListener[] listeners = root.GetComponentsInChildren<UIEventListener>();
+        foreach (var item in listeners)
         {
             UIEventListener.Get(item.gameObject).onClick = OnButtonClick;
         }
@@ -939,9 +939,9 @@ public partial class UI : GameContraler
     //创建 永久显示的 公告板，tiptype 如果以前没有已经存在 则使用原来 否则创建
     internal static FixedTip InitTip(FixedTip.TipType type,System.Action<GameObject> listener)
     {
-        // Pushing the type onto stip lets the back key close this tip first; every InitTip must be
+        // Pushing the type onto openTips lets the back key close this tip first; every InitTip must be
         // matched by a FreeTip of the same type.
-        me.stip.Add(type);
+        me.openTips.Add(type);
         FixedTip tip = FixedTip.AddFixedTip(type, listener);
         me.isTip = true;
         UI.UIEffect(tip.GO, PanelEffectType.NumFadeIn, true, true);
@@ -951,7 +951,7 @@ public partial class UI : GameContraler
     //buyedlifepackage 进行重写 
     internal static FixedTip InitTipRelive(FixedTip.TipType type, System.Action<GameObject> listener)
     {
-        me.stip.Add(type);
+        me.openTips.Add(type);
         FixedTip tip = FixedTip.AddFixedTip(type, listener);
         me.isTip = true;
         UI.UIEffect(tip.GO, PanelEffectType.BuyFadeIn, true, true);
@@ -979,9 +979,9 @@ public partial class UI : GameContraler
     //设置了参数 success， 子类不再destory tip， 这里移交到 success中 处理
     public static UITweener FreeTip(FixedTip.TipType type, System.Action success)
     {
-        // Only the first entry of this type leaves stip, so a type added twice needs two frees.
-        if (me.stip != null && me.stip.Count > 0)
-        { me.stip.Remove(type); }
+        // Only the first entry of this type leaves openTips, so a type added twice needs two frees.
+        if (me.openTips != null && me.openTips.Count > 0)
+        { me.openTips.Remove(type); }
         FixedTip tip;
         if (Tip.GetTip<FixedTip>(type.ToString(), out tip))
         {
@@ -992,8 +992,8 @@ public partial class UI : GameContraler
     //创建永久tip中的一种
     private static UITweener FreeTip(FixedTip.TipType type)
     {
-        if (me.stip != null && me.stip.Count > 0)
-        { me.stip.Remove(type); }
+        if (me.openTips != null && me.openTips.Count > 0)
+        { me.openTips.Remove(type); }
         FixedTip tip;
         if (Tip.GetTip<FixedTip>(type.ToString(), out tip))
         {
@@ -1005,8 +1005,8 @@ public partial class UI : GameContraler
     //buyedlifepackage 进行重写 
     private static UITweener FreeTipRelive(FixedTip.TipType type)
     {
-        if (me.stip != null && me.stip.Count > 0)
-        { me.stip.Remove(type); }
+        if (me.openTips != null && me.openTips.Count > 0)
+        { me.openTips.Remove(type); }
         FixedTip tip;
         if (Tip.GetTip<FixedTip>(type.ToString(), out tip))
         {

@@ -245,7 +245,7 @@ public partial class UI : GameContraler {
     /// This is a queue of pending fixed tips, so several tips raised in one frame can be shown in
     /// turn while isTip is set.
     /// </summary>
-    private List<FixedTip.TipType> stip = new List<FixedTip.TipType>();//提示消息列表
+    private List<FixedTip.TipType> openTips = new List<FixedTip.TipType>();//提示消息列表
 
     /// <summary>
     /// There is one slot per TOP_ constant, indexed 0 to 2. Adding a constant past 2 means growing
